@@ -1,0 +1,6 @@
+/// <summary>
+/// Clone returns object, so callers cast the result back.
+/// </summary>
+public interface ICloneableClass {
+    object Clone();
+}
