@@ -305,7 +305,7 @@ public class AudioEvents : MonoBehaviour
 
     private void OnButtonClick(SoundType type)
     {
-        if (type != SoundType.NONE)
+        if (type != SoundType.None)
             player.Play(type, null, 4);
     }
 
@@ -639,7 +639,7 @@ public class AudioEvents : MonoBehaviour
 
     private void OnPickUp(TileData data)
     {
-        if (data.pickupData.type == PickupType.Star)
+        if (data.pickupData.type == PickupType.Point)
         {
             player.Play(SoundType.Game_Pickup_Star_01, null, 4);
         }

@@ -135,7 +135,7 @@ public class CameraController : MonoBehaviour
 
     private void LateUpdate()
     {
-        if (GameController.Instance == null || GameController.Instance.state == GameState.Waiting)
+        if (GameController.Instance == null || GameController.Instance.state == GameState.Uninitialized)
         {
             return;
         }

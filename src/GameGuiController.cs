@@ -58,6 +58,8 @@ public class GameGuiController : MonoBehaviour {
 		// Start and not Awake.
 		GameController.Instance.onInitialized += OnGameInitialized;
 		GameController.Instance.onBeginMusicSelect += OnBeginMusicSelect;
+		GameController.Instance.onMusicSelected += OnMusicSelected;
+		gameGuiPanelManager.OpenPanel(ingamePanel);
 
 	}
 

@@ -532,7 +532,7 @@ public class IngameGui : MenuPanel, IInputListener {
 			return;
 		}
 		switch (inputType) {
-			case InputEventType.Clicked:
+			case InputEventType.Jump:
 				float beatTime = GameController.Instance.ballController.BeatTime;
 				float jumpTime = GameController.Instance.ballController.JumpTime;
 				float epsilon = GameController.Instance.ballController.Epsilon;

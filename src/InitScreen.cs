@@ -41,7 +41,7 @@ public class InitScreen : MonoBehaviour
         SceneLoader.LoadLevel((int)Casino.Enums.Scenes.Lobby, false, data);
     }
 
-    private void OnLevelFinishedLoading(Scene scene, LoadSceneMode mode)
+    private void OnLevelFinishedLoading(UnityEngine.SceneManagement.Scene scene, LoadSceneMode mode)
     {
         if (scene.buildIndex == (int)Casino.Enums.Scenes.Lobby)
         {

@@ -247,9 +247,9 @@ public class MainMenuGui : MenuPanel
 
         DailyChallengeData data = DailyEventController.Instance.GetDailyChallengeDataForToday();
 
-        // Difficulty.None means today's difficulty is not chosen yet, so the selector opens
+        // Unselected means today's difficulty is not chosen yet, so the selector opens
         // instead of the level.
-        if (data.difficulty == Difficulty.None)
+        if (data.difficulty == DailyChallengeDifficulty.Unselected)
         {
             this.SelectDailyChallengeDifficulty();
         }

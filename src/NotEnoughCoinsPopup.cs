@@ -60,7 +60,7 @@ public class NotEnoughCoinsPopup : MenuPanel
         DailyChallengeData dailyChallengeData = DailyEventController.Instance.GetDailyChallengeDataForToday();
         // A day with no difficulty chosen yet goes to difficulty selection; otherwise the
         // challenge starts directly.
-        if (dailyChallengeData.difficulty == DailyChallengeDifficulty.NONE)
+        if (dailyChallengeData.difficulty == DailyChallengeDifficulty.Unselected)
         {
             SelectDailyChallengeDifficulty();
             return;

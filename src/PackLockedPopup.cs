@@ -123,6 +123,6 @@ public class PackLockedPopup : MenuPanel
         data.Add(PackUnlockedPopup.NeededStarsData, neededStars);
         data.Add(PackUnlockedPopup.WithoutStarsData, true);
         MenuSystem.popupLayer.OpenPanel(packUnlockedPopup, data);
-        FindObjectOfType<LevelSelectGui>().RefreshSelf();
+        FindObjectOfType<LevelSelectGui>()?.RefreshSelf();
     }
 }

@@ -622,7 +622,7 @@ public class SaveManager : MonoBehaviour
     /// </summary>
     public bool HasOwnedCharacter(CharacterId character)
     {
-        if (character == CharacterId.ROLLING_MARBLE)
+        if (character == CharacterId.Blob)
         {
             return true;
         }

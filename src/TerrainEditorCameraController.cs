@@ -91,6 +91,7 @@ public class TerrainEditorCameraController : MonoBehaviour
 	{
 		yield return new WaitForEndOfFrame();
 		cameraMoving = active;
+		TerrainEditorController.Instance.selectActive = true;
 	}
 
 	public void InitCameraToSelectedObject()

@@ -92,7 +92,7 @@ public class TerrainEditorController : MonoBehaviour
 			{
 
 				Vector3 tapPosition;
-				tapPosition = Input.GetTouch(0).position;
+				tapPosition = TerrainEditorInput.GetPointerPosition();
 				Vector3 point = new Vector3(tapPosition.x, tapPosition.y, gameObjectCanvas.transform.position.z - mainCamera.transform.position.z);
 				if(point.y >= Blocker.y)
 				{

@@ -152,6 +152,7 @@ namespace UMU.AudioCutter
 			samplesList.RemoveRange(start, length);
 			
 			data = samplesList.ToArray();
+			newClip = AudioClip.Create("audio", data.Length / clip.channels, clip.channels, clip.frequency, false);
 			newClip.SetData(data, 0);
 			
 			return newClip;
@@ -175,6 +176,7 @@ namespace UMU.AudioCutter
 			samplesList.RemoveRange(start, length);
 			
 			data = samplesList.ToArray();
+			newClip = AudioClip.Create("audio", data.Length / clip.channels, clip.channels, clip.frequency, false);
 			newClip.SetData(data, 0);
 			
 			return newClip;

@@ -1,0 +1,99 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Keeps the beat of the run and tells its IBeatListeners when each beat comes, in game time, so
+/// a paused game stops the beat too.
+/// </summary>
+public class BeatController : MonoBehaviour
+{
+    /// <summary>
+    /// Seconds before a beat that EnteringBeat is sent, and after it that LeavingBeat is sent.
+    /// </summary>
+    public float window = 0.1f;
+
+    public static BeatController Instance { get; private set; }
+
+    public Timeline Timeline { get; private set; }
+
+    private List<IBeatListener> listeners = new List<IBeatListener>();
+    private bool playing;
+    private int nextEntering;
+    private int nextBeat;
+    private int nextLeaving;
+
+    void Awake()
+    {
+        Instance = this;
+        Timeline = new Timeline(120);
+    }
+
+    public void SetTimeline(Timeline timeline)
+    {
+        Timeline = timeline;
+    }
+
+    public void AddBeatListener(IBeatListener listener)
+    {
+        listeners.Add(listener);
+    }
+
+    /// <summary>
+    /// Beat 0 is now; the first beat reported is beat 1, one beat length later.
+    /// </summary>
+    public void Play()
+    {
+        Timeline.startTime = Time.time;
+        nextEntering = nextBeat = nextLeaving = 1;
+        playing = true;
+        foreach (var listener in listeners)
+        {
+            listener.Play(Timeline.GetBeatLength());
+        }
+    }
+
+    public void Stop()
+    {
+        if (!playing)
+        {
+            return;
+        }
+        playing = false;
+        foreach (var listener in listeners)
+        {
+            listener.Stop();
+        }
+    }
+
+    void Update()
+    {
+        float now = Time.time;
+        while (playing && Timeline.GetBeatTime(nextEntering) - window <= now)
+        {
+            float beatTime = Timeline.GetBeatTime(nextEntering);
+            foreach (var listener in listeners)
+            {
+                listener.EnteringBeat(nextEntering, beatTime);
+            }
+            nextEntering++;
+        }
+        while (playing && Timeline.GetBeatTime(nextBeat) <= now)
+        {
+            float beatTime = Timeline.GetBeatTime(nextBeat);
+            nextBeat++;
+            foreach (var listener in listeners.ToArray())
+            {
+                listener.Beat(nextBeat - 1, beatTime);
+            }
+        }
+        while (playing && Timeline.GetBeatTime(nextLeaving) + window <= now)
+        {
+            float beatTime = Timeline.GetBeatTime(nextLeaving);
+            foreach (var listener in listeners)
+            {
+                listener.LeavingBeat(nextLeaving, beatTime);
+            }
+            nextLeaving++;
+        }
+    }
+}

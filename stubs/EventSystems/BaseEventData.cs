@@ -1,0 +1,14 @@
+// Stand-in for Unity's event system: BaseEventData, the data passed with select, deselect and submit events.
+namespace UnityEngine.EventSystems
+{
+    /// <summary>Data of an event sent by an EventSystem.</summary>
+    public class BaseEventData
+    {
+        private readonly EventSystem m_EventSystem;
+
+        public BaseEventData(EventSystem eventSystem)
+        {
+            m_EventSystem = eventSystem;
+        }
+    }
+}

@@ -1,0 +1,62 @@
+// Stand-in for the Google Mobile Ads API's small types: requests, sizes, event arguments, the SDK entry.
+using System;
+
+namespace GoogleMobileAds.Api
+{
+    public class AdRequest
+    {
+        public class Builder
+        {
+            public AdRequest Build()
+            {
+                return new AdRequest();
+            }
+        }
+    }
+
+    public class AdSize
+    {
+        public static readonly AdSize SmartBanner = new AdSize(-1, -2);
+
+        public int Width { get; private set; }
+        public int Height { get; private set; }
+
+        public AdSize(int width, int height)
+        {
+            Width = width;
+            Height = height;
+        }
+    }
+
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        public string Message { get; set; }
+    }
+
+    public class CustomNativeEventArgs : EventArgs
+    {
+    }
+
+    public class Reward : EventArgs
+    {
+        public string Type { get; set; }
+        public double Amount { get; set; }
+    }
+
+    public static class MobileAds
+    {
+        public static string AppId { get; private set; }
+        public static bool PauseOnBackground { get; private set; }
+
+        public static void Initialize(string appId)
+        {
+            AppId = appId;
+            Console.WriteLine("[Ads] initialized for " + appId);
+        }
+
+        public static void SetiOSAppPauseOnBackground(bool pause)
+        {
+            PauseOnBackground = pause;
+        }
+    }
+}

@@ -1,0 +1,337 @@
+// Stand-in for the Unity engine: AudioClip (real sample buffer), AudioSource (playback follows Runner time), AudioSettings.
+using System;
+
+namespace UnityEngine
+{
+    public enum AudioType
+    {
+        UNKNOWN = 0,
+        ACC = 1,
+        AIFF = 2,
+        IT = 10,
+        MOD = 12,
+        MPEG = 13,
+        OGGVORBIS = 14,
+        S3M = 17,
+        WAV = 20,
+        XM = 21,
+        XMA = 22,
+        VAG = 23,
+        AUDIOQUEUE = 24
+    }
+
+    public enum AudioDataLoadState
+    {
+        Unloaded = 0,
+        Loading = 1,
+        Loaded = 2,
+        Failed = 3
+    }
+
+    /// <summary>Sound data: interleaved float samples (channels per frame), as in the engine.</summary>
+    public sealed class AudioClip : Object
+    {
+        private float[] data;
+
+        private AudioClip()
+        {
+        }
+
+        /// <summary>Length in sample frames (per channel).</summary>
+        public int samples { get; private set; }
+        public int channels { get; private set; }
+        public int frequency { get; private set; }
+
+        public float length
+        {
+            get { return frequency == 0 ? 0f : (float)samples / frequency; }
+        }
+
+        public AudioDataLoadState loadState
+        {
+            get { return AudioDataLoadState.Loaded; }
+        }
+
+        public bool LoadAudioData()
+        {
+            return true;
+        }
+
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            if (channels <= 0 || frequency <= 0 || lengthSamples < 0)
+            {
+                throw new ArgumentException("AudioClip.Create: invalid length, channels or frequency");
+            }
+            return new AudioClip
+            {
+                name = name,
+                samples = lengthSamples,
+                channels = channels,
+                frequency = frequency,
+                data = new float[(long)lengthSamples * channels]
+            };
+        }
+
+        /// <summary>Copies samples from the frame offsetSamples on into the array (wrapping to the start, as the engine does).</summary>
+        public bool GetData(float[] target, int offsetSamples)
+        {
+            if (data.Length == 0)
+            {
+                return false;
+            }
+            int start = offsetSamples * channels;
+            for (int i = 0; i < target.Length; i++)
+            {
+                target[i] = data[(start + i) % data.Length];
+            }
+            return true;
+        }
+
+        /// <summary>Writes samples from the frame offsetSamples on (wrapping to the start).</summary>
+        public bool SetData(float[] source, int offsetSamples)
+        {
+            if (data.Length == 0)
+            {
+                return false;
+            }
+            int start = offsetSamples * channels;
+            for (int i = 0; i < source.Length; i++)
+            {
+                data[(start + i) % data.Length] = source[i];
+            }
+            return true;
+        }
+    }
+
+    /// <summary>
+    /// Plays a clip on the Runner's clock: time advances with Time.unscaledDeltaTime * pitch while playing;
+    /// at the clip's end playback stops (or wraps when loop). Nothing is heard.
+    /// </summary>
+    public sealed class AudioSource : Behaviour
+    {
+        [SerializeField] private AudioClip m_Clip;
+        [SerializeField] private float m_Volume = 1f;
+        [SerializeField] private float m_Pitch = 1f;
+        [SerializeField] private bool m_Loop;
+        [SerializeField] private bool m_Mute;
+        [SerializeField] private bool m_PlayOnAwake = true;
+        [NonSerialized] private bool playing;
+        [NonSerialized] private bool paused;
+        [NonSerialized] private float position;
+        [NonSerialized] private double scheduledStart = -1;
+        [NonSerialized] private float lastTime;
+
+        public AudioClip clip
+        {
+            get { return m_Clip; }
+            set { m_Clip = value; }
+        }
+
+        public float volume
+        {
+            get { return m_Volume; }
+            set { m_Volume = Mathf.Clamp01(value); }
+        }
+
+        public float pitch
+        {
+            get { return m_Pitch; }
+            set { m_Pitch = value; }
+        }
+
+        public bool loop
+        {
+            get { return m_Loop; }
+            set { m_Loop = value; }
+        }
+
+        public bool mute
+        {
+            get { return m_Mute; }
+            set { m_Mute = value; }
+        }
+
+        public bool playOnAwake
+        {
+            get { return m_PlayOnAwake; }
+            set { m_PlayOnAwake = value; }
+        }
+
+        public float spatialBlend { get; set; }
+        public int priority { get; set; } = 128;
+        public bool ignoreListenerPause { get; set; }
+        public bool ignoreListenerVolume { get; set; }
+        public bool bypassEffects { get; set; }
+
+        /// <summary>Number of PlayOneShot calls, and the last clip given (nothing is mixed).</summary>
+        public int oneShotCount { get; private set; }
+        public AudioClip lastOneShot { get; private set; }
+
+        public bool isPlaying
+        {
+            get
+            {
+                Advance();
+                return playing && !paused;
+            }
+        }
+
+        /// <summary>Playback position in seconds.</summary>
+        public float time
+        {
+            get
+            {
+                Advance();
+                return position;
+            }
+            set
+            {
+                Advance();
+                position = Mathf.Max(0f, value);
+            }
+        }
+
+        public int timeSamples
+        {
+            get { return m_Clip == null ? 0 : (int)(time * m_Clip.frequency); }
+            set { time = m_Clip == null || m_Clip.frequency == 0 ? 0f : (float)value / m_Clip.frequency; }
+        }
+
+        public void Play()
+        {
+            Advance();
+            playing = m_Clip != null;
+            paused = false;
+            position = 0f;
+            scheduledStart = -1;
+            lastTime = Time.unscaledTime;
+        }
+
+        public void Play(ulong delay)
+        {
+            PlayDelayed(m_Clip == null ? 0f : (float)delay / m_Clip.frequency);
+        }
+
+        public void PlayDelayed(float delay)
+        {
+            PlayScheduled(AudioSettings.dspTime + delay);
+        }
+
+        /// <summary>Starts at the given AudioSettings.dspTime.</summary>
+        public void PlayScheduled(double dspTime)
+        {
+            Advance();
+            playing = m_Clip != null;
+            paused = false;
+            position = 0f;
+            scheduledStart = dspTime;
+            lastTime = Time.unscaledTime;
+        }
+
+        public void SetScheduledStartTime(double dspTime)
+        {
+            scheduledStart = dspTime;
+        }
+
+        public void PlayOneShot(AudioClip oneShot)
+        {
+            PlayOneShot(oneShot, 1f);
+        }
+
+        public void PlayOneShot(AudioClip oneShot, float volumeScale)
+        {
+            oneShotCount++;
+            lastOneShot = oneShot;
+        }
+
+        public void Stop()
+        {
+            playing = false;
+            paused = false;
+            position = 0f;
+        }
+
+        public void Pause()
+        {
+            Advance();
+            paused = true;
+        }
+
+        public void UnPause()
+        {
+            Advance();
+            paused = false;
+        }
+
+        private void OnDisable()
+        {
+            Stop();
+        }
+
+        private void OnEnable()
+        {
+            lastTime = Time.unscaledTime;
+            if (m_PlayOnAwake && m_Clip != null)
+            {
+                Play();
+            }
+        }
+
+        /// <summary>Moves the position on by the frames run since it was last looked at.</summary>
+        private void Advance()
+        {
+            float now = Time.unscaledTime;
+            float elapsed = now - lastTime;
+            lastTime = now;
+            if (elapsed <= 0f)
+            {
+                return;
+            }
+            if (!playing || paused || m_Clip == null)
+            {
+                return;
+            }
+            if (scheduledStart >= 0)
+            {
+                if (now < scheduledStart)
+                {
+                    return;
+                }
+                elapsed = (float)Math.Min(elapsed, now - scheduledStart);
+                scheduledStart = -1;
+            }
+            position += elapsed * m_Pitch;
+            float length = m_Clip.length;
+            if (position >= length)
+            {
+                if (m_Loop && length > 0f)
+                {
+                    position %= length;
+                }
+                else
+                {
+                    playing = false;
+                    position = 0f;
+                }
+            }
+        }
+    }
+
+    public sealed class AudioListener : Behaviour
+    {
+        public static float volume { get; set; } = 1f;
+        public static bool pause { get; set; }
+    }
+
+    public static class AudioSettings
+    {
+        /// <summary>The audio clock: unscaled seconds run by the Runner.</summary>
+        public static double dspTime
+        {
+            get { return Time.unscaledTime; }
+        }
+
+        public static int outputSampleRate { get; set; } = 44100;
+    }
+}

@@ -1,0 +1,95 @@
+// Stand-in for the Unity engine: UnityEngine.Events (UnityAction delegates and UnityEvent with runtime listeners).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+
+    /// <summary>List of runtime listeners; Invoke calls them in the order added.</summary>
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        [NonSerialized] internal readonly List<Delegate> listeners = new List<Delegate>();
+
+        protected void AddDelegate(Delegate d)
+        {
+            if (d != null)
+            {
+                listeners.Add(d);
+            }
+        }
+
+        protected void RemoveDelegate(Delegate d)
+        {
+            int i = listeners.FindIndex(x => x.Equals(d));
+            if (i >= 0)
+            {
+                listeners.RemoveAt(i);
+            }
+        }
+
+        public void RemoveAllListeners()
+        {
+            listeners.Clear();
+        }
+
+        public int GetPersistentEventCount()
+        {
+            return 0;
+        }
+
+        public int listenerCount
+        {
+            get { return listeners.Count; }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => AddDelegate(call);
+        public void RemoveListener(UnityAction call) => RemoveDelegate(call);
+
+        public void Invoke()
+        {
+            foreach (Delegate d in listeners.ToArray())
+            {
+                ((UnityAction)d)();
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => AddDelegate(call);
+        public void RemoveListener(UnityAction<T0> call) => RemoveDelegate(call);
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (Delegate d in listeners.ToArray())
+            {
+                ((UnityAction<T0>)d)(arg0);
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call) => AddDelegate(call);
+        public void RemoveListener(UnityAction<T0, T1> call) => RemoveDelegate(call);
+
+        public void Invoke(T0 arg0, T1 arg1)
+        {
+            foreach (Delegate d in listeners.ToArray())
+            {
+                ((UnityAction<T0, T1>)d)(arg0, arg1);
+            }
+        }
+    }
+}

@@ -1,0 +1,143 @@
+using System;
+using SmartLocalization;
+using SmartLocalization.Editor;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Issue 9: the language is picked, texts come from the language file, a change swaps texts and fonts.
+/// </summary>
+public class LocalizationTests : TestBase
+{
+    static SaveManager BootSave()
+    {
+        var databases = new GameObject("Databases");
+        databases.AddComponent<ConfigDatabase>();
+        databases.AddComponent<Database>();
+        var saveManager = new GameObject("SaveManager").AddComponent<SaveManager>();
+        saveManager.Init(new SaveDatabase(), ConfigDatabase.Instance);
+        return saveManager;
+    }
+
+    static void WithLanguage(string systemLanguage, Action body)
+    {
+        string old = Environment.GetEnvironmentVariable("GAME_LANGUAGE");
+        Environment.SetEnvironmentVariable("GAME_LANGUAGE", systemLanguage);
+        try { body(); }
+        finally { Environment.SetEnvironmentVariable("GAME_LANGUAGE", old); }
+    }
+
+    /// <summary>A second language file, so the device and saved choices can be told apart.</summary>
+    static void AddGermanFile()
+    {
+        Resources.Register("Localization/de", new TextAsset("StageInfo.Stage=Etappe {0}\nStageInfo.Tries={0} Versuch\nStagepack.1=Paket 1"));
+    }
+
+    [Fact]
+    public void SetupLanguagePicksDeviceLanguageThenSavedOne()
+    {
+        WithLanguage("German", () =>
+        {
+            AddGermanFile();
+            var save = BootSave();
+            GameScene.Build();
+            Runner.Tick();
+            Assert.Equal("de", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+            Assert.Equal("de", save.GetLanguageCode());
+            Assert.Equal("Etappe 4", string.Format(LanguageManager.Instance.GetTextValue("StageInfo.Stage"), 4));
+
+            // The saved "en" now wins over the German device.
+            save.ChangeLanguage("en");
+            Runner.Reset();
+            AddGermanFile();
+            BootSave();
+            GameScene.Build();
+            Runner.Tick();
+            Assert.Equal("en", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+            Assert.Empty(Runner.Exceptions);
+        });
+    }
+
+    [Fact]
+    public void DeviceLanguageWithoutFileFallsBackToEnglish()
+    {
+        WithLanguage("Hungarian", () =>
+        {
+            Assert.Null(LanguageManager.Instance.GetDeviceCultureIfSupported());
+            var save = BootSave();
+            GameScene.Build();
+            Runner.Tick();
+            Assert.Equal("en", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+            Assert.Equal("en", save.GetLanguageCode());
+        });
+    }
+
+    [Fact]
+    public void MissingKeyIsNullAndHasKeyFalse()
+    {
+        Assert.Null(LanguageManager.Instance.GetTextValue("Tip.StageFinished.1.TV"));
+        Assert.False(LanguageManager.Instance.HasKey("Tip.StageFinished.1.TV"));
+        Assert.True(LanguageManager.Instance.HasKey("Tip.StageFinished.1"));
+    }
+
+    [Fact]
+    public void LanguageChangeSwapsLocalizedTextAndFont()
+    {
+        AddGermanFile();
+        var german = new Font();
+        var fontManager = new GameObject("Font Manager").AddComponent<FontManager>();
+        fontManager.defaultFont = new Font();
+        fontManager.fonts = new[] { new FontManager.FontEntry { languageCode = "de", font = german } };
+
+        var label = new GameObject("Label");
+        var text = label.AddComponent<Text>();
+        label.AddComponent<LocalizedText>().localizedKey = "Stagepack.1";
+        label.AddComponent<LocalizedFont>();
+        Runner.Tick();
+        Assert.Equal("Stage Pack 1", text.text);
+        Assert.Same(fontManager.defaultFont, text.font);
+
+        LanguageManager raised = null;
+        LanguageManager.Instance.OnChangeLanguage += m => raised = m;
+        LanguageManager.Instance.ChangeLanguage("de");
+        Assert.Same(LanguageManager.Instance, raised);
+        Assert.Equal("Paket 1", text.text);
+        Assert.Same(german, text.font);
+
+        // A disabled LocalizedText leaves a custom label alone (IngameGui's free checkpoint text).
+        label.GetComponent<LocalizedText>().enabled = false;
+        text.text = "FREE";
+        LanguageManager.Instance.ChangeLanguage("en");
+        Assert.Equal("FREE", text.text);
+        Assert.Same(fontManager.defaultFont, text.font);
+    }
+
+    [Fact]
+    public void StageInfoShowsOrdinalTries()
+    {
+        var stageInfo = new GameObject("StageInfo").AddComponent<StageInfo>();
+        Runner.Tick();
+        stageInfo.ShowForStage(1, 5, 2);
+        Assert.Equal("Stage Pack 2", stageInfo.packNameText.text);
+        Assert.Equal("Stage 5", stageInfo.stageNumberText.text);
+        Assert.Equal("2nd try", stageInfo.triesText.text);
+        stageInfo.ShowForDaily(13);
+        Assert.Equal("Daily Challenge", stageInfo.stageNumberText.text);
+        Assert.Equal("13th try", stageInfo.triesText.text);
+    }
+
+    [Theory]
+    [InlineData(1, "1st")]
+    [InlineData(2, "2nd")]
+    [InlineData(3, "3rd")]
+    [InlineData(4, "4th")]
+    [InlineData(11, "11th")]
+    [InlineData(12, "12th")]
+    [InlineData(13, "13th")]
+    [InlineData(21, "21st")]
+    public void EnglishOrdinals(int number, string expected)
+    {
+        Assert.Equal(expected, NumberToOrdinal.ToOrdinal(number, "en"));
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// Base of every test: a fresh temporary data folder (GAME_DATA_PATH), default platform/language settings
+/// and a reset engine stand-in; Dispose resets the engine again and deletes the folder.
+/// </summary>
+public abstract class TestBase : IDisposable
+{
+    protected readonly string DataPath;
+
+    protected TestBase()
+    {
+        DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(DataPath);
+        Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
+        foreach (string v in new[] { "GAME_PLATFORM", "GAME_LANGUAGE", "GAME_OFFLINE", "GAME_SCREEN" })
+        {
+            Environment.SetEnvironmentVariable(v, null);
+        }
+        Runner.Reset();
+    }
+
+    public virtual void Dispose()
+    {
+        Runner.Reset();
+        try
+        {
+            Directory.Delete(DataPath, true);
+        }
+        catch (IOException)
+        {
+        }
+    }
+}
