@@ -217,6 +217,7 @@ public class AdmobManager : MonoBehaviour, IAdManager
         UnityEngine.Debug.Log("MUSIC Closed");
         closed = true;
         StartCoroutine(SoundOn());
+        StartCoroutine(WaitForReward());
     }
 
     IEnumerator WaitForReward()
@@ -224,7 +225,8 @@ public class AdmobManager : MonoBehaviour, IAdManager
         yield return new WaitForSeconds(1.5f);
 
         showRewardVideoResult( results );
-        AnalyticsManager.LogEvent("VideoFailed");
+        if (results == AdvertManager.VideoFinishedResult.Dismissed)
+            AnalyticsManager.LogEvent("VideoFailed");
         showRewardVideoResult = (a) => { };
 
         RequestRewardBasedVideo();

@@ -1,6 +1,6 @@
 /// <summary>
 /// Platforms as flags, so groups (TouchPlatforms, Whitelist) can be checked with one mask.
-/// IOS/iOS and TV/AndroidTV are two spellings of one platform.
+/// IOS/iOS and TV/AndroidTV are two spellings of one platform (ToString gives the later one).
 /// </summary>
 [System.Flags]
 public enum PlatformTypes
@@ -8,10 +8,10 @@ public enum PlatformTypes
     None = 0,
     Unknown = 1,
     Android = 2,
-    IOS = 4,
-    iOS = IOS,
-    AndroidTV = 8,
-    TV = AndroidTV,
+    iOS = 4,
+    IOS = iOS,
+    TV = 8,
+    AndroidTV = TV,
     AppleTv = 16,
     Amazon = 32,
     Desktop = 64,

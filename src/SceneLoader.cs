@@ -5,13 +5,15 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Loads scenes by build index and hands the given data to the loaded scene: it is kept in Data
-/// before the load, and sent to the new scene's objects as OnLevelDataSet after it. With
-/// showLoading the Loading scene is shown for a frame before the target loads.
+/// before the load, and sent to the new scene's objects as OnLevelDataSet once it is built. With
+/// showLoading the Loading scene comes first and the target is loaded from there.
 /// </summary>
 public static class SceneLoader
 {
     public const string DailyChallengeData = "dailyChallenge";
     public const int DAILYEVENT_INDEX = 3;
+
+    private static int targetIndex;
 
     /// <summary>
     /// Data of the last load, null when none was given.
@@ -46,32 +48,23 @@ public static class SceneLoader
     public static void LoadLevel(int index, bool showLoading, Hashtable data)
     {
         Data = data;
+        targetIndex = index;
 
-        if (showLoading)
-        {
-            SceneManager.LoadScene((int)Scenes.Loading);
-
-            // The Loading scene stays up for one frame; this object survives it to load the target.
-            GameObject loader = new GameObject("SceneLoader");
-            Object.DontDestroyOnLoad(loader);
-            loader.AddComponent<Loader>().StartCoroutine(LoadAfterFrame(loader, index));
-        }
-        else
-        {
-            Load(index);
-        }
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+        SceneManager.sceneLoaded += OnSceneLoaded;
+        SceneManager.LoadScene(showLoading ? (int)Scenes.Loading : index);
     }
 
-    private static IEnumerator LoadAfterFrame(GameObject loader, int index)
+    private static void OnSceneLoaded(UnityEngine.SceneManagement.Scene scene, LoadSceneMode mode)
     {
-        yield return null;
-        Object.Destroy(loader);
-        Load(index);
-    }
+        // The Loading scene is up: now the target.
+        if (scene.buildIndex != targetIndex)
+        {
+            SceneManager.LoadScene(targetIndex);
+            return;
+        }
 
-    private static void Load(int index)
-    {
-        SceneManager.LoadScene(index);
+        SceneManager.sceneLoaded -= OnSceneLoaded;
 
         if (Data == null)
         {
@@ -87,12 +80,5 @@ public static class SceneLoader
                 behaviour.gameObject.SendMessage("OnLevelDataSet", Data, SendMessageOptions.DontRequireReceiver);
             }
         }
-    }
-
-    /// <summary>
-    /// Runs the coroutine that loads the target after the Loading scene.
-    /// </summary>
-    private class Loader : MonoBehaviour
-    {
     }
 }

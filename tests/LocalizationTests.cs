@@ -20,12 +20,12 @@ public class LocalizationTests : TestBase
         return saveManager;
     }
 
-    static void WithLanguage(string systemLanguage, Action body)
+    /// <summary>The head of the game scene: GameController (its run not started) and GameGuiController.</summary>
+    static void BuildGameScene()
     {
-        string old = Environment.GetEnvironmentVariable("GAME_LANGUAGE");
-        Environment.SetEnvironmentVariable("GAME_LANGUAGE", systemLanguage);
-        try { body(); }
-        finally { Environment.SetEnvironmentVariable("GAME_LANGUAGE", old); }
+        new GameObject("GameController").AddComponent<GameController>().enabled = false;
+        new GameObject("GameGui").AddComponent<GameGuiController>();
+        Runner.Tick();
     }
 
     /// <summary>A second language file, so the device and saved choices can be told apart.</summary>
@@ -37,12 +37,11 @@ public class LocalizationTests : TestBase
     [Fact]
     public void SetupLanguagePicksDeviceLanguageThenSavedOne()
     {
-        WithLanguage("German", () =>
+        Environment.SetEnvironmentVariable("GAME_LANGUAGE", "German");
         {
             AddGermanFile();
             var save = BootSave();
-            GameScene.Build();
-            Runner.Tick();
+            BuildGameScene();
             Assert.Equal("de", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
             Assert.Equal("de", save.GetLanguageCode());
             Assert.Equal("Etappe 4", string.Format(LanguageManager.Instance.GetTextValue("StageInfo.Stage"), 4));
@@ -52,25 +51,23 @@ public class LocalizationTests : TestBase
             Runner.Reset();
             AddGermanFile();
             BootSave();
-            GameScene.Build();
-            Runner.Tick();
+            BuildGameScene();
             Assert.Equal("en", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
             Assert.Empty(Runner.Exceptions);
-        });
+        }
     }
 
     [Fact]
     public void DeviceLanguageWithoutFileFallsBackToEnglish()
     {
-        WithLanguage("Hungarian", () =>
+        Environment.SetEnvironmentVariable("GAME_LANGUAGE", "Hungarian");
         {
             Assert.Null(LanguageManager.Instance.GetDeviceCultureIfSupported());
             var save = BootSave();
-            GameScene.Build();
-            Runner.Tick();
+            BuildGameScene();
             Assert.Equal("en", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
             Assert.Equal("en", save.GetLanguageCode());
-        });
+        }
     }
 
     [Fact]

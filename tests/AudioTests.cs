@@ -1,0 +1,225 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UMU.AudioCutter;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using ZalderexMoreGames;
+using State = AndroidNativeAudioPlayer.StreamState;
+
+/// <summary>
+/// Audio: AudioEvents and NativeSourceManager on the native player stand-in, AudioUtility, voice maker pages and permission.
+/// </summary>
+public class AudioTests : TestBase
+{
+    static AudioEvents Boot()
+    {
+        var databases = new GameObject("Databases");
+        databases.AddComponent<ConfigDatabase>();
+        databases.AddComponent<Database>();
+        new GameObject("SaveManager").AddComponent<SaveManager>().Init(new SaveDatabase(), ConfigDatabase.Instance);
+        AndroidNativeAudioPlayer.Reset();
+        var audio = new GameObject("Audio");
+        var events = audio.AddComponent<AudioEvents>();
+        events.player = audio.AddComponent<NativeSourceManager>();
+        events.characterSoundsManager = audio.AddComponent<CharacterSoundsManager>();
+        events.audioDatabasePrefab = Runner.CreatePrefab("AudioDatabase", typeof(AudioDatabase)).GetComponent<AudioDatabase>();
+        Runner.Tick();
+        return events;
+    }
+
+    static List<AndroidNativeAudioPlayer.Stream> Streams(string id)
+    {
+        return AndroidNativeAudioPlayer.Streams.Where(s => s.id == id).ToList();
+    }
+
+    static AudioClip Ramp(int frames, int channels = 1)
+    {
+        var clip = AudioClip.Create("ramp", frames, channels, 100, false);
+        clip.SetData(Enumerable.Range(0, frames * channels).Select(i => i / 1000f).ToArray(), 0);
+        return clip;
+    }
+
+    static float[] Data(AudioClip clip)
+    {
+        var data = new float[clip.samples * clip.channels];
+        clip.GetData(data, 0);
+        return data;
+    }
+
+    [Fact]
+    public void MenuMusicPlaysAndPausesWhileMoreGamesShows()
+    {
+        Boot().InitializeMenuAudio();
+        Runner.Tick();
+        var menu = Assert.Single(Streams("Menu001_01.ogg"));
+        Assert.Equal((State.Playing, 1f), (menu.state, menu.volume));
+
+        MoreGamesPanelController.Instance.Show();
+        Assert.Equal(State.Paused, menu.state);
+        Runner.Run(9f);
+        Assert.Empty(Streams("Menu001_02.ogg"));
+        MoreGamesPanelController.Instance.Hide();
+        Assert.Equal(State.Playing, menu.state);
+    }
+
+    [Fact]
+    public void GuiSoundsForClickPanelRevealAndSpentCoins()
+    {
+        Boot();
+        var button = new GameObject("Button");
+        button.AddComponent<Button>();
+        button.AddComponent<ButtonController>().soundType = SoundType.Button001;
+        button.GetComponent<Button>().onClick.Invoke();
+        var gui = new GameObject("Gui").AddComponent<PanelManager>();
+        var menuSystem = new GameObject("MenuSystem").AddComponent<MenuSystem>();
+        menuSystem.guiLayer = gui;
+        menuSystem.popupLayer = new GameObject("Popups").AddComponent<PanelManager>();
+        gui.OpenPanel(new GameObject("Panel").AddComponent<MenuPanel>());
+        SaveManager.Instance.AddCoinsOutsideOfStage(50);
+        SaveManager.Instance.ReduceCoins(10);
+        Runner.Run(1f);
+
+        Assert.Single(Streams("Button001"));
+        Assert.Equal(3, Streams("GUI_Reveal").Count);
+        Assert.Single(Streams("Game_Coins"));
+    }
+
+    [Fact]
+    public void VolumesFollowSettingsAndAdsMuteThenRestore()
+    {
+        Boot().InitializeMenuAudio();
+        Runner.Tick();
+        var menu = Streams("Menu001_01.ogg")[0];
+        SaveManager.Instance.MusicVolume = 0.5f;
+        Assert.Equal(0.5f, menu.volume);
+        SlotmachineGui.onVendingMachineRolling();
+        Runner.Tick();
+        var rolling = Streams("Game_VendingMachine_Rolling")[0];
+        SaveManager.Instance.MasterVolume = 0.5f;
+        SaveManager.Instance.SoundVolume = 0.8f;
+        Assert.Equal((0.25f, 0.4f), (menu.volume, rolling.volume));
+
+        AdvertManager.Instance.LoadRewardVideo();
+        Runner.Tick();
+        AdvertManager.Instance.ShowRewardVideo();
+        Assert.True(Runner.RunUntil(() => menu.volume == 0f && rolling.volume == 0f, 1f));
+        Assert.True(Runner.RunUntil(() => menu.volume == 0.25f && rolling.volume == 0.4f, 1f));
+    }
+
+    [Fact]
+    public void SavedVoiceIsLoadedAndPlaysInsteadOfTheRevealSound()
+    {
+        Boot();
+        string voice = Path.Combine(Application.persistentDataPath, "Voice", "BallBorn.wav");
+        Directory.CreateDirectory(Path.GetDirectoryName(voice));
+        File.WriteAllBytes(voice, new byte[0]);
+        SaveManager.Instance.ExistsVoiceMakers.Add(VoiceType.BallBorn);
+        VoicemakerController.onSavedVoice(VoiceType.BallBorn);
+        Assert.Equal(voice, AndroidNativeAudioPlayer.GetPath("BallBorn", NativeAudioType.Voice));
+
+        CharacterSelectGui.onCreatedCharacter(CharacterId.Cat);
+        Runner.Run(0.2f);
+        var played = Assert.Single(Streams("BallBorn"));
+        Assert.InRange(played.pitch, 0.9f, 1.1f);
+        Assert.Empty(Streams("Game_Blob_Reveal_01"));
+    }
+
+    [Fact]
+    public void AudioUtilityCutsAmplifiesJoinsRemovesAndDraws()
+    {
+        var clip = Ramp(100, 2);
+        Assert.Equal(Data(clip).Skip(50).Take(100), Data(AudioUtility.Cut(clip, 0.25f, 0.75f)));
+        Assert.Equal(1f, Data(AudioUtility.AmplifiersAndCut(clip, 0f, 1f, 10f)).Max());
+        var joined = AudioUtility.AppendClips(new List<AudioClip> { Ramp(10), null, Ramp(20) });
+        Assert.Equal(30, joined.samples);
+        var removed = AudioUtility.RemoveDataRange(clip, 0.25f, 0.5f);
+        Assert.Equal(75, removed.samples);
+        Assert.Equal(Data(clip).Take(50).Concat(Data(clip).Skip(100)), Data(removed));
+        var kept = AudioUtility.RemoveDataExceptRange(clip, 0.25f, 0.5f);
+        Assert.Equal(Data(clip).Skip(50).Take(50), Data(kept));
+        Assert.Equal(0.1f, AudioUtility.GetClipData(clip, 50)[0]);
+        var wave = AudioUtility.DrawWaveForm(clip, 10, 4, Color.red, Color.black, 1);
+        Assert.Equal(Color.red, wave.GetPixel(9, 2));
+        Assert.Equal(Color.black, wave.GetPixel(0, 3));
+    }
+
+    [Fact]
+    public void VoicemakerInfoPopupPagesStopAtBothEnds()
+    {
+        var go = new GameObject("Info");
+        go.SetActive(false);
+        var popup = go.AddComponent<VoicemakerInfoPopup>();
+        popup.pages = new[] { 0, 1, 2 }.Select(i => new GameObject("Page" + i).AddComponent<Text>()).ToArray();
+        go.SetActive(true);
+        popup.OnOpened(null);
+        Assert.Equal("1/3", popup.pageNumber.text);
+        Assert.False(popup.previousButton.gameObject.activeSelf);
+        popup.ButtonNextPage();
+        popup.ButtonNextPage();
+        popup.ButtonNextPage();
+        Assert.Equal("3/3", popup.pageNumber.text);
+        Assert.False(popup.nextButton.gameObject.activeSelf);
+        Assert.True(popup.pages[2].gameObject.activeSelf && !popup.pages[1].gameObject.activeSelf);
+        popup.ButtonPreviousPage();
+        Assert.Equal("2/3", popup.pageNumber.text);
+    }
+
+    [Fact]
+    public void MicrophonePermissionIsRefusedUntilGranted()
+    {
+        AndroidSystem.GrantedPermissions.Clear();
+        AndroidSystem.userGrantsPermissions = false;
+        ApplicationPermissions.RequestPermissions(PermissionType.RECORD_AUDIO);
+        Assert.False(ApplicationPermissions.CheckPermission(PermissionType.RECORD_AUDIO));
+        AndroidSystem.userGrantsPermissions = true;
+        ApplicationPermissions.RequestPermissions(PermissionType.RECORD_AUDIO);
+        Assert.True(ApplicationPermissions.CheckPermission(PermissionType.RECORD_AUDIO));
+        Assert.Equal("android.permission.RECORD_AUDIO", AndroidSystem.RequestedPermissions.Last());
+    }
+
+    [Fact]
+    public void OneNewSoundStartsAFrameAndNoRetriggerWithinPoint12()
+    {
+        var player = Boot().player;
+        player.Play(SoundType.GUI_Tap);
+        player.Play(SoundType.Game_Coins);
+        Runner.Tick();
+        Assert.Single(AndroidNativeAudioPlayer.Streams);
+        Runner.Tick();
+        Assert.Equal(2, AndroidNativeAudioPlayer.Streams.Count);
+
+        Runner.Run(0.05f);
+        player.Play(SoundType.Game_Coins);
+        Runner.Run(0.1f);
+        Assert.Single(Streams("Game_Coins"));
+        player.Play(SoundType.Game_Coins);
+        Runner.Tick();
+        Assert.Equal(2, Streams("Game_Coins").Count);
+    }
+
+    [Fact]
+    public void MusicCutsChainInOrderLoadingEachWhenItsTurnComes()
+    {
+        var player = Boot().player;
+        player.Initialize(4, NativeAudioType.Music);
+        player.Load(MusicType.Menu001);
+        Assert.False(AndroidNativeAudioPlayer.IsLoaded("Menu001_02.ogg", NativeAudioType.Music));
+        player.Play(MusicType.Menu001, 1, false);
+        Runner.Run(33f);
+        Assert.Equal(new[] { "01", "02", "03", "04", "01" }, AndroidNativeAudioPlayer.Streams.Select(s => s.id.Substring(8, 2)));
+        Assert.Equal(4, AndroidNativeAudioPlayer.Streams.Count(s => s.state == State.Stopped));
+        Assert.Equal("Music/Menu/Menu001_02.ogg", AndroidNativeAudioPlayer.GetPath("Menu001_02.ogg", NativeAudioType.Music));
+    }
+
+    [Fact]
+    public void CutSamplesBounds()
+    {
+        var clip = Ramp(100);
+        Assert.Null(AudioUtility.CutSamples(clip, 0.5f, 0.5f));
+        Assert.Equal(Data(clip), AudioUtility.CutSamples(clip, -1f, 2f));
+        Assert.Single(AudioUtility.CutSamples(clip, 0.99f, 1f));
+        Assert.Equal(Data(clip).Skip(1), AudioUtility.GetClipData(clip, 1).Take(99));
+    }
+}
