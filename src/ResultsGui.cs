@@ -198,7 +198,7 @@ public class ResultsGui : MenuPanel
 
     IEnumerator RemoveUnusedShields(float duration, GameObject obj)
     {
-        shield.GetComponentInChildren<Text>().text = GameController.Instance.PlayStats.shields.ToString();
+        shield.GetComponentInChildren<Text>(true).text = GameController.Instance.PlayStats.shields.ToString();
         shield.SetActive(true);
         // The two waits add up to 1.5 s of the leftover count being shown before the shield-used
         // event fires.

@@ -60,13 +60,21 @@ public class SaveDatabase
     }
 
     /// <summary>
-    /// Writes the save and reads it back, then reports the result; SaveData is the re-read copy.
+    /// Hands the save file to the platform cloud save, which keeps the newer of the file and the
+    /// cloud copy; on success SaveData is read again from the file, so the last Save is what
+    /// syncs.
     /// </summary>
     public void Syncronize(Action<bool> onDone)
     {
-        Save();
-        saveData = ReadFromDisk();
-        onDone(true);
+        PluginManager.Instance.CloudSave.Sync(FilePath, (bool success) =>
+        {
+            if (success == true)
+            {
+                saveData = ReadFromDisk();
+            }
+
+            onDone(success);
+        });
     }
 
     /// <summary>

@@ -101,7 +101,7 @@ public class TerrainEditorCameraController : MonoBehaviour
 		Vector3 selectCamera = TerrainEditorController.Instance.mainCamera.transform.position;
 
 		Vector3 calculatedResult = selectCamera - selectObject - guiBaseCamera; 
-		selectCamera = selectCamera + selectObject + guiBaseCamera;
+		selectCamera = selectCamera + selectObject - guiBaseCamera;
 		selectCamera = new Vector3 (calculatedResult.x, selectCamera.y, 0);
 		TerrainEditorController.Instance.mainCamera.transform.position = new Vector3 (selectCamera.x, selectCamera.y, 0);
 		movingSpeed = (ConfigDatabase.Instance.levelConfig.tileHeight + ConfigDatabase.Instance.levelConfig.tileWidth)/2;

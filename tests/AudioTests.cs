@@ -13,19 +13,33 @@ using State = AndroidNativeAudioPlayer.StreamState;
 /// </summary>
 public class AudioTests : TestBase
 {
-    static AudioEvents Boot()
+    static SaveManager BootSave()
     {
         var databases = new GameObject("Databases");
         databases.AddComponent<ConfigDatabase>();
         databases.AddComponent<Database>();
-        new GameObject("SaveManager").AddComponent<SaveManager>().Init(new SaveDatabase(), ConfigDatabase.Instance);
+        var saveManager = new GameObject("SaveManager").AddComponent<SaveManager>();
+        saveManager.Init(new SaveDatabase(), ConfigDatabase.Instance);
         AndroidNativeAudioPlayer.Reset();
+        return saveManager;
+    }
+
+    static AudioEvents Boot()
+    {
+        BootSave();
+        AudioEvents events = AddAudio();
+        Runner.Tick();
+        return events;
+    }
+
+    /// <summary>The scene's audio object, as the scene file holds it.</summary>
+    static AudioEvents AddAudio()
+    {
         var audio = new GameObject("Audio");
         var events = audio.AddComponent<AudioEvents>();
         events.player = audio.AddComponent<NativeSourceManager>();
         events.characterSoundsManager = audio.AddComponent<CharacterSoundsManager>();
         events.audioDatabasePrefab = Runner.CreatePrefab("AudioDatabase", typeof(AudioDatabase)).GetComponent<AudioDatabase>();
-        Runner.Tick();
         return events;
     }
 
@@ -62,6 +76,45 @@ public class AudioTests : TestBase
         Assert.Empty(Streams("Menu001_02.ogg"));
         MoreGamesPanelController.Instance.Hide();
         Assert.Equal(State.Playing, menu.state);
+    }
+
+    [Fact]
+    public void GameRunPlaysLayersFadesLanesAndPlaysRunSounds()
+    {
+        BootSave().SetSelectedMusic(MusicType.Ingame001);
+        Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Voice"));
+        File.WriteAllBytes(Path.Combine(Application.persistentDataPath, "Voice", "Jump001.wav"), new byte[0]);
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => AddAudio();
+        var game = GameScene.LoadStage(0, 2);
+        Assert.Contains(VoiceType.Jump001, SaveManager.Instance.ExistsVoiceMakers);
+        GameScene.Ingame.ButtonPlayGame();
+        Runner.Run(1f);
+        var layers = new[] { "Ingame001_01.ogg", "Ingame002_01.ogg", "Ingame003_01.ogg" }.Select(id => Streams(id)[0]).ToList();
+        Assert.Equal(new[] { 1f, 0f, 0f }, layers.Select(s => s.volume));
+        SaveManager.Instance.MusicVolume = 0.5f;
+        AdvertManager.onVideoAdOpened(true);
+        AdvertManager.onVideoAdOpened(false);
+        Assert.Equal(new[] { 0.5f, 0f, 0f }, layers.Select(s => s.volume));
+
+        GameScene.TapBefore(GameScene.Stage03Steps);
+        GameScene.PlayToTheEnd();
+        Runner.Run(5f);
+        game.onShieldUsed();
+        game.levelController.onGlassTileCrackEvent();
+        game.ballController.onGlassTileBreakEvent(0.2f);
+        Runner.Run(1f);
+
+        var ids = AndroidNativeAudioPlayer.Streams.Select(s => s.id).ToList();
+        Assert.Equal(0.5f, Streams("Ingame002_04.ogg")[0].volume);
+        Assert.Equal(0f, Streams("Ingame001_04.ogg")[0].volume);
+        Assert.All(AndroidNativeAudioPlayer.Streams.Where(s => s.type == NativeAudioType.Music), s => Assert.Equal(State.Stopped, s.state));
+        foreach (string id in new[] { "Game_StartAnim_01", "Game_Blob_Reveal_01", "Game_Pickup_Star_01", "Game_PickUp_Coin_01", "Game_Checkpoint",
+            "Game_Jumped_Up", "Jump001", "Game_EndAnim_01", "ResultsStars_03", "Game_ShieldBreak", "Game_Glass_Platform_01", "Game_Glass_Platform_Smash_01" })
+        {
+            Assert.Contains(id, ids);
+        }
+        Assert.DoesNotContain(ids, id => id.StartsWith("JumpUp"));
+        Assert.Empty(Runner.Exceptions);
     }
 
     [Fact]

@@ -145,7 +145,8 @@ public class EditorWidgetTests : TestBase
         go.SetActive(true);
         var ends = new List<int>();
         snap.EndScrollingEvent += ends.Add;
-        Runner.Tick();
+        Runner.Run(0.2f);
+        Assert.Equal(new[] { 0 }, ends); // Start snaps to page 0
 
         // Slow release at 0.3: the nearest page (0.25) is page 1.
         snap.DragBegin();
@@ -164,7 +165,7 @@ public class EditorWidgetTests : TestBase
         Runner.Run(0.3f);
         Assert.Equal(2, snap.Target);
         Assert.Equal(0.5f, scroll.horizontalNormalizedPosition, 3);
-        Assert.Equal(new[] { 1, 2 }, ends);
+        Assert.Equal(new[] { 0, 1, 2 }, ends);
 
         snap.SetSelectedID(4);
         Assert.Equal(1f, scroll.horizontalNormalizedPosition);

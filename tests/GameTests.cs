@@ -16,6 +16,7 @@ public static class GameScene
     public static GameGuiController Gui => GameGuiController.Instance;
     public static IngameGui Ingame => (IngameGui)Gui.ingamePanel;
     public static ResultsGui Results => (ResultsGui)Gui.resultsPanel;
+    public static DebugIngameGui DebugPanel;
 
     public static GameController Load(string key, object value)
     {
@@ -34,7 +35,7 @@ public static class GameScene
 
     public static void Until(Func<bool> condition, float seconds = 60f)
     {
-        Assert.True(Runner.RunUntil(condition, seconds), "timed out");
+        Assert.True(Runner.RunUntil(condition, seconds), "timed out; " + string.Join("\n", Runner.Exceptions));
     }
 
     /// <summary>A left click: pressed for one frame, released the next.</summary>
@@ -48,17 +49,18 @@ public static class GameScene
 
     public static int BallIndex => Game.ballController.ball.GetPosition().index;
 
-    /// <summary>Taps during the beat before each of these columns, then runs until the run ends.</summary>
-    public static void PlayTappingBefore(params int[] columns)
+    /// <summary>Taps during the beat before each of these columns.</summary>
+    public static void TapBefore(params int[] columns)
     {
         foreach (int column in columns)
         {
-            Until(() => BallIndex >= column - 1 || Game.state != GameState.Playing);
-            if (Game.state == GameState.Playing)
-            {
-                Tap();
-            }
+            Until(() => BallIndex >= column - 1);
+            Tap();
         }
+    }
+
+    public static void PlayToTheEnd()
+    {
         Until(() => Game.state != GameState.Playing);
     }
 
@@ -80,6 +82,7 @@ public static class GameScene
         menuSystem.messagePopup = Wire(Make<MessagePopup>("MessagePopup", popups.transform, false));
 
         var game = Make<GameController>("Game", null);
+        game.gameObject.AddComponent<BeatController>();
         Wire(game);
         game.levelController.levelPrefab = Prefab<Level>();
         game.levelController.levelPrefab.tilePrefab = Prefab<Tile>();
@@ -107,6 +110,7 @@ public static class GameScene
         results.comingSoonPopup = Make<ComingSoonPopup>("ComingSoon", popups.transform, false);
         results.coinPopup = coinPopup;
         ggc.resultsPanel = Wire(results);
+        Make<Text>("Count", results.shield.transform);
         var checkpointButton = Make<CheckpointButtonReferences>("CheckpointButton", null);
         checkpointButton.gameObject.AddComponent<ConditionalObject>().enabledPlatformTypes.Add(EnabledPlatformTypes.ALL);
         var continuePopup = Make<ContinuePopup>("Continue", gui.transform, false);
@@ -125,8 +129,9 @@ public static class GameScene
         ggc.packUnlockedPopup = Wire(Make<PackUnlockedPopup>("PackUnlocked", popups.transform, false));
         ggc.tutorialControllerPrefab = Prefab<TutorialController>();
         var flyUp = Make<FlyUp>("FlyUp", canvas.transform);
+        typeof(FlyUp).GetField("sizeAnim", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(flyUp, new AnimationCurve());
         ((GameObject)typeof(FlyUp).GetField("flyUpImages", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(flyUp)).AddComponent<Image>();
-        Wire(Make<DebugIngameGui>("DebugIngame", canvas.transform));
+        DebugPanel = Wire(Make<DebugIngameGui>("DebugIngame", canvas.transform));
         Wire(Make<DebugSectionText>("DebugSection", canvas.transform));
     }
 
@@ -192,10 +197,186 @@ public static class GameScene
 public class GameTests : TestBase
 {
     [Fact]
-    public void StageRunWonWithTaps()
+    public void StageRunWonWithTapsSavesUnlocksAndOpensResults()
+    {
+        PluginManager.Instance.GamePlatform.Login(result => { });
+        var game = GameScene.LoadStage(0, 2);
+        var ingame = GameScene.Ingame;
+        Assert.Equal("Stage 3", ingame.stageInfo.stageNumberText.text);
+        Assert.Equal(1f / 3f, ingame.progressBar.starSliders[0].value, 3);
+        Assert.Equal("0", ingame.coinsText.text);
+        SaveManager.Instance.AddCoinsOutsideOfStage(25);
+        ingame.shieldList[1].toggle.isOn = true;
+        Assert.Equal(3, game.PlayStats.shields);
+        Assert.Equal("5", ingame.coinsText.text);
+        ingame.ButtonPlayGame();
+        Assert.Equal(GameState.Playing, game.state);
+        Assert.Equal(5, SaveManager.Instance.GetTotalCollectedCoins());
+
+        GameScene.TapBefore(GameScene.Stage03Steps);
+        GameScene.PlayToTheEnd();
+
+        Assert.Equal(GameState.FinishedSuccess, game.state);
+        Assert.Equal(new Position(39, 5), game.ballController.ball.GetPosition());
+        Assert.Equal(3, game.PlayStats.shields);
+        var progress = SaveManager.Instance.GetLevelProgress(0, 2);
+        Assert.Equal(34, progress.pointsCollected);
+        Assert.Equal(1, progress.tries);
+        Assert.True(progress.finished && progress.allCoinsCollected);
+        Assert.Equal(8, SaveManager.Instance.GetTotalCollectedCoins());
+        Assert.Equal(3, SaveManager.Instance.GetCollectedStarsForLevel(0, 2));
+        Assert.Contains("EasyAsAPie", PluginManager.Instance.GamePlatform.Achievements);
+        Assert.DoesNotContain("MissedSomething", PluginManager.Instance.GamePlatform.Achievements);
+        Assert.Equal(34, PluginManager.Instance.GamePlatform.Scores["Stage03"]);
+        Assert.Same(GameScene.Results, GameScene.Gui.gameGuiPanelManager.CurrentlyOpen);
+        Assert.True(Runner.Exceptions.Count == 0, string.Join("\n", Runner.Exceptions));
+        Assert.Contains("comein_empty", game.startMachineController.GetComponentsInChildren<StartMachine>().SelectMany(m => m.animator.triggerHistory));
+    }
+
+    [Fact]
+    public void StageRunLostWithoutTapsCountsTheTryAndOpensResults()
     {
         var game = GameScene.LoadStage(0, 2);
-        GameScene.PlayTappingBefore(GameScene.Stage03Steps);
-        Assert.Equal(GameState.FinishedSuccess, game.state);
+        GameScene.Ingame.ButtonPlayGame();
+        GameScene.PlayToTheEnd();
+
+        Assert.Equal(GameState.FinishedFailed, game.state);
+        Assert.Equal(new Position(6, 1), game.ballController.ball.GetPosition());
+        var progress = SaveManager.Instance.GetLevelProgress(0, 2);
+        Assert.Equal(1, progress.tries);
+        Assert.False(progress.finished);
+        Assert.Equal(6, progress.lastDeathPosition.index);
+        Assert.Equal(0, progress.pointsCollected);
+        Assert.Same(GameScene.Results, GameScene.Gui.gameGuiPanelManager.CurrentlyOpen);
+    }
+
+    [Fact]
+    public void TapIndicatorIsGreenWithinEpsilonOfTheBeatAndRedOffIt()
+    {
+        GameScene.LoadStage(0, 2);
+        SaveManager.Instance.TapIndicator = true;
+        var first = GameScene.Game;
+        first.RestartGame(false);
+        GameScene.Until(() => GameScene.Game != first && GameScene.Game.state == GameState.BallAppeared);
+        var game = GameScene.Game;
+        Assert.True(game.IsRestarted);
+        var circle = GameScene.Ingame.tapCircle;
+        for (var t = GameScene.Ingame.transform; t != null; t = t.parent) Console.WriteLine("DBGP " + t.name + " " + t.gameObject.activeSelf);
+        Console.WriteLine("DBG0 " + GameScene.Ingame.gameObject.activeInHierarchy + " " + circle.transform.parent.name + " " + GameScene.Gui.gameGuiPanelManager.CurrentlyOpen);
+        GameScene.Ingame.ButtonPlayGame();
+        var timeline = BeatController.Instance.Timeline;
+
+        GameScene.Until(() => Time.time >= timeline.GetBeatTime(2) - 0.05f);
+        GameScene.Tap();
+        Assert.True(circle.gameObject.activeSelf);
+        Assert.Equal(Color.green, circle.image.color);
+        Assert.True(Mathf.Abs(game.ballController.BeatTime - game.ballController.JumpTime) < game.ballController.Epsilon);
+
+        GameScene.Until(() => Time.time >= timeline.GetBeatTime(3) + 0.25f);
+        GameScene.Tap();
+        Assert.Equal(Color.red, circle.image.color);
+        Console.WriteLine("DBG t=" + Time.time + " start=" + timeline.startTime + " state=" + game.state + " show=" + circle.showTime + " ex=" + string.Join(";", Runner.Exceptions));
+        Runner.Run(0.6f);
+        Console.WriteLine("DBG t=" + Time.time + " state=" + game.state + " active=" + circle.gameObject.activeSelf + " inH=" + circle.gameObject.activeInHierarchy);
+        Assert.False(circle.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void CameraFollowsTheBallEasesToTheLaneAndActivatesOnlyNearTiles()
+    {
+        var game = GameScene.LoadStage(0, 2);
+        var camera = game.cameraController;
+        var level = game.levelController.level;
+        Assert.True(level.GetTile(0, 1).gameObject.activeSelf);
+        Assert.False(level.GetTile(39, 5).gameObject.activeSelf);
+        GameScene.Ingame.ButtonPlayGame();
+        GameScene.TapBefore(6, 12, 24);
+        GameScene.Until(() => GameScene.BallIndex >= 26);
+        Runner.Run(0.1f);
+
+        Assert.Equal(4, game.ballController.GetLane());
+        Assert.Equal(game.ballController.ball.lineX + camera.offset.x, camera.gameCamera.transform.position.x, 0);
+        Assert.Equal(4f + camera.offset.y, camera.gameCamera.transform.position.y, 1);
+        Assert.True(level.GetTile(34, 5).gameObject.activeSelf);
+        Assert.False(level.GetTile(39, 5).gameObject.activeSelf);
+        Assert.False(level.GetTile(15, 3).gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ProgressCountsAgainstTheExitOfTheBallsLaneAndTheCheckpointCopyStaysApart()
+    {
+        var game = GameScene.LoadStage(0, 2);
+        GameScene.Ingame.ButtonPlayGame();
+        GameScene.TapBefore(6, 12);
+        GameScene.Until(() => GameScene.BallIndex >= 23);
+        Assert.Equal(0f, game.PlayStats.progress);
+        var checkpoint = game.playStatsController.lastCheckpoint;
+        Assert.Equal(new Position(20, 3), checkpoint.lastCheckpointPosition);
+        Assert.Equal(1, checkpoint.lastCheckpointValue);
+        Assert.Equal(17, checkpoint.NumberOfPointsCollected);
+
+        GameScene.TapBefore(24);
+        GameScene.Until(() => GameScene.BallIndex >= 24);
+        Assert.Equal(24f / 39f, game.PlayStats.progress, 4);
+        Assert.Equal("62%", GameScene.Ingame.dailyProgress.percentageText.text);
+        Assert.Equal(21, game.PlayStats.NumberOfPointsCollected);
+        Assert.Equal(17, checkpoint.NumberOfPointsCollected);
+    }
+
+    [Fact]
+    public void AShieldTakesOneDeathAndTheNextOneEndsTheRun()
+    {
+        var game = GameScene.LoadStage(0, 2);
+        int shieldsUsed = 0;
+        game.onShieldUsed += () => shieldsUsed++;
+        SaveManager.Instance.AddCoinsOutsideOfStage(10);
+        GameScene.Ingame.shieldList[0].toggle.isOn = true;
+        GameScene.Ingame.ButtonPlayGame();
+        GameScene.PlayToTheEnd();
+
+        Assert.Equal(GameState.FinishedFailed, game.state);
+        Assert.Equal(new Position(7, 1), game.ballController.ball.GetPosition());
+        Assert.Equal(0, game.PlayStats.shields);
+        Assert.Equal(1, shieldsUsed);
+        Assert.Equal("0", GameScene.Ingame.shield.text);
+    }
+
+    [Fact]
+    public void LanesFollowTheConfiguredBaseHeights()
+    {
+        new GameObject("Databases").AddComponent<ConfigDatabase>();
+        var config = ConfigDatabase.Instance.levelConfig;
+        Assert.Equal(LaneType.Easy, LaneCalculator.GetDifficultyForHeight(3, config));
+        Assert.Equal(LaneType.Medium, LaneCalculator.GetDifficultyForHeight(4, config));
+        Assert.Equal(LaneType.Hard, LaneCalculator.GetDifficultyForHeight(11, config));
+        Assert.Equal(LaneType.Bonus, LaneCalculator.GetDifficultyForHeight(12, config));
+        Assert.Equal(8, LaneCalculator.GetLaneHeightForTileHeight(11, config));
+        Assert.Equal(ColorType.TileMedium, LaneCalculator.GetColorForHeight(7, config));
+    }
+
+    [Fact]
+    public void AchievementsUnlockOnlyPastTheirEdges()
+    {
+        PluginManager.Instance.GamePlatform.Login(result => { });
+        var achievements = PluginManager.Instance.GamePlatform.Achievements;
+        foreach (int points in new[] { 45, 46 })
+        {
+            GameScene.LoadStage(0, 2);
+            GameScene.Ingame.ButtonPlayGame();
+            GameScene.Until(() => GameScene.BallIndex >= 5);
+            while (GameScene.Game.PlayStats.NumberOfPointsCollected < points)
+            {
+                GameScene.Game.PlayStats.pointsCollected.AddLast(new Position(0, 0));
+            }
+            GameScene.PlayToTheEnd();
+            Assert.Equal(points > 45, achievements.Contains("AlmostHadIt"));
+        }
+        foreach (int points in new[] { 10, 9 })
+        {
+            GameScene.LoadStage(0, 2);
+            GameScene.Ingame.ButtonPlayGame();
+            GameScene.DebugPanel.ButtonCompleteWithPointsPressed(points);
+            Assert.Equal(points < 10, achievements.Contains("MissedSomething"));
+        }
     }
 }

@@ -10,64 +10,45 @@ using Xunit;
 /// </summary>
 public class LocalizationTests : TestBase
 {
-    static SaveManager BootSave()
-    {
-        var databases = new GameObject("Databases");
-        databases.AddComponent<ConfigDatabase>();
-        databases.AddComponent<Database>();
-        var saveManager = new GameObject("SaveManager").AddComponent<SaveManager>();
-        saveManager.Init(new SaveDatabase(), ConfigDatabase.Instance);
-        return saveManager;
-    }
-
-    /// <summary>The head of the game scene: GameController (its run not started) and GameGuiController.</summary>
-    static void BuildGameScene()
-    {
-        new GameObject("GameController").AddComponent<GameController>().enabled = false;
-        new GameObject("GameGui").AddComponent<GameGuiController>();
-        Runner.Tick();
-    }
-
     /// <summary>A second language file, so the device and saved choices can be told apart.</summary>
     static void AddGermanFile()
     {
-        Resources.Register("Localization/de", new TextAsset("StageInfo.Stage=Etappe {0}\nStageInfo.Tries={0} Versuch\nStagepack.1=Paket 1"));
+        Resources.Register("Localization/de", new TextAsset("StageInfo.Stage=Etappe {0}\nStageInfo.Tries={0} Versuch\n"
+            + "Stagepack.1=Paket 1\nDifficulty.Easy=Leicht\nDifficulty.Medium=Mittel\nDifficulty.Hard=Schwer\nDifficulty.Bonus=Bonus"));
     }
 
     [Fact]
     public void SetupLanguagePicksDeviceLanguageThenSavedOne()
     {
+        // First start on a German device: German is picked, saved and shown.
         Environment.SetEnvironmentVariable("GAME_LANGUAGE", "German");
-        {
-            AddGermanFile();
-            var save = BootSave();
-            BuildGameScene();
-            Assert.Equal("de", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
-            Assert.Equal("de", save.GetLanguageCode());
-            Assert.Equal("Etappe 4", string.Format(LanguageManager.Instance.GetTextValue("StageInfo.Stage"), 4));
+        AddGermanFile();
+        GameScene.LoadStage(0, 2);
+        Assert.Equal("de", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+        Assert.Equal("de", SaveManager.Instance.GetLanguageCode());
+        Assert.Equal("Paket 1", GameScene.Ingame.stageInfo.packNameText.text);
+        Assert.Equal("Etappe 3", GameScene.Ingame.stageInfo.stageNumberText.text);
+        Assert.Equal("1. Versuch", GameScene.Ingame.stageInfo.triesText.text);
 
-            // The saved "en" now wins over the German device.
-            save.ChangeLanguage("en");
-            Runner.Reset();
-            AddGermanFile();
-            BootSave();
-            BuildGameScene();
-            Assert.Equal("en", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
-            Assert.Empty(Runner.Exceptions);
-        }
+        // A device language without a file falls back to "en", but the saved "de" wins over it.
+        Runner.Reset();
+        Environment.SetEnvironmentVariable("GAME_LANGUAGE", "Hungarian");
+        AddGermanFile();
+        Assert.Null(LanguageManager.Instance.GetDeviceCultureIfSupported());
+        GameScene.LoadStage(0, 2);
+        Assert.Equal("de", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+        Assert.Empty(Runner.Exceptions);
     }
 
     [Fact]
     public void DeviceLanguageWithoutFileFallsBackToEnglish()
     {
         Environment.SetEnvironmentVariable("GAME_LANGUAGE", "Hungarian");
-        {
-            Assert.Null(LanguageManager.Instance.GetDeviceCultureIfSupported());
-            var save = BootSave();
-            BuildGameScene();
-            Assert.Equal("en", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
-            Assert.Equal("en", save.GetLanguageCode());
-        }
+        GameScene.LoadStage(0, 2);
+        Assert.Equal("en", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+        Assert.Equal("en", SaveManager.Instance.GetLanguageCode());
+        Assert.Equal("Stage 3", GameScene.Ingame.stageInfo.stageNumberText.text);
+        Assert.Equal("1st try", GameScene.Ingame.stageInfo.triesText.text);
     }
 
     [Fact]

@@ -143,4 +143,52 @@ public class SaveTests : TestBase
         Assert.False(saveManager.IsCoinCollected(-1, -1, new Position(9, 5)));
         Assert.True(saveManager.IsDailyCoinCollected(new Position(3, 1)));
     }
+
+    [Fact]
+    public void DeathsMoveTheLaneRecordsForward()
+    {
+        var saveManager = Boot();
+        var progress = saveManager.GetLevelProgress(0, 0);
+        Assert.Equal(-1, progress.lastDeathPosition.index);
+        Assert.Equal(new[] { 0, 1, 2, 3 }, progress.recordsPerLane.Keys);
+
+        saveManager.BallKilled(0, 0, new Position(10, 5));
+        saveManager.BallKilled(0, 0, new Position(6, 5));
+        Assert.Equal(new Position(10, 5), progress.recordsPerLane[(int)LaneType.Medium]);
+        Assert.Equal(-1, progress.recordsPerLane[(int)LaneType.Easy].index);
+        Assert.Equal(6, progress.lastDeathPosition.index);
+
+        // Daily: only a death further along scores, by the change in percent.
+        saveManager.BallKilledOnDaily(DailyChallengeDifficulty.Easy, new Position(20, 1), 25);
+        saveManager.BallKilledOnDaily(DailyChallengeDifficulty.Easy, new Position(15, 1), 20);
+        saveManager.BallKilledOnDaily(DailyChallengeDifficulty.Easy, new Position(30, 9), 40);
+        Assert.Equal(40, saveManager.GetDailyChallengeRecordForDifficutly(DailyChallengeDifficulty.Easy));
+        Assert.Equal(30, saveManager.GetDailyChallengeProgress().recordsPerLane[(int)LaneType.Hard].index);
+    }
+
+    [Fact]
+    public void SyncGoesThroughTheCloudSaveAndReloadsANewerCloudCopy()
+    {
+        var saveManager = Boot();
+        saveManager.AddCoinsOutsideOfStage(40);
+        bool? result = null;
+        saveManager.Syncronize(success => result = success);
+        Assert.False(result);
+        Assert.Equal(0, saveManager.GetLastGameLaunchTime());
+
+        PluginManager.Instance.GamePlatform.Login(login => { });
+        bool syncingInCallback = false;
+        saveManager.Syncronize(success => { result = success; syncingInCallback = saveManager.Syncronizing; });
+        Assert.True(result);
+        Assert.True(syncingInCallback);
+        Assert.False(saveManager.Syncronizing);
+        Assert.NotEqual(0, saveManager.GetLastGameLaunchTime());
+
+        // Another device wrote a newer cloud copy: the next sync brings its coins in.
+        var cloudFile = Path.Combine(CloudSave.CloudFolder, "save.json");
+        File.WriteAllText(cloudFile, File.ReadAllText(cloudFile).Replace("\"coins\": 40", "\"coins\": 700"));
+        File.SetLastWriteTimeUtc(cloudFile, System.DateTime.UtcNow.AddMinutes(5));
+        saveManager.Syncronize(null);
+        Assert.Equal(700, saveManager.GetTotalCollectedCoins());
+    }
 }

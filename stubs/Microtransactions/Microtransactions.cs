@@ -14,7 +14,6 @@ public class Microtransactions
     public class ProductDataResult
     {
         public bool success;
-        public string error;
         public IEnumerable<ProductData> result;
     }
 

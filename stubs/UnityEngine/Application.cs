@@ -18,8 +18,6 @@ namespace UnityEngine
         /// <summary>The last URL passed to OpenURL (null if none since Runner.Reset).</summary>
         public static string lastOpenedURL { get; private set; }
 
-        public static event Action quitting;
-
         public static string persistentDataPath
         {
             get
@@ -32,21 +30,6 @@ namespace UnityEngine
                 Directory.CreateDirectory(path);
                 return path;
             }
-        }
-
-        public static string dataPath
-        {
-            get { return AppContext.BaseDirectory; }
-        }
-
-        public static string streamingAssetsPath
-        {
-            get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); }
-        }
-
-        public static string temporaryCachePath
-        {
-            get { return Path.Combine(persistentDataPath, "Cache"); }
         }
 
         public static RuntimePlatform platform
@@ -68,26 +51,11 @@ namespace UnityEngine
             }
         }
 
-        public static bool isMobilePlatform
-        {
-            get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; }
-        }
-
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
-        public static string version { get; set; } = "1.0";
         /// <summary>From env GAME_BUNDLE_ID (default "com.example.game").</summary>
         public static string identifier
         {
             get { return Environment.GetEnvironmentVariable("GAME_BUNDLE_ID") ?? "com.example.game"; }
         }
-
-        public static string productName { get; set; } = "RhythmGame";
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
 
         /// <summary>Settable by tests; default NotReachable when env GAME_OFFLINE=1, else ReachableViaLocalAreaNetwork.</summary>
         public static NetworkReachability internetReachability
@@ -111,7 +79,6 @@ namespace UnityEngine
         public static void Quit()
         {
             quitRequested = true;
-            quitting?.Invoke();
             Runner.SendApplicationQuit();
         }
 
@@ -125,7 +92,6 @@ namespace UnityEngine
         {
             quitRequested = false;
             lastOpenedURL = null;
-            quitting = null;
             reachability = null;
         }
 
@@ -225,19 +191,5 @@ namespace UnityEngine
             get { return Environment.GetEnvironmentVariable("GAME_DEVICE_MODEL") ?? Environment.MachineName; }
         }
 
-        public static string deviceUniqueIdentifier
-        {
-            get { return Environment.MachineName; }
-        }
-
-        public static string operatingSystem
-        {
-            get { return Environment.OSVersion.ToString(); }
-        }
-
-        public static int systemMemorySize
-        {
-            get { return 4096; }
-        }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: asset types — TextAsset, Texture2D, Sprite, Font, Material.
+// Stand-in for the Unity engine: asset types — TextAsset, Texture2D, Sprite, Font.
 using System;
 using System.Text;
 
@@ -8,13 +8,12 @@ namespace UnityEngine
     {
         private readonly byte[] data;
 
-        public TextAsset() : this("")
+        public TextAsset() : this(new byte[0])
         {
         }
 
-        public TextAsset(string text)
+        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text ?? ""))
         {
-            data = Encoding.UTF8.GetBytes(text ?? "");
         }
 
         internal TextAsset(byte[] bytes)
@@ -32,11 +31,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] bytes
-        {
-            get { return data; }
-        }
-
         public override string ToString()
         {
             return text;
@@ -45,48 +39,14 @@ namespace UnityEngine
 
     public enum TextureFormat
     {
-        Alpha8 = 1,
-        ARGB4444 = 2,
         RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5,
-        RGB565 = 7,
-        R16 = 9,
-        DXT1 = 10,
-        DXT5 = 12,
-        RGBA4444 = 13,
-        BGRA32 = 14
-    }
-
-    public enum FilterMode
-    {
-        Point = 0,
-        Bilinear = 1,
-        Trilinear = 2
-    }
-
-    public enum TextureWrapMode
-    {
-        Repeat = 0,
-        Clamp = 1
-    }
-
-    public class Texture : Object
-    {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
+        RGBA32 = 4
     }
 
     /// <summary>A texture with a real pixel buffer (row 0 at the bottom, as in the engine).</summary>
-    public class Texture2D : Texture
+    public class Texture2D : Object
     {
-        private Color[] pixels;
-
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
-        {
-        }
+        private readonly Color[] pixels;
 
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
@@ -96,11 +56,11 @@ namespace UnityEngine
             pixels = new Color[Math.Max(0, width * height)];
         }
 
+        public int width { get; private set; }
+        public int height { get; private set; }
         public TextureFormat format { get; private set; }
 
-        /// <summary>Number of Apply calls (the stand-in has no GPU copy to update).</summary>
-        public int applyCount { get; private set; }
-
+        /// <summary>Sets a pixel; outside the texture it is ignored. RGB24 keeps no alpha.</summary>
         public void SetPixel(int x, int y, Color color)
         {
             if (x >= 0 && y >= 0 && x < width && y < height)
@@ -109,6 +69,7 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The pixel, with coordinates clamped to the edges.</summary>
         public Color GetPixel(int x, int y)
         {
             x = Mathf.Clamp(x, 0, width - 1);
@@ -118,127 +79,36 @@ namespace UnityEngine
 
         public void SetPixels(Color[] colors)
         {
-            if (colors.Length != pixels.Length)
+            if (colors.Length < pixels.Length)
             {
                 throw new ArgumentException("Array size must be at least width*height");
             }
-            for (int i = 0; i < colors.Length; i++)
+            for (int i = 0; i < pixels.Length; i++)
             {
                 pixels[i] = Stored(colors[i]);
             }
         }
 
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            for (int j = 0; j < blockHeight; j++)
-            {
-                for (int i = 0; i < blockWidth; i++)
-                {
-                    SetPixel(x + i, y + j, colors[j * blockWidth + i]);
-                }
-            }
-        }
-
-        public Color[] GetPixels()
-        {
-            return (Color[])pixels.Clone();
-        }
-
+        /// <summary>Uploads to the GPU in the engine; nothing to do here.</summary>
         public void Apply()
         {
-            applyCount++;
         }
 
-        public void Apply(bool updateMipmaps)
-        {
-            Apply();
-        }
-
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
-        {
-            Apply();
-        }
-
-        public bool Resize(int w, int h)
-        {
-            width = w;
-            height = h;
-            pixels = new Color[w * h];
-            return true;
-        }
-
-        /// <summary>Colours as the format keeps them (8 bits a channel; RGB24 drops alpha).</summary>
         private Color Stored(Color c)
         {
-            Color32 c32 = c;
-            Color stored = c32;
-            if (format == TextureFormat.RGB24 || format == TextureFormat.RGB565)
+            if (format == TextureFormat.RGB24)
             {
-                stored.a = 1f;
+                c.a = 1f;
             }
-            return stored;
+            return c;
         }
     }
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            return Create(texture, rect, pivot, 100f);
-        }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-        {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
-        }
     }
 
     public class Font : Object
     {
-        public Font()
-        {
-        }
-
-        public Font(string name)
-        {
-            this.name = name;
-        }
-
-        public int fontSize { get; set; }
-    }
-
-    public class Shader : Object
-    {
-        public static Shader Find(string name)
-        {
-            return new Shader { name = name };
-        }
-    }
-
-    public class Material : Object
-    {
-        public Material(Shader shader)
-        {
-            this.shader = shader;
-        }
-
-        public Material(Material source)
-        {
-            shader = source.shader;
-            color = source.color;
-        }
-
-        internal Material()
-        {
-        }
-
-        public Shader shader { get; set; }
-        public Color color { get; set; } = Color.white;
-        public Texture mainTexture { get; set; }
     }
 }

@@ -6,26 +6,7 @@ namespace UnityEngine
     public enum AudioType
     {
         UNKNOWN = 0,
-        ACC = 1,
-        AIFF = 2,
-        IT = 10,
-        MOD = 12,
-        MPEG = 13,
-        OGGVORBIS = 14,
-        S3M = 17,
-        WAV = 20,
-        XM = 21,
-        XMA = 22,
-        VAG = 23,
-        AUDIOQUEUE = 24
-    }
-
-    public enum AudioDataLoadState
-    {
-        Unloaded = 0,
-        Loading = 1,
-        Loaded = 2,
-        Failed = 3
+        WAV = 20
     }
 
     /// <summary>Sound data: interleaved float samples (channels per frame), as in the engine.</summary>
@@ -45,16 +26,6 @@ namespace UnityEngine
         public float length
         {
             get { return frequency == 0 ? 0f : (float)samples / frequency; }
-        }
-
-        public AudioDataLoadState loadState
-        {
-            get { return AudioDataLoadState.Loaded; }
-        }
-
-        public bool LoadAudioData()
-        {
-            return true;
         }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
@@ -114,7 +85,6 @@ namespace UnityEngine
         [SerializeField] private float m_Volume = 1f;
         [SerializeField] private float m_Pitch = 1f;
         [SerializeField] private bool m_Loop;
-        [SerializeField] private bool m_Mute;
         [SerializeField] private bool m_PlayOnAwake = true;
         [NonSerialized] private bool playing;
         [NonSerialized] private bool paused;
@@ -146,27 +116,11 @@ namespace UnityEngine
             set { m_Loop = value; }
         }
 
-        public bool mute
-        {
-            get { return m_Mute; }
-            set { m_Mute = value; }
-        }
-
         public bool playOnAwake
         {
             get { return m_PlayOnAwake; }
             set { m_PlayOnAwake = value; }
         }
-
-        public float spatialBlend { get; set; }
-        public int priority { get; set; } = 128;
-        public bool ignoreListenerPause { get; set; }
-        public bool ignoreListenerVolume { get; set; }
-        public bool bypassEffects { get; set; }
-
-        /// <summary>Number of PlayOneShot calls, and the last clip given (nothing is mixed).</summary>
-        public int oneShotCount { get; private set; }
-        public AudioClip lastOneShot { get; private set; }
 
         public bool isPlaying
         {
@@ -192,12 +146,6 @@ namespace UnityEngine
             }
         }
 
-        public int timeSamples
-        {
-            get { return m_Clip == null ? 0 : (int)(time * m_Clip.frequency); }
-            set { time = m_Clip == null || m_Clip.frequency == 0 ? 0f : (float)value / m_Clip.frequency; }
-        }
-
         public void Play()
         {
             Advance();
@@ -206,16 +154,6 @@ namespace UnityEngine
             position = 0f;
             scheduledStart = -1;
             lastTime = Time.unscaledTime;
-        }
-
-        public void Play(ulong delay)
-        {
-            PlayDelayed(m_Clip == null ? 0f : (float)delay / m_Clip.frequency);
-        }
-
-        public void PlayDelayed(float delay)
-        {
-            PlayScheduled(AudioSettings.dspTime + delay);
         }
 
         /// <summary>Starts at the given AudioSettings.dspTime.</summary>
@@ -227,22 +165,6 @@ namespace UnityEngine
             position = 0f;
             scheduledStart = dspTime;
             lastTime = Time.unscaledTime;
-        }
-
-        public void SetScheduledStartTime(double dspTime)
-        {
-            scheduledStart = dspTime;
-        }
-
-        public void PlayOneShot(AudioClip oneShot)
-        {
-            PlayOneShot(oneShot, 1f);
-        }
-
-        public void PlayOneShot(AudioClip oneShot, float volumeScale)
-        {
-            oneShotCount++;
-            lastOneShot = oneShot;
         }
 
         public void Stop()
@@ -318,12 +240,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
-
     public static class AudioSettings
     {
         /// <summary>The audio clock: unscaled seconds run by the Runner.</summary>
@@ -332,6 +248,5 @@ namespace UnityEngine
             get { return Time.unscaledTime; }
         }
 
-        public static int outputSampleRate { get; set; } = 44100;
     }
 }

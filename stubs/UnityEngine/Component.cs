@@ -40,40 +40,14 @@ namespace UnityEngine
             }
         }
 
-        public string tag
-        {
-            get { return gameObjectValue.tag; }
-            set { gameObjectValue.tag = value; }
-        }
-
-        public bool CompareTag(string t)
-        {
-            return gameObjectValue.CompareTag(t);
-        }
-
         public T GetComponent<T>()
         {
             return gameObjectValue.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return gameObjectValue.GetComponent(type);
-        }
-
-        public Component GetComponent(string type)
-        {
-            return gameObjectValue.GetComponent(type);
-        }
-
         public T[] GetComponents<T>()
         {
             return gameObjectValue.GetComponents<T>();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return gameObjectValue.GetComponents(type);
         }
 
         public T GetComponentInChildren<T>()
@@ -86,11 +60,6 @@ namespace UnityEngine
             return gameObjectValue.GetComponentInChildren<T>(includeInactive);
         }
 
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            return gameObjectValue.GetComponentInChildren(type, includeInactive);
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return gameObjectValue.GetComponentsInChildren<T>(false);
@@ -101,24 +70,9 @@ namespace UnityEngine
             return gameObjectValue.GetComponentsInChildren<T>(includeInactive);
         }
 
-        public void GetComponentsInChildren<T>(List<T> results)
-        {
-            gameObjectValue.GetComponentsInChildren<T>(results);
-        }
-
         public T GetComponentInParent<T>()
         {
             return gameObjectValue.GetComponentInParent<T>();
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            return gameObjectValue.GetComponentsInParent<T>(includeInactive);
-        }
-
-        public void SendMessage(string methodName)
-        {
-            gameObjectValue.SendMessage(methodName);
         }
 
         public void SendMessage(string methodName, object value)
@@ -131,10 +85,6 @@ namespace UnityEngine
             gameObjectValue.SendMessage(methodName, value, options);
         }
 
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            gameObjectValue.BroadcastMessage(methodName, value, options);
-        }
     }
 
     /// <summary>A component that can be enabled and disabled.</summary>
@@ -177,17 +127,6 @@ namespace UnityEngine
             return Coroutines.Start(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            object result = Messages.Invoke(this, methodName, value);
-            return result is IEnumerator e ? StartCoroutine(e) : null;
-        }
-
         public void StopCoroutine(Coroutine routine)
         {
             Coroutines.Stop(this, routine);
@@ -198,11 +137,6 @@ namespace UnityEngine
             Coroutines.Stop(this, routine);
         }
 
-        public void StopCoroutine(string methodName)
-        {
-            Coroutines.Stop(this, methodName);
-        }
-
         public void StopAllCoroutines()
         {
             Coroutines.StopAll(this);
@@ -211,32 +145,8 @@ namespace UnityEngine
         /// <summary>Calls the named method after the delay (scaled time).</summary>
         public void Invoke(string methodName, float time)
         {
-            Runner.AddInvoke(this, methodName, time, -1f);
+            Runner.AddInvoke(this, methodName, time);
         }
 
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Runner.AddInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            Runner.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Runner.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Runner.IsInvoking(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return Runner.IsInvoking(this, null);
-        }
     }
 }

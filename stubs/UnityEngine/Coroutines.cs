@@ -44,10 +44,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     /// <summary>A yield instruction that waits while keepWaiting is true (checked once a frame).</summary>
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -63,54 +59,8 @@ namespace UnityEngine
             return keepWaiting;
         }
 
-        public virtual void Reset()
+        public void Reset()
         {
-        }
-    }
-
-    /// <summary>Waits the given seconds of unscaled time.</summary>
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float until;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            until = Time.realtimeSinceStartup + time;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return Time.realtimeSinceStartup < until; }
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return predicate(); }
         }
     }
 
@@ -262,11 +212,6 @@ namespace UnityEngine
                 {
                     co.endOfFrame = Runner.inFrame && !Runner.inEndOfFrame ? Time.frameCount : Time.frameCount + 1;
                 }
-                else if (y is WWW www && www.isDone)
-                {
-                    co.waitingOn = null;
-                    continue;
-                }
                 return;
             }
         }
@@ -289,14 +234,6 @@ namespace UnityEngine
             if (w is WaitForSeconds)
             {
                 return Time.time >= co.resumeTime;
-            }
-            if (w is WWW www)
-            {
-                return www.isDone;
-            }
-            if (w is AsyncOperation op)
-            {
-                return op.isDone;
             }
             return true;
         }

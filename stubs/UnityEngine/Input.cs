@@ -17,17 +17,13 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
 
         public Touch(int fingerId, Vector2 position, TouchPhase phase)
         {
             this.fingerId = fingerId;
             this.position = position;
             this.phase = phase;
-            deltaPosition = Vector2.zero;
-            tapCount = 1;
         }
     }
 
@@ -47,21 +43,10 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; private set; }
-        public static bool multiTouchEnabled { get; set; } = true;
 
         public static int touchCount
         {
             get { return touches.Count; }
-        }
-
-        public static bool anyKey
-        {
-            get { return keys.Count > 0 || buttons[0] || buttons[1] || buttons[2]; }
-        }
-
-        public static bool anyKeyDown
-        {
-            get { return keysDown.Count > 0 || buttonsDown[0] || buttonsDown[1] || buttonsDown[2]; }
         }
 
         public static Touch GetTouch(int index)
@@ -122,7 +107,6 @@ namespace UnityEngine
             }
             else
             {
-                touch.deltaPosition = position - touches[i].position;
                 touches[i] = touch;
             }
         }
@@ -166,7 +150,6 @@ namespace UnityEngine
                 if (t.phase == TouchPhase.Began || t.phase == TouchPhase.Moved)
                 {
                     t.phase = TouchPhase.Stationary;
-                    t.deltaPosition = Vector2.zero;
                     touches[i] = t;
                 }
             }
@@ -188,56 +171,7 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
-        Space = 32,
-        Alpha0 = 48,
-        Alpha1 = 49,
-        Alpha2 = 50,
-        Alpha3 = 51,
-        Alpha4 = 52,
-        Alpha5 = 53,
-        Alpha6 = 54,
-        Alpha7 = 55,
-        Alpha8 = 56,
-        Alpha9 = 57,
-        A = 97,
-        B = 98,
-        C = 99,
-        D = 100,
-        E = 101,
-        F = 102,
-        G = 103,
-        H = 104,
-        I = 105,
-        J = 106,
-        K = 107,
-        L = 108,
-        M = 109,
-        N = 110,
-        O = 111,
-        P = 112,
-        Q = 113,
-        R = 114,
-        S = 115,
-        T = 116,
-        U = 117,
-        V = 118,
-        W = 119,
-        X = 120,
-        Y = 121,
-        Z = 122,
-        Delete = 127,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276,
-        Menu = 319,
-        Mouse0 = 323,
-        Mouse1 = 324,
-        Mouse2 = 325,
-        JoystickButton0 = 330
+        Space = 32
     }
 }

@@ -7,12 +7,12 @@ namespace UnityEngine
 {
     internal static class Messages
     {
-        private static readonly Dictionary<string, MethodInfo> cache = new Dictionary<string, MethodInfo>();
+        private static readonly Dictionary<(Type, string, int), MethodInfo> cache = new Dictionary<(Type, string, int), MethodInfo>();
 
         /// <summary>The method of that name taking argCount parameters (or, for 1, also one taking none), searched up the class chain.</summary>
         internal static MethodInfo Find(Type type, string name, int argCount)
         {
-            string key = type.AssemblyQualifiedName + "|" + name + "|" + argCount;
+            var key = (type, name, argCount);
             if (cache.TryGetValue(key, out MethodInfo found))
             {
                 return found;

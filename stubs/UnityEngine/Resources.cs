@@ -18,9 +18,18 @@ namespace UnityEngine
     {
         private static readonly Dictionary<string, List<Object>> cache = new Dictionary<string, List<Object>>();
 
-        public static string Folder
+        /// <summary>
+        /// &lt;BaseDirectory&gt;/Resources; while the build still copies src/Resources to &lt;BaseDirectory&gt;/src/Resources
+        /// (LinkBase is ignored inside the project folder), that folder is used instead.
+        /// </summary>
+        internal static string Folder
         {
-            get { return Path.Combine(AppContext.BaseDirectory, "Resources"); }
+            get
+            {
+                string folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+                string copied = Path.Combine(AppContext.BaseDirectory, "src", "Resources");
+                return !Directory.Exists(folder) && Directory.Exists(copied) ? copied : folder;
+            }
         }
 
         /// <summary>Makes Load(path) return this asset (a prefab made with Runner.CreatePrefab, a clip, ...).</summary>
@@ -42,12 +51,7 @@ namespace UnityEngine
             return (T)Load(path, typeof(T));
         }
 
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
-        public static Object Load(string path, Type type)
+        private static Object Load(string path, Type type)
         {
             if (!cache.TryGetValue(path, out List<Object> assets))
             {
@@ -85,63 +89,6 @@ namespace UnityEngine
             return loaded;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            return LoadAll(path, typeof(T)).Cast<T>().ToArray();
-        }
-
-        public static Object[] LoadAll(string path)
-        {
-            return LoadAll(path, typeof(Object));
-        }
-
-        /// <summary>Every file in the folder (loaded as the type), plus registered assets under it.</summary>
-        public static Object[] LoadAll(string path, Type type)
-        {
-            List<Object> result = new List<Object>();
-            string dir = Path.Combine(Folder, path);
-            if (Directory.Exists(dir))
-            {
-                foreach (string file in Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal))
-                {
-                    string rel = (path.Length == 0 ? "" : path.TrimEnd('/') + "/") + Path.GetFileNameWithoutExtension(file);
-                    Object o = Load(rel, type);
-                    if (o != null && !result.Contains(o))
-                    {
-                        result.Add(o);
-                    }
-                }
-            }
-            string prefix = path.Length == 0 ? "" : path.TrimEnd('/') + "/";
-            foreach (var pair in cache.ToArray())
-            {
-                if (pair.Key.StartsWith(prefix, StringComparison.Ordinal))
-                {
-                    Object o = pair.Value.FirstOrDefault(a => type.IsInstanceOfType(a) || a is GameObject g && typeof(Component).IsAssignableFrom(type) && g.GetComponent(type) != null);
-                    if (o is GameObject g2 && typeof(Component).IsAssignableFrom(type))
-                    {
-                        o = g2.GetComponent(type);
-                    }
-                    if (o != null && !result.Contains(o))
-                    {
-                        result.Add(o);
-                    }
-                }
-            }
-            return result.ToArray();
-        }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            AsyncOperation op = new AsyncOperation();
-            op.Complete();
-            return op;
-        }
-
         internal static string FindFile(string path)
         {
             string full = Path.Combine(Folder, path);
@@ -160,7 +107,7 @@ namespace UnityEngine
         private static Object LoadNew(string path, Type type)
         {
             string file = FindFile(path);
-            if (type == typeof(TextAsset) || type == typeof(Object) && file != null && !file.EndsWith(".wav", StringComparison.OrdinalIgnoreCase))
+            if (type == typeof(TextAsset))
             {
                 return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
             }
@@ -219,11 +166,7 @@ namespace UnityEngine
             }
             else if (type == typeof(Texture2D))
             {
-                o = new Texture2D(1, 1);
-            }
-            else if (type == typeof(Sprite))
-            {
-                o = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
+                o = new Texture2D(1, 1, TextureFormat.RGBA32, false);
             }
             else
             {

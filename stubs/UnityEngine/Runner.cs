@@ -388,22 +388,11 @@ namespace UnityEngine
             public MonoBehaviour target;
             public string method;
             public float due;
-            public float repeat;
         }
 
-        internal static void AddInvoke(MonoBehaviour mb, string method, float delay, float repeat)
+        internal static void AddInvoke(MonoBehaviour mb, string method, float delay)
         {
-            invokes.Add(new InvokeEntry { target = mb, method = method, due = Time.time + delay, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour mb, string method)
-        {
-            invokes.RemoveAll(e => ReferenceEquals(e.target, mb) && (method == null || e.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour mb, string method)
-        {
-            return invokes.Any(e => ReferenceEquals(e.target, mb) && (method == null || e.method == method));
+            invokes.Add(new InvokeEntry { target = mb, method = method, due = Time.time + delay });
         }
 
         private static void RunInvokes()
@@ -414,20 +403,8 @@ namespace UnityEngine
                 {
                     continue;
                 }
+                invokes.Remove(e);
                 if (e.target.destroyed)
-                {
-                    invokes.Remove(e);
-                    continue;
-                }
-                if (e.repeat > 0f)
-                {
-                    e.due += e.repeat;
-                }
-                else
-                {
-                    invokes.Remove(e);
-                }
-                if (!e.target.gameObjectValue.activeInHierarchy)
                 {
                     continue;
                 }
@@ -531,7 +508,7 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 Coroutines.StopAll(mb);
-                CancelInvoke(mb, null);
+                invokes.RemoveAll(e => ReferenceEquals(e.target, mb));
             }
             if (c.awoken)
             {

@@ -13,14 +13,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeSinceLevelLoad => time - levelLoadTime;
-        public static float smoothDeltaTime => deltaTime;
-
-        /// <summary>Unscaled seconds since the last Runner.Reset (the stand-in's clock is the frames run).</summary>
-        public static float realtimeSinceStartup => unscaledTime;
-
-        private static float levelLoadTime;
 
         internal static void Advance(float dt)
         {
@@ -33,11 +25,6 @@ namespace UnityEngine
             time = (float)timeAcc;
         }
 
-        internal static void MarkLevelLoad()
-        {
-            levelLoadTime = time;
-        }
-
         internal static void ResetClock()
         {
             time = 0f;
@@ -48,7 +35,6 @@ namespace UnityEngine
             unscaledDeltaTime = 0f;
             timeScale = 1f;
             frameCount = 0;
-            levelLoadTime = 0f;
         }
     }
 }

@@ -12,6 +12,7 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         private readonly byte[] data;
+        private readonly string url;
 
         public WWW(string url)
         {
@@ -32,19 +33,8 @@ namespace UnityEngine
             isDone = true;
         }
 
-        public string url { get; private set; }
         public bool isDone { get; private set; }
         public string error { get; private set; }
-
-        public float progress
-        {
-            get { return 1f; }
-        }
-
-        public byte[] bytes
-        {
-            get { return data ?? new byte[0]; }
-        }
 
         public string text
         {
@@ -54,21 +44,6 @@ namespace UnityEngine
         public override bool keepWaiting
         {
             get { return !isDone; }
-        }
-
-        public AudioClip GetAudioClip()
-        {
-            return GetAudioClip(true, false, AudioType.UNKNOWN);
-        }
-
-        public AudioClip GetAudioClip(bool threeD)
-        {
-            return GetAudioClip(threeD, false, AudioType.UNKNOWN);
-        }
-
-        public AudioClip GetAudioClip(bool threeD, bool stream)
-        {
-            return GetAudioClip(threeD, stream, AudioType.UNKNOWN);
         }
 
         /// <summary>The downloaded WAV as a clip; an empty clip when the data is missing or not PCM WAV.</summary>
@@ -82,21 +57,6 @@ namespace UnityEngine
                 return AudioClip.Create(clipName, 0, 1, 44100, stream);
             }
             return clip;
-        }
-
-        public Texture2D texture
-        {
-            get { return new Texture2D(1, 1); }
-        }
-
-        public static string EscapeURL(string s)
-        {
-            return Uri.EscapeDataString(s);
-        }
-
-        public static string UnEscapeURL(string s)
-        {
-            return Uri.UnescapeDataString(s);
         }
 
         public void Dispose()

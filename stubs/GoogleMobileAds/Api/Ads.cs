@@ -12,16 +12,10 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 
-        public string AdUnitId { get; private set; }
-        public AdSize Size { get; private set; }
-        public AdPosition Position { get; private set; }
         bool destroyed;
 
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
-            AdUnitId = adUnitId;
-            Size = adSize;
-            Position = position;
         }
 
         public void LoadAd(AdRequest request)
@@ -139,11 +133,6 @@ namespace GoogleMobileAds.Api
                 loaded = true;
                 OnAdLoaded?.Invoke(this, EventArgs.Empty);
             });
-        }
-
-        public bool IsLoaded()
-        {
-            return loaded;
         }
 
         public void Show()
