@@ -11,7 +11,6 @@ public static class AnalyticsManager
 
     public static void LogEvent(string eventName, Dictionary<string, string> parameters = null)
     {
-        Logger.Log("Analytics: " + eventName);
         PluginManager.Instance.Analytics.LogEvent(eventName, parameters, false);
     }
 

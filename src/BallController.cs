@@ -5,7 +5,7 @@ using UnityEngine;
 /// Moves the ball one tile forward on every beat. A tap (Jump), or the end of a hold (HoldUp),
 /// makes the next move climb one height; the ball lands on the highest tile of the next column at
 /// or below that height. No tile there, or a spike, ends the run unless a shield takes the hit or
-/// DebugInvincible is on.
+/// DebugInvincible is on. HoldDown starts a hold without moving the ball.
 /// </summary>
 public class BallController : MonoBehaviour, IInputListener, IBeatListener
 {
@@ -139,7 +139,8 @@ public class BallController : MonoBehaviour, IInputListener, IBeatListener
         MoveTo(new Position(from.index + 1, landingHeight));
         if (landing == null)
         {
-            if (!AbsorbDeath())
+            // Past the last column nothing can carry the ball any more.
+            if (from.index + 1 >= levelController.level.data.tiles.GetLength(0) || !AbsorbDeath())
             {
                 GameController.Instance.BallDied();
             }

@@ -65,12 +65,10 @@ public class GuiObjectPlatformChecker : MonoBehaviour
 				}
 			}
 
-			// Any matching disabled platform hides the object; the others keep the enabled-list
-			// result, or show it when there is no enabled list.
-			bool enabledMatch = showGuiObject || enabledPlatformTypes.Count == 0;
+			// Any matching disabled platform hides the object and overrides the enabled list.
 			foreach (EnabledPlatformTypes type in disabledPlatformTypes)
             {
-				if (!(showGuiObject = enabledMatch && !EnabledPlatformType.ValidPlatform(type)))
+				if (!(showGuiObject = !EnabledPlatformType.ValidPlatform(type)))
                 {
 					break;
 				}

@@ -140,16 +140,14 @@ public abstract class NativeAudioSource
     }
 
     /// <summary>
-    /// Starts the stream of id on the native player, or the AudioSource, at position 0.
+    /// Starts the stream of id on the native player at position 0; a source that is not native,
+    /// or whose id the native player has not loaded (other platforms), plays its AudioSource.
     /// </summary>
     protected void StartSource(string id)
     {
         StartClock(0f);
-        if (nativeSound)
-        {
-            stream = AndroidNativeAudioPlayer.Play(id, nativeAudioType, volume, pitch);
-        }
-        else
+        stream = nativeSound ? AndroidNativeAudioPlayer.Play(id, nativeAudioType, volume, pitch) : null;
+        if (stream == null)
         {
             audioSource.Play();
         }

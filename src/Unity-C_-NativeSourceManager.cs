@@ -1080,6 +1080,7 @@ public class NativeSourceManager : MonoBehaviour
     public void Unload(VoiceType type)
     {
         NativeVoiceSource.Unload(type);
+        voiceAudioDictionary.Remove(type);
     }
 
     #endregion Voice

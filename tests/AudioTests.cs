@@ -48,6 +48,17 @@ public class AudioTests : TestBase
         return AndroidNativeAudioPlayer.Streams.Where(s => s.id == id).ToList();
     }
 
+    static void WriteWav(VoiceType voice, int frames)
+    {
+        string path = Path.Combine(Application.persistentDataPath, "Voice", voice + ".wav");
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        var wav = new BinaryWriter(File.Create(path));
+        wav.Write("RIFF".ToCharArray()); wav.Write(36 + frames * 2); wav.Write("WAVEfmt ".ToCharArray()); wav.Write(16);
+        wav.Write((short)1); wav.Write((short)1); wav.Write(8000); wav.Write(16000); wav.Write((short)2); wav.Write((short)16);
+        wav.Write("data".ToCharArray()); wav.Write(frames * 2); wav.Write(new byte[frames * 2]);
+        wav.Dispose();
+    }
+
     static AudioClip Ramp(int frames, int channels = 1)
     {
         var clip = AudioClip.Create("ramp", frames, channels, 100, false);
@@ -82,8 +93,7 @@ public class AudioTests : TestBase
     public void GameRunPlaysLayersFadesLanesAndPlaysRunSounds()
     {
         BootSave().SetSelectedMusic(MusicType.Ingame001);
-        Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Voice"));
-        File.WriteAllBytes(Path.Combine(Application.persistentDataPath, "Voice", "Jump001.wav"), new byte[0]);
+        WriteWav(VoiceType.Jump001, 800);
         UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => AddAudio();
         var game = GameScene.LoadStage(0, 2);
         Assert.Contains(VoiceType.Jump001, SaveManager.Instance.ExistsVoiceMakers);
@@ -165,18 +175,34 @@ public class AudioTests : TestBase
     public void SavedVoiceIsLoadedAndPlaysInsteadOfTheRevealSound()
     {
         Boot();
-        string voice = Path.Combine(Application.persistentDataPath, "Voice", "BallBorn.wav");
-        Directory.CreateDirectory(Path.GetDirectoryName(voice));
-        File.WriteAllBytes(voice, new byte[0]);
+        WriteWav(VoiceType.BallBorn, 800);
         SaveManager.Instance.ExistsVoiceMakers.Add(VoiceType.BallBorn);
         VoicemakerController.onSavedVoice(VoiceType.BallBorn);
-        Assert.Equal(voice, AndroidNativeAudioPlayer.GetPath("BallBorn", NativeAudioType.Voice));
+        Assert.EndsWith("/Voice/BallBorn.wav", AndroidNativeAudioPlayer.GetPath("BallBorn", NativeAudioType.Voice));
 
         CharacterSelectGui.onCreatedCharacter(CharacterId.Cat);
         Runner.Run(0.2f);
         var played = Assert.Single(Streams("BallBorn"));
         Assert.InRange(played.pitch, 0.9f, 1.1f);
         Assert.Empty(Streams("Game_Blob_Reveal_01"));
+    }
+
+    [Fact]
+    public void ReRecordedVoiceReplacesTheCachedClipOffTheNativePath()
+    {
+        System.Environment.SetEnvironmentVariable("GAME_PLATFORM", "IPhonePlayer");
+        var events = Boot();
+        SaveManager.Instance.ExistsVoiceMakers.Add(VoiceType.BallBorn);
+        WriteWav(VoiceType.BallBorn, 800);
+        VoicemakerController.onSavedVoice(VoiceType.BallBorn);
+        WriteWav(VoiceType.BallBorn, 1600);
+        VoicemakerController.onSavedVoice(VoiceType.BallBorn);
+        CharacterSelectGui.onCreatedCharacter(CharacterId.Cat);
+        Runner.Run(0.1f);
+        var voice = events.player.GetComponentsInChildren<AudioSource>().Single(a => a.name == "BallBorn");
+        Assert.True(voice.isPlaying);
+        Assert.Equal(0.2f, voice.clip.length);
+        Assert.Empty(AndroidNativeAudioPlayer.Streams);
     }
 
     [Fact]

@@ -6,6 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static GameScene;
 
 /// <summary>
 /// Issue 11: the level editor's cell selection and the shared menu widgets.
@@ -106,31 +107,90 @@ public class EditorWidgetTests : TestBase
     [Fact]
     public void ButtonClickLocksOtherButtonsUntilReleased()
     {
-        var opener = new GameObject("Opener").AddComponent<Button>();
-        var openerController = opener.gameObject.AddComponent<ButtonController>();
-        openerController.switchOtherPanel = true;
-        var other = new GameObject("Other").AddComponent<Button>();
+        var opener = Make<Button>("Opener", null);
+        opener.gameObject.AddComponent<ButtonController>().switchOtherPanel = true;
+        var other = Make<Button>("Other", null);
         other.gameObject.AddComponent<ButtonController>();
         int clicks = 0;
-        var sounds = new List<SoundType>();
+        SoundType? sound = null;
         opener.onClick.AddListener(() => clicks++);
-        Action<SoundType> sound = s => sounds.Add(s);
-        ButtonController.onPlayClickSoundEvent += sound;
+        ButtonController.onPlayClickSoundEvent = s => sound = s;
+        opener.onClick.Invoke();
+        Assert.True(clicks == 1 && sound == SoundType.GUI_Tap);
+        Assert.False(other.interactable || opener.interactable);
+        ButtonController.onClickEvent(false);
+        Assert.True(other.interactable && opener.interactable);
+        ButtonController.onPlayClickSoundEvent = s => { };
+    }
+
+    [Fact]
+    public void BackClicksTheTopButtonOncePerPressUnlessBlocked()
+    {
+        new GameObject("Input").AddComponent<InputController>();
+        var ms = Make<MenuSystem>("MenuSystem", null);
+        ms.guiLayer = Make<PanelManager>("Gui", null);
+        ms.popupLayer = Make<PanelManager>("Popups", null);
+        int screenBacks = 0, popupBacks = 0;
+        var screen = Make<MenuPanel>("Screen", ms.guiLayer.transform, false);
+        Make<Button>("Back", screen.transform).onClick.AddListener(() => screenBacks++);
+        screen.GetComponentInChildren<Button>(true).gameObject.AddComponent<BackButtonController>();
+        var popup = Make<MenuPanel>("Popup", ms.popupLayer.transform, false);
+        Make<Button>("Back", popup.transform).onClick.AddListener(() => popupBacks++);
+        popup.GetComponentInChildren<Button>(true).gameObject.AddComponent<BackButtonController>().priority = BackPriority.Popup;
+        ms.guiLayer.OpenPanel(screen);
+        // The 0.4 s guard is static over unscaled time, which each test restarts at 0.
+        typeof(BackButtonController).GetField("lastClickTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, -1f);
+        Runner.Tick();
+        void Back(float wait)
+        {
+            Input.PressKey(KeyCode.Escape);
+            Runner.Tick();
+            Input.ReleaseKey(KeyCode.Escape);
+            Runner.Run(wait);
+        }
+        Back(0.1f);
+        Back(0.5f); // within 0.4 s of the last one: ignored
+        Assert.Equal(1, screenBacks);
+        ms.popupLayer.OpenPanel(popup);
+        Runner.Tick();
+        Back(0.5f);
+        Assert.Equal(1, screenBacks);
+        Assert.Equal(1, popupBacks);
+        WaitingBlocker.Instance.ShowWaitingBlocker();
+        Back(0.5f);
+        Assert.Equal(1, popupBacks);
+        Assert.Empty(Runner.Exceptions);
+    }
+
+    [Fact]
+    public void AndroidTvSelectionBouncesAndConfigurationDropsTheLock()
+    {
+        Environment.SetEnvironmentVariable("GAME_DEVICE", "AndroidTV");
         try
         {
-            opener.onClick.Invoke();
-            Assert.Equal(1, clicks);
-            Assert.Equal(new[] { SoundType.GUI_Tap }, sounds);
-            Assert.False(other.interactable);
-            Assert.False(opener.interactable);
+            var curve = Runner.CreatePrefab("Curve", typeof(AndroidTvAnimationCurve)).GetComponent<AndroidTvAnimationCurve>();
+            curve.androidTvAnimationCurve = AnimationCurve.Linear(0, 0.2f, 1, 0.2f);
+            Resources.Register("Android TV Animation Curve", curve);
+            var eventSystem = new GameObject("EventSystem").AddComponent<EventSystem>();
+            var button = Inactive<Button>("Play", out GameObject go);
+            var icon = Make<Image>("Icon", go.transform).transform;
+            go.AddComponent<ButtonController>().switchOtherPanel = true;
+            go.AddComponent<AtvButtonControllerConfiguration>().deselectedSwitchOtherPanelInAtv = true;
+            go.SetActive(true);
+            Assert.False(go.GetComponent<ButtonController>().switchOtherPanel);
 
-            ButtonController.onClickEvent(false);
-            Assert.True(other.interactable);
-            Assert.True(opener.interactable);
+            eventSystem.SetSelectedGameObject(go);
+            Runner.Run(0.3f);
+            Transform root = icon.parent;
+            Assert.Equal("Root", root.name);
+            Assert.Equal(1.2f, root.localScale.x, 3);
+            eventSystem.SetSelectedGameObject(null);
+            Assert.Equal(1f, root.localScale.x);
+            Assert.Same(go.transform, icon.parent);
         }
         finally
         {
-            ButtonController.onPlayClickSoundEvent -= sound;
+            Environment.SetEnvironmentVariable("GAME_DEVICE", null);
         }
     }
 

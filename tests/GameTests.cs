@@ -17,6 +17,8 @@ public static class GameScene
     public static IngameGui Ingame => (IngameGui)Gui.ingamePanel;
     public static ResultsGui Results => (ResultsGui)Gui.resultsPanel;
     public static DebugIngameGui DebugPanel;
+    public static DebugSectionText SectionText;
+    public static DebugOptionsGui DebugOptions;
 
     public static GameController Load(string key, object value)
     {
@@ -25,6 +27,25 @@ public static class GameScene
         SceneManager.RegisterScene(3, Build);
         SceneLoader.LoadLevel(3, new Hashtable { { key, value } });
         Until(() => Game != null && Game.state == GameState.BallAppeared);
+        return Game;
+    }
+
+    /// <summary>Changes the save before the scene loads, as an earlier session would have.</summary>
+    public static void Prepare(Action<SaveManager> change)
+    {
+        var setup = new GameObject("Setup");
+        setup.AddComponent<ConfigDatabase>();
+        setup.AddComponent<Database>();
+        var saveManager = setup.AddComponent<SaveManager>();
+        saveManager.Init(new SaveDatabase(), ConfigDatabase.Instance);
+        change(saveManager);
+    }
+
+    /// <summary>Waits for the next run after a reload started by the game.</summary>
+    public static GameController NextRun()
+    {
+        var previous = Game;
+        Until(() => Game != previous && Game != null && Game.state == GameState.BallAppeared);
         return Game;
     }
 
@@ -96,12 +117,14 @@ public static class GameScene
         var coinPopup = Wire(Make<NotEnoughCoinsPopup>("NotEnoughCoins", popups.transform, false));
         var ingame = Make<IngameGui>("Ingame", gui.transform);
         ingame.gameObject.AddComponent<Animator>();
+        Nest(ingame.shield, "ShieldCounter");
         for (int i = 0; i < 3; i++)
         {
             var pack = Make<ShieldToggleGraphics>("Shields" + i, ingame.transform);
             pack.shieldValue = 2 * i + 1;
             pack.coinValue = 10 * (i + 1);
             pack.coinPopup = coinPopup;
+            Nest(pack.coinsText, "Price");
             ingame.shieldList.Add(pack);
         }
         ggc.ingamePanel = Wire(ingame);
@@ -132,7 +155,8 @@ public static class GameScene
         typeof(FlyUp).GetField("sizeAnim", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(flyUp, new AnimationCurve());
         ((GameObject)typeof(FlyUp).GetField("flyUpImages", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(flyUp)).AddComponent<Image>();
         DebugPanel = Wire(Make<DebugIngameGui>("DebugIngame", canvas.transform));
-        Wire(Make<DebugSectionText>("DebugSection", canvas.transform));
+        SectionText = Wire(Make<DebugSectionText>("DebugSection", canvas.transform));
+        DebugOptions = Make<DebugOptionsGui>("DebugOptions", canvas.transform);
     }
 
     public static T Make<T>(string name, Transform parent, bool active = true) where T : Component
@@ -149,6 +173,14 @@ public static class GameScene
             go.transform.SetParent(parent);
         }
         return go.AddComponent(type);
+    }
+
+    /// <summary>Puts a component's object under a new holder, as texts the code hides through their parent are.</summary>
+    static void Nest(Component component, string holder)
+    {
+        var parent = new GameObject(holder);
+        parent.transform.SetParent(component.transform.parent);
+        component.transform.SetParent(parent.transform);
     }
 
     static T Prefab<T>() where T : Component
@@ -200,12 +232,12 @@ public class GameTests : TestBase
     public void StageRunWonWithTapsSavesUnlocksAndOpensResults()
     {
         PluginManager.Instance.GamePlatform.Login(result => { });
+        GameScene.Prepare(save => save.AddCoinsOutsideOfStage(25));
         var game = GameScene.LoadStage(0, 2);
         var ingame = GameScene.Ingame;
         Assert.Equal("Stage 3", ingame.stageInfo.stageNumberText.text);
         Assert.Equal(1f / 3f, ingame.progressBar.starSliders[0].value, 3);
-        Assert.Equal("0", ingame.coinsText.text);
-        SaveManager.Instance.AddCoinsOutsideOfStage(25);
+        Assert.Equal("25", ingame.coinsText.text);
         ingame.shieldList[1].toggle.isOn = true;
         Assert.Equal(3, game.PlayStats.shields);
         Assert.Equal("5", ingame.coinsText.text);
@@ -255,14 +287,10 @@ public class GameTests : TestBase
     {
         GameScene.LoadStage(0, 2);
         SaveManager.Instance.TapIndicator = true;
-        var first = GameScene.Game;
-        first.RestartGame(false);
-        GameScene.Until(() => GameScene.Game != first && GameScene.Game.state == GameState.BallAppeared);
-        var game = GameScene.Game;
+        GameScene.Game.RestartGame(false);
+        var game = GameScene.NextRun();
         Assert.True(game.IsRestarted);
         var circle = GameScene.Ingame.tapCircle;
-        for (var t = GameScene.Ingame.transform; t != null; t = t.parent) Console.WriteLine("DBGP " + t.name + " " + t.gameObject.activeSelf);
-        Console.WriteLine("DBG0 " + GameScene.Ingame.gameObject.activeInHierarchy + " " + circle.transform.parent.name + " " + GameScene.Gui.gameGuiPanelManager.CurrentlyOpen);
         GameScene.Ingame.ButtonPlayGame();
         var timeline = BeatController.Instance.Timeline;
 
@@ -275,9 +303,7 @@ public class GameTests : TestBase
         GameScene.Until(() => Time.time >= timeline.GetBeatTime(3) + 0.25f);
         GameScene.Tap();
         Assert.Equal(Color.red, circle.image.color);
-        Console.WriteLine("DBG t=" + Time.time + " start=" + timeline.startTime + " state=" + game.state + " show=" + circle.showTime + " ex=" + string.Join(";", Runner.Exceptions));
         Runner.Run(0.6f);
-        Console.WriteLine("DBG t=" + Time.time + " state=" + game.state + " active=" + circle.gameObject.activeSelf + " inH=" + circle.gameObject.activeInHierarchy);
         Assert.False(circle.gameObject.activeSelf);
     }
 
@@ -326,10 +352,10 @@ public class GameTests : TestBase
     [Fact]
     public void AShieldTakesOneDeathAndTheNextOneEndsTheRun()
     {
+        GameScene.Prepare(save => save.AddCoinsOutsideOfStage(10));
         var game = GameScene.LoadStage(0, 2);
         int shieldsUsed = 0;
         game.onShieldUsed += () => shieldsUsed++;
-        SaveManager.Instance.AddCoinsOutsideOfStage(10);
         GameScene.Ingame.shieldList[0].toggle.isOn = true;
         GameScene.Ingame.ButtonPlayGame();
         GameScene.PlayToTheEnd();

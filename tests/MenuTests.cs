@@ -22,11 +22,10 @@ public class MenuTests : TestBase
     PackUnlockedPopup packUnlocked;
     NotEnoughCoinsPopup notEnough;
 
-    static T Panel<T>(Transform parent = null) where T : MenuPanel
+    static T Panel<T>() where T : MenuPanel
     {
         var go = new GameObject(typeof(T).Name);
         go.SetActive(false);
-        if (parent != null) go.transform.SetParent(parent);
         return go.AddComponent<T>();
     }
 
@@ -261,7 +260,7 @@ public class MenuTests : TestBase
     }
 
     [Fact]
-    public void CoinAndPackPopupsShowWhatIsMissingAndLeadOn()
+    public void CoinPackAndInfoPopupsShowWhatIsMissingAndLeadOn()
     {
         StartMenu();
         ms.popupLayer.OpenPanel(notEnough, new Hashtable { { NotEnoughCoinsPopup.DifferenceData, 35 } });
@@ -284,6 +283,14 @@ public class MenuTests : TestBase
         ms.popupLayer.OpenPanel(packUnlocked, new Hashtable { { "neededStars", 10 }, { "levelPackName", "Pack" } });
         Runner.Run(1.2f);
         Assert.Equal("10/10", packUnlocked.starsText.text);
+
+        var info = Panel<VoicemakerInfoPopup>();
+        info.pages = new[] { Child<Text>(info), Child<Text>(info) };
+        ms.popupLayer.OpenPanel(info);
+        info.ButtonNextPage();
+        info.ButtonNextPage();
+        Assert.Equal("2/2", info.pageNumber.text);
+        Assert.False(info.nextButton.gameObject.activeSelf || info.pages[0].gameObject.activeSelf);
         Assert.Empty(Runner.Exceptions);
     }
 

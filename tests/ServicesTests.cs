@@ -193,6 +193,7 @@ public class ServicesTests : TestBase
         Assert.Equal(2, PluginManager.Instance.Analytics.Events.Count(e => e.name == "CoinsPurchased" && e.increment == small));
         Assert.Equal(new[] { "InAppSucceeded_SmallCoinPack", "InAppSucceeded_SmallCoinPack", "InAppSucceeded_UnlockPack2", "InAppFailed_UnlockPack2" },
             Events().Where(n => n.StartsWith("InApp")));
+        Assert.Empty(Runner.Exceptions);
     }
 
     [Fact]
@@ -247,24 +248,25 @@ public class ServicesTests : TestBase
     }
 
     [Fact]
-    public void CloudSyncNeedsSignInThenKeepsTheNewerCopyOnBothSides()
+    public void CloudSyncNeedsSignInThenRestoresTheSaveOnANewInstall()
     {
-        var cloud = PluginManager.Instance.CloudSave;
-        string local = Path.Combine(Application.persistentDataPath, "save.json");
-        string remote = Path.Combine(CloudSave.CloudFolder, "save.json");
-        File.WriteAllText(local, "one");
-        Assert.True(cloud.IsCloudSaveSupported());
+        Boot();
         bool? ok = null;
-        cloud.Sync(local, r => ok = r);
+        Assert.True(PluginManager.Instance.CloudSave.IsCloudSaveSupported());
+        SaveManager.Instance.AddCoinsOutsideOfStage(50);
+        SaveManager.Instance.Syncronize(r => ok = r);
         Assert.False(ok);
 
         PluginManager.Instance.GamePlatform.Login(r => { });
-        cloud.Sync(local, r => ok = r);
+        SaveManager.Instance.Syncronize(r => ok = r);
         Assert.True(ok);
-        Assert.Equal("one", File.ReadAllText(remote));
-        File.WriteAllText(remote, "two");
-        File.SetLastWriteTimeUtc(remote, DateTime.UtcNow.AddMinutes(1));
-        cloud.Sync(local, r => ok = r);
-        Assert.Equal("two", File.ReadAllText(local));
+        int coins = SaveManager.Instance.GetTotalCollectedCoins();
+
+        Runner.Reset();
+        File.Delete(Path.Combine(Application.persistentDataPath, "save.json"));
+        Boot();
+        Assert.NotEqual(coins, SaveManager.Instance.GetTotalCollectedCoins());
+        SaveManager.Instance.Syncronize(r => ok = r);
+        Assert.Equal(coins, SaveManager.Instance.GetTotalCollectedCoins());
     }
 }

@@ -98,7 +98,7 @@ namespace UnityEngine
             {
                 return;
             }
-            Runner.DestroyNow(obj, true);
+            Runner.DestroyNow(obj);
         }
 
         /// <summary>Keeps a root object (or the root object of a component) over scene loads.</summary>

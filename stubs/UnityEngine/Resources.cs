@@ -18,19 +18,8 @@ namespace UnityEngine
     {
         private static readonly Dictionary<string, List<Object>> cache = new Dictionary<string, List<Object>>();
 
-        /// <summary>
-        /// &lt;BaseDirectory&gt;/Resources; while the build still copies src/Resources to &lt;BaseDirectory&gt;/src/Resources
-        /// (LinkBase is ignored inside the project folder), that folder is used instead.
-        /// </summary>
-        internal static string Folder
-        {
-            get
-            {
-                string folder = Path.Combine(AppContext.BaseDirectory, "Resources");
-                string copied = Path.Combine(AppContext.BaseDirectory, "src", "Resources");
-                return !Directory.Exists(folder) && Directory.Exists(copied) ? copied : folder;
-            }
-        }
+        /// <summary>&lt;BaseDirectory&gt;/Resources (the build copies src/Resources there).</summary>
+        internal static string Folder => Path.Combine(AppContext.BaseDirectory, "Resources");
 
         /// <summary>Makes Load(path) return this asset (a prefab made with Runner.CreatePrefab, a clip, ...).</summary>
         public static void Register(string path, Object asset)

@@ -23,7 +23,6 @@ namespace UnityEngine
         internal static int currentSceneIndex;
         internal static bool inFrame;
         internal static bool inEndOfFrame;
-        internal static event Action Resetting;
 
         /// <summary>Exceptions thrown by game code inside engine calls (Awake, Update, coroutines...), oldest first.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
@@ -108,14 +107,14 @@ namespace UnityEngine
             {
                 if (!go.destroyed && go.transform.parent == null)
                 {
-                    DestroyNow(go, true);
+                    DestroyNow(go);
                 }
             }
             foreach (GameObject go in gameObjects.ToArray())
             {
                 if (!go.destroyed)
                 {
-                    DestroyNow(go, true);
+                    DestroyNow(go);
                 }
             }
             gameObjects.Clear();
@@ -134,7 +133,6 @@ namespace UnityEngine
             Application.ResetState();
             Screen.ResetState();
             PlayerPrefs.Reload();
-            Resetting?.Invoke();
             Exceptions.Clear();
         }
 
@@ -438,13 +436,13 @@ namespace UnityEngine
                     pendingDestroy.Remove(p);
                     if (!p.Key.destroyed)
                     {
-                        DestroyNow(p.Key, false);
+                        DestroyNow(p.Key);
                     }
                 }
             }
         }
 
-        internal static void DestroyNow(Object obj, bool immediate)
+        internal static void DestroyNow(Object obj)
         {
             if (obj.destroyed)
             {
@@ -526,7 +524,7 @@ namespace UnityEngine
             {
                 if (!go.destroyed && go.transform.parent == null && !go.dontDestroyOnLoad && !go.isAsset)
                 {
-                    DestroyNow(go, false);
+                    DestroyNow(go);
                 }
             }
         }

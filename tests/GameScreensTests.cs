@@ -1,0 +1,227 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// Issue 6: results, continue, pause, music select, daily run, tutorial and the debug panel.
+/// </summary>
+public class GameScreensTests : TestBase
+{
+    static PanelManager GuiLayer => GameScene.Gui.gameGuiPanelManager;
+    static PanelManager PopupLayer => GameScene.Gui.popupPanelManager;
+
+    static void Complete(int points)
+    {
+        GameScene.Ingame.ButtonPlayGame();
+        GameScene.DebugPanel.ButtonCompleteWithPointsPressed(points);
+    }
+
+    [Fact]
+    public void ResultsLightTheStarsShowTheRunAndGoToTheNextStage()
+    {
+        PluginManager.Instance.GamePlatform.Login(result => { });
+        var stars = new List<int>();
+        ResultsGui.onLightUpStarsEvent += stars.Add;
+        GameScene.LoadStage(0, 2);
+        GameScene.Ingame.ButtonPlayGame();
+        GameScene.TapBefore(GameScene.Stage03Steps);
+        GameScene.PlayToTheEnd();
+        Runner.Run(2f);
+        ResultsGui.onLightUpStarsEvent -= stars.Add;
+
+        var results = GameScene.Results;
+        Assert.Equal(new[] { 0, 1, 2 }, stars);
+        Assert.Equal("100%", results.percentProgress.percentageText.text);
+        Assert.Equal("3", results.coinsText.text);
+        Assert.True(results.nextButon.gameObject.activeSelf);
+        results.ButtonLeaderboardPressed();
+        Assert.Equal("Leaderboard Stage03 Today", PluginManager.Instance.GamePlatform.ShownUI);
+        results.ButtonFacebookPressed();
+        Assert.Single(AndroidSystem.StartedActivities);
+        AndroidSystem.StartedActivities.Clear();
+        results.ButtonNextLevel();
+        var next = GameScene.NextRun();
+        Assert.Equal("Stage04", next.stageData.levelResource);
+        Assert.Equal(3, next.stageData.levelNumber);
+    }
+
+    [Fact]
+    public void NextAfterAPacksLastStageNeedsTheNextPackAndEndsAtComingSoon()
+    {
+        GameScene.LoadStage(0, 8);
+        Complete(30);
+        GameScene.Results.ButtonNextLevel();
+        Assert.IsType<PackLockedPopup>(PopupLayer.CurrentlyOpen);
+        GameScene.Results.ButtonSlotMachine();
+        Assert.IsType<SlotmachineGui>(GuiLayer.CurrentlyOpen);
+
+        GameScene.Prepare(save => save.PurchaseLevelPack(1));
+        GameScene.LoadStage(0, 8);
+        Complete(30);
+        GameScene.Results.ButtonNextLevel();
+        var next = GameScene.NextRun();
+        Assert.Equal("Stage10", next.stageData.levelResource);
+        Assert.Equal(1, next.stageData.levelPackNumber);
+
+        GameScene.LoadStage(2, 8);
+        Complete(30);
+        GameScene.Results.ButtonNextLevel();
+        Assert.True(PopupLayer.CurrentlyOpen is ComingSoonPopup, string.Join("\n", Runner.Exceptions));
+    }
+
+    [Fact]
+    public void ContinueFromTheCheckpointNeedsItsCoinsAndResumesWithItsStats()
+    {
+        var game = GameScene.LoadStage(0, 2);
+        GameScene.Ingame.ButtonPlayGame();
+        GameScene.TapBefore(6, 12);
+        GameScene.PlayToTheEnd();
+        Assert.Equal(new Position(24, 3), game.ballController.ball.GetPosition());
+        var popup = GameScene.Gui.continuePopupGui;
+        Assert.Same(popup, GuiLayer.CurrentlyOpen);
+
+        popup.ButtonCheckpointPressed();
+        Assert.IsType<NotEnoughCoinsPopup>(PopupLayer.CurrentlyOpen);
+        Assert.Equal(2, SaveManager.Instance.GetTotalCollectedCoins());
+        PopupLayer.CloseCurrent();
+        SaveManager.Instance.AddCoinsOutsideOfStage(10);
+        popup.ButtonCheckpointPressed();
+
+        game = GameScene.NextRun();
+        Assert.Equal(2, SaveManager.Instance.GetTotalCollectedCoins());
+        Assert.True(game.IsRestarted);
+        Assert.NotNull(game.SavedCheckpointAfterRestart);
+        Assert.Equal(new Position(20, 3), game.ballController.ball.GetPosition());
+        Assert.Equal(17, game.PlayStats.NumberOfPointsCollected);
+        Assert.False(GameScene.Ingame.musicButton.gameObject.activeSelf);
+        GameScene.Ingame.ButtonPlayGame();
+        GameScene.TapBefore(24, 30);
+        GameScene.PlayToTheEnd();
+        Assert.Equal(GameState.FinishedSuccess, game.state);
+        Assert.Equal(34, SaveManager.Instance.GetLevelProgress(0, 2).pointsCollected);
+        Assert.Equal(1, SaveManager.Instance.GetLevelProgress(0, 2).tries);
+    }
+
+    [Fact]
+    public void PauseThenMainMenuCoversTheScreenAndLoadsTheMenu()
+    {
+        var game = GameScene.LoadStage(0, 2);
+        GameScene.Ingame.ButtonPausePressed();
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(GameState.Paused, game.state);
+        GameScene.Ingame.ButtonReturnToMainMenu();
+        Assert.True(ScreenTransition.Instance.cover.activeSelf);
+        GameScene.Until(() => SceneManager.GetActiveScene().buildIndex == 1);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void MusicSelectTakesOnlyOwnedMusicAndReopensTheGamePanel()
+    {
+        GameScene.Prepare(save => save.AddOwnedMusic(MusicType.Ingame002));
+        var game = GameScene.LoadStage(0, 2);
+        var camera = game.cameraController;
+        MusicType? selected = null;
+        game.onMusicSelected += music => selected = music;
+        GameScene.Ingame.ButtonMusicSelectPressed();
+        var musicSelect = (MusicSelectGui)GameScene.Gui.musicSelectGui;
+        Assert.Same(musicSelect, GuiLayer.CurrentlyOpen);
+        Assert.Equal(1, PlayerPrefs.GetInt("MusicSelectAlreadyOpened", 0));
+        Runner.Run(2f);
+        Assert.Equal(camera.musicSelectOffsetX, camera.gameCamera.transform.position.x, 1);
+
+        musicSelect.ButtonMusicPressed(0);
+        Assert.Null(selected);
+        musicSelect.ButtonMusicPressed(1);
+        Assert.Equal(MusicType.Ingame002, selected);
+        Assert.Equal(MusicType.Ingame002, SaveManager.Instance.GetSelectedMusic());
+        Assert.Same(GameScene.Ingame, GuiLayer.CurrentlyOpen);
+        Assert.False(GameScene.Ingame.musicHandPointer.activeSelf);
+        Runner.Run(2f);
+        Assert.Equal(0f, camera.gameCamera.transform.position.x, 1);
+    }
+
+    [Fact]
+    public void DailyRunIsBuiltFromTheDataSavesItsRecordAndDoublesCoinsByVideo()
+    {
+        var data = new DailyChallengeData(7, 1f, 0f, 0f, 1, 100, DailyChallengeDifficulty.Easy);
+        var game = GameScene.Load("dailyChallenge", data);
+        var sections = DailyChallengeBuilder.Instance.generatedSections;
+        Assert.Equal(10, sections.Count);
+        Assert.Equal(10, game.levelController.level.data.ListPickups(0, 5, PickupType.Coin).Count);
+        GameScene.Ingame.ButtonPlayGame();
+        GameScene.Until(() => GameScene.BallIndex >= 6);
+        Runner.Tick();
+        Assert.Equal("1: Flat", GameScene.SectionText.text.text);
+        GameScene.PlayToTheEnd();
+
+        Assert.Equal(GameState.FinishedSuccess, game.state);
+        Assert.Equal(10, SaveManager.Instance.GetTotalCollectedCoins());
+        Assert.Equal(100, SaveManager.Instance.GetDailyChallengeRecordForDifficutly(DailyChallengeDifficulty.Easy));
+        Assert.Equal(1, SaveManager.Instance.GetDailyChallengeWinStreak());
+        AdvertManager.Instance.LoadRewardVideo();
+        Runner.Run(0.5f);
+        GameScene.Results.ButtonDoubleCoins();
+        Runner.Run(3f);
+        Assert.Equal(20, SaveManager.Instance.GetTotalCollectedCoins());
+        Assert.True(game.PlayStats.dailyCoinsDoubled);
+    }
+
+    [Fact]
+    public void TutorialShowsItsPopupAndMessageAndTheLastSectionCompletesIt()
+    {
+        var tutorial = new TutorialData { levelResource = "tutorial3", sectionNumber = 3 };
+        var game = GameScene.Load("tutorialData", tutorial);
+        Assert.Equal(140, game.tutorialData.bpm);
+        Assert.IsType<TutorialPopupGui>(PopupLayer.CurrentlyOpen);
+        Assert.False(game.inputController.inputEnaled);
+        Assert.Equal("Tutorial 3", GameScene.Ingame.stageInfo.stageNumberText.text);
+        Assert.False(string.IsNullOrEmpty(GameScene.Ingame.tutorialMessage.message.text));
+        PopupLayer.CloseCurrent();
+        Runner.Run(0.5f);
+        Assert.True(game.inputController.inputEnaled);
+        GameScene.Ingame.ButtonPlayGame();
+        GameScene.TapBefore(6, 12, 18);
+        GameScene.PlayToTheEnd();
+        Assert.Equal(GameState.FinishedSuccess, game.state);
+        Assert.True(SaveManager.Instance.GetTutorialProgress(3).finished);
+        Assert.False(SaveManager.Instance.IsTutorialCompleted());
+
+        GameScene.Results.ButtonNextLevel();
+        game = GameScene.NextRun();
+        Assert.Equal(4, game.tutorialData.sectionNumber);
+        PopupLayer.CloseCurrent();
+        Complete(0);
+        Assert.True(SaveManager.Instance.IsTutorialCompleted());
+        GameScene.Results.ButtonNextLevel();
+        GameScene.Until(() => SceneManager.GetActiveScene().buildIndex == 1);
+    }
+
+    [Fact]
+    public void DebugPanelWorksOnlyInDebugMode()
+    {
+        GameScene.LoadStage(0, 2);
+        Assert.False(GameScene.DebugPanel.gameObject.activeSelf);
+
+        Environment.SetEnvironmentVariable("GAME_DEBUG", "1");
+        var game = GameScene.LoadStage(0, 2);
+        var debug = GameScene.DebugPanel;
+        Assert.True(debug.gameObject.activeSelf);
+        debug.ButtonInvinciblePressed();
+        Assert.Equal("Invincible on", debug.invincibleButtonText.text);
+        GameScene.Ingame.ButtonPlayGame();
+        GameScene.Until(() => GameScene.BallIndex >= 8);
+        Assert.Equal(GameState.Playing, game.state);
+        debug.ButtonAddCoinsPressed();
+        Assert.Equal(101, SaveManager.Instance.GetTotalCollectedCoins());
+        debug.ButtonCompletePressed();
+        Assert.Equal(GameState.FinishedSuccess, game.state);
+        GameScene.DebugOptions.ButtonSkipTutorial();
+        Assert.True(SaveManager.Instance.IsTutorialCompleted());
+        GameScene.DebugOptions.ButtonResetProgress();
+        Assert.Equal(0, SaveManager.Instance.GetTotalCollectedCoins());
+        Environment.SetEnvironmentVariable("GAME_DEBUG", null);
+    }
+}
