@@ -65,10 +65,12 @@ public class GuiObjectPlatformChecker : MonoBehaviour
 				}
 			}
 
-			// Any matching disabled platform hides the object and overrides the enabled list.
+			// Any matching disabled platform hides the object; the others keep the enabled-list
+			// result, or show it when there is no enabled list.
+			bool enabledMatch = showGuiObject || enabledPlatformTypes.Count == 0;
 			foreach (EnabledPlatformTypes type in disabledPlatformTypes)
             {
-				if (!(showGuiObject = !EnabledPlatformType.ValidPlatform(type)))
+				if (!(showGuiObject = enabledMatch && !EnabledPlatformType.ValidPlatform(type)))
                 {
 					break;
 				}

@@ -68,7 +68,7 @@ public class GameScreensTests : TestBase
         GameScene.LoadStage(2, 8);
         Complete(30);
         GameScene.Results.ButtonNextLevel();
-        Assert.True(PopupLayer.CurrentlyOpen is ComingSoonPopup, string.Join("\n", Runner.Exceptions));
+        Assert.IsType<ComingSoonPopup>(PopupLayer.CurrentlyOpen);
     }
 
     [Fact]

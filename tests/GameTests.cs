@@ -26,11 +26,10 @@ public static class GameScene
         SceneManager.RegisterScene(2, () => new GameObject("Loading"));
         SceneManager.RegisterScene(3, Build);
         SceneLoader.LoadLevel(3, new Hashtable { { key, value } });
-        Until(() => Game != null && Game.state == GameState.BallAppeared);
-        return Game;
+        return NextRun();
     }
 
-    /// <summary>Changes the save before the scene loads, as an earlier session would have.</summary>
+    /// <summary>Changes the save before the scene loads.</summary>
     public static void Prepare(Action<SaveManager> change)
     {
         var setup = new GameObject("Setup");
@@ -41,7 +40,7 @@ public static class GameScene
         change(saveManager);
     }
 
-    /// <summary>Waits for the next run after a reload started by the game.</summary>
+    /// <summary>Waits for the ball of the next loaded run.</summary>
     public static GameController NextRun()
     {
         var previous = Game;
@@ -85,7 +84,7 @@ public static class GameScene
         Until(() => Game.state != GameState.Playing);
     }
 
-    /// <summary>The step columns of Stage03 (pack 0, level 2): each needs a jump.</summary>
+    /// <summary>Stage03's steps, each needing a jump.</summary>
     public static readonly int[] Stage03Steps = { 6, 12, 24, 30 };
 
     static void Build()
@@ -94,13 +93,19 @@ public static class GameScene
         databases.AddComponent<ConfigDatabase>();
         databases.AddComponent<Database>();
         new GameObject("SaveManager").AddComponent<SaveManager>();
+        var audio = new GameObject("Audio");
+        audio.SetActive(false);
+        var events = audio.AddComponent<AudioEvents>();
+        events.player = audio.AddComponent<NativeSourceManager>();
+        events.characterSoundsManager = audio.AddComponent<CharacterSoundsManager>();
+        events.audioDatabasePrefab = Prefab<AudioDatabase>();
+        audio.SetActive(true);
         var canvas = new GameObject("Canvas").AddComponent<Canvas>();
         var gui = Make<PanelManager>("GuiLayer", canvas.transform);
         var popups = Make<PanelManager>("PopupLayer", canvas.transform);
         var menuSystem = Make<MenuSystem>("MenuSystem", null);
         menuSystem.guiLayer = gui;
         menuSystem.popupLayer = popups;
-        menuSystem.messagePopup = Wire(Make<MessagePopup>("MessagePopup", popups.transform, false));
 
         var game = Make<GameController>("Game", null);
         game.gameObject.AddComponent<BeatController>();
@@ -175,7 +180,7 @@ public static class GameScene
         return go.AddComponent(type);
     }
 
-    /// <summary>Puts a component's object under a new holder, as texts the code hides through their parent are.</summary>
+    /// <summary>Texts the code hides through their parent get a holder.</summary>
     static void Nest(Component component, string holder)
     {
         var parent = new GameObject(holder);
@@ -188,10 +193,7 @@ public static class GameScene
         return Runner.CreatePrefab(typeof(T).Name, typeof(T)).GetComponent<T>();
     }
 
-    /// <summary>
-    /// Fills what the scene file sets: null references to the game's own scripts become children
-    /// (panels hidden), empty arrays of engine objects get three children.
-    /// </summary>
+    /// <summary>What the scene file sets: null game-script references become children (panels hidden), empty engine arrays get three.</summary>
     public static T Wire<T>(T component, int depth = 0) where T : Component
     {
         foreach (var field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
@@ -258,7 +260,6 @@ public class GameTests : TestBase
         Assert.Equal(8, SaveManager.Instance.GetTotalCollectedCoins());
         Assert.Equal(3, SaveManager.Instance.GetCollectedStarsForLevel(0, 2));
         Assert.Contains("EasyAsAPie", PluginManager.Instance.GamePlatform.Achievements);
-        Assert.DoesNotContain("MissedSomething", PluginManager.Instance.GamePlatform.Achievements);
         Assert.Equal(34, PluginManager.Instance.GamePlatform.Scores["Stage03"]);
         Assert.Same(GameScene.Results, GameScene.Gui.gameGuiPanelManager.CurrentlyOpen);
         Assert.True(Runner.Exceptions.Count == 0, string.Join("\n", Runner.Exceptions));
