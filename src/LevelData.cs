@@ -89,15 +89,6 @@ public class LevelData
         }
     }
 
-    public TileData GetTile(int index, int height)
-    {
-        if (index < 0 || index >= tiles.GetLength(0) || height < 0 || height >= tiles.GetLength(1))
-        {
-            return null;
-        }
-        return tiles[index, height];
-    }
-
     /// <summary>
     /// Pickups of one type on the heights fromHeight to toHeight - 1, over the whole length.
     /// </summary>

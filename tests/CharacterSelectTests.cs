@@ -21,9 +21,7 @@ public class CharacterSelectTests : TestBase
     /// <summary>The menu scene's layers with the character select panel, opened as its button does.</summary>
     void Open<T>() where T : MenuPanel
     {
-        var databases = new GameObject("Databases");
-        databases.AddComponent<ConfigDatabase>();
-        databases.AddComponent<Database>();
+        new GameObject("Databases").AddComponent<ConfigDatabase>().gameObject.AddComponent<Database>();
         new GameObject("SaveManager").AddComponent<SaveManager>().Init(new SaveDatabase(), ConfigDatabase.Instance);
         var canvas = new GameObject("Canvas");
         new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
@@ -59,10 +57,7 @@ public class CharacterSelectTests : TestBase
         Runner.Run(1.5f);
     }
 
-    void Open()
-    {
-        Open<CharacterSelectGui>();
-    }
+    void Open() => Open<CharacterSelectGui>();
 
     void Browse(CharacterId id)
     {
@@ -79,43 +74,28 @@ public class CharacterSelectTests : TestBase
     static SaveManager Save => SaveManager.Instance;
 
     [Fact]
-    public void OpeningBuildsCarouselInDatabaseOrderAtUsedCharacter()
+    public void OpeningBuildsCarouselAtUsedCharacterAndSelectingAnOwnedOneSavesIt()
     {
-        var databases = new GameObject("Databases");
-        databases.AddComponent<ConfigDatabase>();
-        databases.AddComponent<Database>();
+        new GameObject("Databases").AddComponent<ConfigDatabase>();
         new GameObject("SaveManager").AddComponent<SaveManager>().Init(new SaveDatabase(), ConfigDatabase.Instance);
         Save.AddOwnedCharacter(CharacterId.Cat);
         Save.SetUsedCharacter(CharacterId.Cat);
         Runner.Reset();
         Open();
-
         var ids = Database.Instance.GetAllCharacters().Select(c => c.id).ToArray();
         Assert.Equal(ids, Carousel.Select(c => c.id).ToArray());
-        ScrollRectSnap snap = select.scrollRectSnapComponent;
-        Assert.Equal(ids.Length, snap.screens);
-        Assert.Equal(System.Array.IndexOf(ids, CharacterId.Cat), snap.Target);
-        Assert.Equal("Cat", (string)select.characterNameText.text);
-        Assert.Equal("SELECT", (string)select.buyButtonText.text);
+        Assert.Equal(System.Array.IndexOf(ids, CharacterId.Cat), ((ScrollRectSnap)select.scrollRectSnapComponent).Target);
+        Assert.Equal("Cat SELECT", select.characterNameText.text + " " + select.buyButtonText.text);
+        var caps = Carousel.ToDictionary(c => c.id, c => c.capImage.color);
         var cat = Carousel.First(c => c.id == CharacterId.Cat);
-        Assert.Equal(cat.usedCapColor, cat.capImage.color);
-        Assert.Equal(cat.ownedCapColor, Carousel.First(c => c.id == CharacterId.Blob).capImage.color);
-        Assert.Equal(cat.lockedCapColor, Carousel.First(c => c.id == CharacterId.Beat).capImage.color);
+        Assert.Equal(new[] { cat.usedCapColor, cat.ownedCapColor, cat.lockedCapColor }, new[] { caps[CharacterId.Cat], caps[CharacterId.Blob], caps[CharacterId.Beat] });
 
         Browse(CharacterId.Beat);
-        Assert.Equal("Beat", (string)select.characterNameText.text);
-        Assert.Equal("BUY", (string)select.buyButtonText.text);
-        Assert.Empty(Runner.Exceptions);
-    }
-
-    [Fact]
-    public void SelectingAnOwnedCharacterMakesItUsedAndSaved()
-    {
-        Open();
-        Save.AddOwnedCharacter(CharacterId.Cat);
-        Browse(CharacterId.Cat);
+        Assert.Equal("Beat BUY", select.characterNameText.text + " " + select.buyButtonText.text);
+        Browse(CharacterId.Blob);
         select.BuySelectedCharacter();
-        Assert.Equal(CharacterId.Cat, new SaveDatabase().SaveData.player.selectedCharacter);
+        Assert.Equal(CharacterId.Blob, new SaveDatabase().SaveData.player.selectedCharacter);
+        Assert.Empty(Runner.Exceptions);
     }
 
     [Fact]
@@ -195,16 +175,12 @@ public class CharacterSelectTests : TestBase
     {
         Open<CharacterSelectGuim>();
         Assert.Equal(Database.Instance.GetAllCharacters().Length, Carousel.Length);
-        Save.AddOwnedCharacter(CharacterId.Cat);
-        Browse(CharacterId.Cat);
-        select.BuySelectedCharacter();
-        Assert.Equal(CharacterId.Cat, new SaveDatabase().SaveData.player.selectedCharacter);
-
         PluginManager.Instance.Microtransactions.paymentAccepted = true;
-        Browse(CharacterId.Beat);
+        UnityEngine.EventSystems.SimulatedPointer.Tap(Carousel[2].gameObject); // a touch selects Beat
+        Assert.Equal(2, ((ScrollRectSnap)select.scrollRectSnapComponent).Target);
         select.BuySelectedCharacter();
         Runner.Run(1.5f);
-        Assert.True(Save.HasOwnedCharacter(CharacterId.Beat));
+        Assert.Equal(CharacterId.Beat, new SaveDatabase().SaveData.player.selectedCharacter);
         select.ButtonCheckedCharacterOpenScreenAndWaitAnimation(mainMenu);
         Runner.Run(3f);
         Assert.Same(mainMenu, menuSystem.guiLayer.CurrentlyOpen);

@@ -12,8 +12,10 @@ public class GameScreensTests : TestBase
     static PanelManager GuiLayer => GameScene.Gui.gameGuiPanelManager;
     static PanelManager PopupLayer => GameScene.Gui.popupPanelManager;
 
-    static void Complete(int points)
+    /// <summary>Loads a stage and has the debug panel finish it with that many points.</summary>
+    static void CompleteStage(int pack, int level, int points)
     {
+        GameScene.LoadStage(pack, level);
         GameScene.Ingame.ButtonPlayGame();
         GameScene.DebugPanel.ButtonCompleteWithPointsPressed(points);
     }
@@ -24,17 +26,14 @@ public class GameScreensTests : TestBase
         PluginManager.Instance.GamePlatform.Login(result => { });
         var stars = new List<int>();
         ResultsGui.onLightUpStarsEvent += stars.Add;
-        GameScene.LoadStage(0, 2);
-        GameScene.Ingame.ButtonPlayGame();
-        GameScene.TapBefore(GameScene.Stage03Steps);
-        GameScene.PlayToTheEnd();
+        CompleteStage(0, 2, 34);
         Runner.Run(2f);
         ResultsGui.onLightUpStarsEvent -= stars.Add;
 
         var results = GameScene.Results;
         Assert.Equal(new[] { 0, 1, 2 }, stars);
         Assert.Equal("100%", results.percentProgress.percentageText.text);
-        Assert.Equal("3", results.coinsText.text);
+        Assert.Equal("0", results.coinsText.text);
         Assert.True(results.nextButon.gameObject.activeSelf);
         results.ButtonLeaderboardPressed();
         Assert.Equal("Leaderboard Stage03 Today", PluginManager.Instance.GamePlatform.ShownUI);
@@ -48,25 +47,25 @@ public class GameScreensTests : TestBase
     }
 
     [Fact]
-    public void NextAfterAPacksLastStageNeedsTheNextPackAndEndsAtComingSoon()
+    public void RateAfterStage8AndNextAfterAPacksLastStageNeedsTheNextPackOrComingSoon()
     {
-        GameScene.LoadStage(0, 8);
-        Complete(30);
+        CompleteStage(0, 7, 30);
+        Assert.IsType<MessagePopup>(PopupLayer.CurrentlyOpen);
+
+        CompleteStage(0, 8, 30);
         GameScene.Results.ButtonNextLevel();
         Assert.IsType<PackLockedPopup>(PopupLayer.CurrentlyOpen);
         GameScene.Results.ButtonSlotMachine();
         Assert.IsType<SlotmachineGui>(GuiLayer.CurrentlyOpen);
 
         GameScene.Prepare(save => save.PurchaseLevelPack(1));
-        GameScene.LoadStage(0, 8);
-        Complete(30);
+        CompleteStage(0, 8, 30);
         GameScene.Results.ButtonNextLevel();
         var next = GameScene.NextRun();
         Assert.Equal("Stage10", next.stageData.levelResource);
         Assert.Equal(1, next.stageData.levelPackNumber);
 
-        GameScene.LoadStage(2, 8);
-        Complete(30);
+        CompleteStage(2, 8, 30);
         GameScene.Results.ButtonNextLevel();
         Assert.IsType<ComingSoonPopup>(PopupLayer.CurrentlyOpen);
     }
@@ -97,11 +96,20 @@ public class GameScreensTests : TestBase
         Assert.Equal(17, game.PlayStats.NumberOfPointsCollected);
         Assert.False(GameScene.Ingame.musicButton.gameObject.activeSelf);
         GameScene.Ingame.ButtonPlayGame();
+        GameScene.PlayToTheEnd();
+        AdvertManager.Instance.LoadRewardVideo();
+        Runner.Run(0.5f);
+        GameScene.Gui.continuePopupGui.ButtonCheckpointRewardVideo();
+        game = GameScene.NextRun();
+        Assert.Equal(2, SaveManager.Instance.GetTotalCollectedCoins());
+        Assert.Equal(17, game.PlayStats.NumberOfPointsCollected);
+        GameScene.Ingame.ButtonPlayGame();
         GameScene.TapBefore(24, 30);
         GameScene.PlayToTheEnd();
         Assert.Equal(GameState.FinishedSuccess, game.state);
         Assert.Equal(34, SaveManager.Instance.GetLevelProgress(0, 2).pointsCollected);
         Assert.Equal(1, SaveManager.Instance.GetLevelProgress(0, 2).tries);
+        Assert.True(Runner.Exceptions.Count == 0, string.Join("\n", Runner.Exceptions));
     }
 
     [Fact]
@@ -193,7 +201,8 @@ public class GameScreensTests : TestBase
         game = GameScene.NextRun();
         Assert.Equal(4, game.tutorialData.sectionNumber);
         PopupLayer.CloseCurrent();
-        Complete(0);
+        GameScene.Ingame.ButtonPlayGame();
+        GameScene.Game.FinishGame();
         Assert.True(SaveManager.Instance.IsTutorialCompleted());
         GameScene.Results.ButtonNextLevel();
         GameScene.Until(() => SceneManager.GetActiveScene().buildIndex == 1);

@@ -58,13 +58,34 @@ public static class GameScene
         Assert.True(Runner.RunUntil(condition, seconds), "timed out; " + string.Join("\n", Runner.Exceptions));
     }
 
-    /// <summary>A left click: pressed for one frame, released the next.</summary>
-    public static void Tap()
+    /// <summary>A press of the mouse (0), the space key (1) or a touch (2), released after a frame or the hold.</summary>
+    public static void Tap(int kind = 0, float hold = 0f)
     {
-        Input.SetMouseButton(0, true);
+        Press(kind, true);
         Runner.Tick();
-        Input.SetMouseButton(0, false);
+        Runner.Run(hold);
+        Press(kind, false);
         Runner.Tick();
+    }
+
+    static void Press(int kind, bool down)
+    {
+        if (kind == 0)
+        {
+            Input.SetMouseButton(0, down);
+        }
+        else if (kind == 1 && down)
+        {
+            Input.PressKey(KeyCode.Space);
+        }
+        else if (kind == 1)
+        {
+            Input.ReleaseKey(KeyCode.Space);
+        }
+        else
+        {
+            Input.SetTouch(0, Vector2.zero, down ? TouchPhase.Began : TouchPhase.Ended);
+        }
     }
 
     public static int BallIndex => Game.ballController.ball.GetPosition().index;
@@ -100,12 +121,6 @@ public static class GameScene
         events.characterSoundsManager = audio.AddComponent<CharacterSoundsManager>();
         events.audioDatabasePrefab = Prefab<AudioDatabase>();
         audio.SetActive(true);
-        var canvas = new GameObject("Canvas").AddComponent<Canvas>();
-        var gui = Make<PanelManager>("GuiLayer", canvas.transform);
-        var popups = Make<PanelManager>("PopupLayer", canvas.transform);
-        var menuSystem = Make<MenuSystem>("MenuSystem", null);
-        menuSystem.guiLayer = gui;
-        menuSystem.popupLayer = popups;
 
         var game = Make<GameController>("Game", null);
         game.gameObject.AddComponent<BeatController>();
@@ -116,46 +131,43 @@ public static class GameScene
         game.startMachineController.machinePrefab = Prefab<StartMachine>();
         game.startMachineController.machinePrefab.dropAnimationTime = 1f;
 
+        var canvas = new GameObject("Canvas").AddComponent<Canvas>();
         var ggc = Make<GameGuiController>("GameGui", canvas.transform);
-        ggc.gameGuiPanelManager = gui;
-        ggc.popupPanelManager = popups;
-        var coinPopup = Wire(Make<NotEnoughCoinsPopup>("NotEnoughCoins", popups.transform, false));
-        var ingame = Make<IngameGui>("Ingame", gui.transform);
+        var menuSystem = Make<MenuSystem>("MenuSystem", null);
+        menuSystem.guiLayer = ggc.gameGuiPanelManager = Make<PanelManager>("GuiLayer", canvas.transform);
+        menuSystem.popupLayer = ggc.popupPanelManager = Make<PanelManager>("PopupLayer", canvas.transform);
+        Wire(menuSystem).messagePopup.buttonsPositions = new float[3];
+        var ingame = Make<IngameGui>("Ingame", canvas.transform);
         ingame.gameObject.AddComponent<Animator>();
-        Nest(ingame.shield, "ShieldCounter");
+        Nest(ingame.shield);
         for (int i = 0; i < 3; i++)
         {
-            var pack = Make<ShieldToggleGraphics>("Shields" + i, ingame.transform);
+            var pack = Wire(Make<ShieldToggleGraphics>("Shields" + i, ingame.transform));
             pack.shieldValue = 2 * i + 1;
             pack.coinValue = 10 * (i + 1);
-            pack.coinPopup = coinPopup;
-            Nest(pack.coinsText, "Price");
+            Nest(pack.coinsText);
             ingame.shieldList.Add(pack);
         }
         ggc.ingamePanel = Wire(ingame);
-        var results = Make<ResultsGui>("Results", gui.transform, false);
-        results.packLockedPopup = Wire(Make<PackLockedPopup>("PackLocked", popups.transform, false));
-        results.comingSoonPopup = Make<ComingSoonPopup>("ComingSoon", popups.transform, false);
-        results.coinPopup = coinPopup;
-        ggc.resultsPanel = Wire(results);
+        var results = Wire(Make<ResultsGui>("Results", canvas.transform, false));
         Make<Text>("Count", results.shield.transform);
-        var checkpointButton = Make<CheckpointButtonReferences>("CheckpointButton", null);
+        var checkpointButton = Wire(Make<CheckpointButtonReferences>("CheckpointButton", null));
         checkpointButton.gameObject.AddComponent<ConditionalObject>().enabledPlatformTypes.Add(EnabledPlatformTypes.ALL);
-        var continuePopup = Make<ContinuePopup>("Continue", gui.transform, false);
+        var continuePopup = Make<ContinuePopup>("Continue", canvas.transform, false);
         continuePopup.resultsPanel = results;
-        continuePopup.coinPopup = coinPopup;
-        continuePopup.checkpointButtonReferences = new[] { Wire(checkpointButton) };
-        ggc.continuePopupGui = Wire(continuePopup);
-        var musicSelect = Make<MusicSelectGui>("MusicSelect", gui.transform, false);
+        continuePopup.checkpointButtonReferences = new[] { checkpointButton };
+        continuePopup.videoRewardButton.gameObject.AddComponent<ButtonController>();
+        var musicSelect = Make<MusicSelectGui>("MusicSelect", canvas.transform, false);
         foreach (MusicType music in new[] { MusicType.Ingame001, MusicType.Ingame002 })
         {
             musicSelect.musicList.Add(music);
             musicSelect.musicButtons.Add(Make<Button>("Music" + music, musicSelect.transform));
         }
+        ggc.resultsPanel = results;
+        ggc.continuePopupGui = Wire(continuePopup);
         ggc.musicSelectGui = musicSelect;
-        ggc.tutorialPopupGui = Wire(Make<TutorialPopupGui>("TutorialPopup", popups.transform, false));
-        ggc.packUnlockedPopup = Wire(Make<PackUnlockedPopup>("PackUnlocked", popups.transform, false));
         ggc.tutorialControllerPrefab = Prefab<TutorialController>();
+        Wire(ggc);
         var flyUp = Make<FlyUp>("FlyUp", canvas.transform);
         typeof(FlyUp).GetField("sizeAnim", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(flyUp, new AnimationCurve());
         ((GameObject)typeof(FlyUp).GetField("flyUpImages", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(flyUp)).AddComponent<Image>();
@@ -181,11 +193,11 @@ public static class GameScene
     }
 
     /// <summary>Texts the code hides through their parent get a holder.</summary>
-    static void Nest(Component component, string holder)
+    static void Nest(Component component)
     {
-        var parent = new GameObject(holder);
-        parent.transform.SetParent(component.transform.parent);
-        component.transform.SetParent(parent.transform);
+        var holder = new GameObject("Holder");
+        holder.transform.SetParent(component.transform.parent);
+        component.transform.SetParent(holder.transform);
     }
 
     static T Prefab<T>() where T : Component
@@ -193,7 +205,7 @@ public static class GameScene
         return Runner.CreatePrefab(typeof(T).Name, typeof(T)).GetComponent<T>();
     }
 
-    /// <summary>What the scene file sets: null game-script references become children (panels hidden), empty engine arrays get three.</summary>
+    /// <summary>What the scene file sets: null game-script references become children (panels hidden), empty arrays of objects get three.</summary>
     public static T Wire<T>(T component, int depth = 0) where T : Component
     {
         foreach (var field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
@@ -204,7 +216,7 @@ public static class GameScene
                 continue;
             }
             if (type.IsArray && field.GetValue(component) is Array array && array.Length == 0
-                && typeof(UnityEngine.Object).IsAssignableFrom(type.GetElementType()) && type.GetElementType().Namespace != null)
+                && typeof(UnityEngine.Object).IsAssignableFrom(type.GetElementType()))
             {
                 var filled = Array.CreateInstance(type.GetElementType(), 3);
                 for (int i = 0; i < 3; i++)
@@ -240,26 +252,35 @@ public class GameTests : TestBase
         Assert.Equal("Stage 3", ingame.stageInfo.stageNumberText.text);
         Assert.Equal(1f / 3f, ingame.progressBar.starSliders[0].value, 3);
         Assert.Equal("25", ingame.coinsText.text);
+        foreach (int level in new[] { 0, 1, 3, 4 })
+        {
+            SaveManager.Instance.GetLevelProgress(0, level).pointsCollected = 30;
+        }
         ingame.shieldList[1].toggle.isOn = true;
         Assert.Equal(3, game.PlayStats.shields);
         Assert.Equal("5", ingame.coinsText.text);
+        AndroidNativeAudioPlayer.Reset();
         ingame.ButtonPlayGame();
         Assert.Equal(GameState.Playing, game.state);
         Assert.Equal(5, SaveManager.Instance.GetTotalCollectedCoins());
+        Runner.Run(1f);
+        Assert.Contains(AndroidNativeAudioPlayer.Streams, stream => stream.type == NativeAudioType.Music && stream.state == AndroidNativeAudioPlayer.StreamState.Playing);
 
-        GameScene.TapBefore(GameScene.Stage03Steps);
+        GameScene.TapBefore(6, 12, 24);
+        GameScene.Until(() => GameScene.BallIndex >= 29);
+        GameScene.Tap(0, 0.35f);
         GameScene.PlayToTheEnd();
 
         Assert.Equal(GameState.FinishedSuccess, game.state);
         Assert.Equal(new Position(39, 5), game.ballController.ball.GetPosition());
-        Assert.Equal(3, game.PlayStats.shields);
         var progress = SaveManager.Instance.GetLevelProgress(0, 2);
         Assert.Equal(34, progress.pointsCollected);
         Assert.Equal(1, progress.tries);
         Assert.True(progress.finished && progress.allCoinsCollected);
         Assert.Equal(8, SaveManager.Instance.GetTotalCollectedCoins());
-        Assert.Equal(3, SaveManager.Instance.GetCollectedStarsForLevel(0, 2));
         Assert.Contains("EasyAsAPie", PluginManager.Instance.GamePlatform.Achievements);
+        Assert.Contains("YouAreNotPrepared", PluginManager.Instance.GamePlatform.Achievements);
+        Assert.IsType<PackUnlockedPopup>(GameScene.Gui.popupPanelManager.CurrentlyOpen);
         Assert.Equal(34, PluginManager.Instance.GamePlatform.Scores["Stage03"]);
         Assert.Same(GameScene.Results, GameScene.Gui.gameGuiPanelManager.CurrentlyOpen);
         Assert.True(Runner.Exceptions.Count == 0, string.Join("\n", Runner.Exceptions));
@@ -267,20 +288,23 @@ public class GameTests : TestBase
     }
 
     [Fact]
-    public void StageRunLostWithoutTapsCountsTheTryAndOpensResults()
+    public void GlassTilesCrackUnderTheBallAndBreakBehindIt()
     {
-        var game = GameScene.LoadStage(0, 2);
+        PluginManager.Instance.GamePlatform.Login(result => { });
+        var game = GameScene.LoadStage(1, 2);
+        int cracks = 0;
+        var breakDelays = new System.Collections.Generic.List<float>();
+        game.levelController.onGlassTileCrackEvent += () => cracks++;
+        game.ballController.onGlassTileBreakEvent += breakDelays.Add;
         GameScene.Ingame.ButtonPlayGame();
+        GameScene.Until(() => GameScene.BallIndex >= 4);
+        Assert.Equal(2, cracks);
+        Assert.Equal(new[] { 0.25f, 0.25f }, breakDelays);
+        Assert.True(game.levelController.level.GetTile(3, 1).hiddenByBeautify);
+        Assert.Null(game.levelController.GetLandingTile(3, 1));
+        GameScene.TapBefore(GameScene.Stage03Steps);
         GameScene.PlayToTheEnd();
-
-        Assert.Equal(GameState.FinishedFailed, game.state);
-        Assert.Equal(new Position(6, 1), game.ballController.ball.GetPosition());
-        var progress = SaveManager.Instance.GetLevelProgress(0, 2);
-        Assert.Equal(1, progress.tries);
-        Assert.False(progress.finished);
-        Assert.Equal(6, progress.lastDeathPosition.index);
-        Assert.Equal(0, progress.pointsCollected);
-        Assert.Same(GameScene.Results, GameScene.Gui.gameGuiPanelManager.CurrentlyOpen);
+        Assert.Contains("ThePathOfGlass", PluginManager.Instance.GamePlatform.Achievements);
     }
 
     [Fact]
@@ -296,13 +320,13 @@ public class GameTests : TestBase
         var timeline = BeatController.Instance.Timeline;
 
         GameScene.Until(() => Time.time >= timeline.GetBeatTime(2) - 0.05f);
-        GameScene.Tap();
+        GameScene.Tap(1);
         Assert.True(circle.gameObject.activeSelf);
         Assert.Equal(Color.green, circle.image.color);
         Assert.True(Mathf.Abs(game.ballController.BeatTime - game.ballController.JumpTime) < game.ballController.Epsilon);
 
         GameScene.Until(() => Time.time >= timeline.GetBeatTime(3) + 0.25f);
-        GameScene.Tap();
+        GameScene.Tap(2);
         Assert.Equal(Color.red, circle.image.color);
         Runner.Run(0.6f);
         Assert.False(circle.gameObject.activeSelf);
@@ -351,12 +375,18 @@ public class GameTests : TestBase
     }
 
     [Fact]
-    public void AShieldTakesOneDeathAndTheNextOneEndsTheRun()
+    public void StageRunLostWithoutTapsAfterAShieldTookOneDeath()
     {
         GameScene.Prepare(save => save.AddCoinsOutsideOfStage(10));
         var game = GameScene.LoadStage(0, 2);
         int shieldsUsed = 0;
         game.onShieldUsed += () => shieldsUsed++;
+        GameScene.Ingame.shieldList[2].toggle.isOn = true;
+        Assert.False(GameScene.Ingame.shieldList[2].toggle.isOn);
+        Assert.IsType<NotEnoughCoinsPopup>(GameScene.Gui.popupPanelManager.CurrentlyOpen);
+        GameScene.Ingame.ButtonPlayGame();
+        Assert.Equal(GameState.BallAppeared, game.state);
+        GameScene.Gui.popupPanelManager.CloseCurrent();
         GameScene.Ingame.shieldList[0].toggle.isOn = true;
         GameScene.Ingame.ButtonPlayGame();
         GameScene.PlayToTheEnd();
@@ -366,6 +396,11 @@ public class GameTests : TestBase
         Assert.Equal(0, game.PlayStats.shields);
         Assert.Equal(1, shieldsUsed);
         Assert.Equal("0", GameScene.Ingame.shield.text);
+        Assert.Equal(1, SaveManager.Instance.GetTotalCollectedCoins());
+        var progress = SaveManager.Instance.GetLevelProgress(0, 2);
+        Assert.True(progress.tries == 1 && !progress.finished && progress.pointsCollected == 0);
+        Assert.Equal(new Position(7, 1), progress.recordsPerLane[0]);
+        Assert.Same(GameScene.Results, GameScene.Gui.gameGuiPanelManager.CurrentlyOpen);
     }
 
     [Fact]

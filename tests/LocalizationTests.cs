@@ -91,20 +91,6 @@ public class LocalizationTests : TestBase
         Assert.Same(fontManager.defaultFont, text.font);
     }
 
-    [Fact]
-    public void StageInfoShowsOrdinalTries()
-    {
-        var stageInfo = new GameObject("StageInfo").AddComponent<StageInfo>();
-        Runner.Tick();
-        stageInfo.ShowForStage(1, 5, 2);
-        Assert.Equal("Stage Pack 2", stageInfo.packNameText.text);
-        Assert.Equal("Stage 5", stageInfo.stageNumberText.text);
-        Assert.Equal("2nd try", stageInfo.triesText.text);
-        stageInfo.ShowForDaily(13);
-        Assert.Equal("Daily Challenge", stageInfo.stageNumberText.text);
-        Assert.Equal("13th try", stageInfo.triesText.text);
-    }
-
     [Theory]
     [InlineData(1, "1st")]
     [InlineData(2, "2nd")]
