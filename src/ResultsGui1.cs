@@ -215,7 +215,7 @@ public class ResultsGui1 : MenuPanel
 	/// </summary>
 	private IEnumerator RemoveUnusedShields(float duration, GameObject obj)
 	{
-        this.shield.GetComponentInChildren<Text>().text = GameController.Instance.PlayStats.shields.ToString();
+        this.shield.GetComponentInChildren<Text>(true).text = GameController.Instance.PlayStats.shields.ToString();
         shield.SetActive(true);
 		yield return new WaitForSeconds(0.5f);
 		yield return new WaitForSeconds(1f);
