@@ -233,4 +233,53 @@ public class GameScreensTests : TestBase
         Assert.Equal(0, SaveManager.Instance.GetTotalCollectedCoins());
         Environment.SetEnvironmentVariable("GAME_DEBUG", null);
     }
+
+    [Fact]
+    public void ResultsGui1AsTheScenesPanelShowsTheRunRestartsGoesOnAndDoublesDailyCoins()
+    {
+        var stars = new List<int>();
+        ResultsGui1.onLightUpStarsEvent += stars.Add;
+        GameScene.LoadStage(0, 2, true);
+        GameScene.Ingame.ButtonPlayGame();
+        GameScene.DebugPanel.ButtonCompleteWithPointsPressed(34);
+        Runner.Run(2f);
+        ResultsGui1.onLightUpStarsEvent -= stars.Add;
+        var results = (ResultsGui1)GameScene.Gui.resultsPanel;
+        Assert.Same(results, GuiLayer.CurrentlyOpen);
+        Assert.Equal(new[] { 0, 1, 2 }, stars);
+        Assert.Equal("34/" + ConfigDatabase.Instance.pointsConfig.TotalPoints, results.progressBar.progressText.text);
+        Assert.Equal("100%", results.percentProgress.percentageText.text);
+        Assert.Equal("0", results.coinsText.text);
+
+        results.ButtonRestartGame();
+        var game = GameScene.NextRun();
+        Assert.Equal("Stage03", game.stageData.levelResource);
+        GameScene.Ingame.ButtonPlayGame();
+        GameScene.DebugPanel.ButtonCompleteWithPointsPressed(34);
+        ((ResultsGui1)GameScene.Gui.resultsPanel).ButtonNextLevel();
+        Assert.Equal("Stage04", GameScene.NextRun().stageData.levelResource);
+        GameScene.Ingame.ButtonPlayGame();
+        GameScene.Game.FinishGame();
+        ((ResultsGui1)GameScene.Gui.resultsPanel).ButtonReturnToMainMenu();
+        GameScene.Until(() => SceneManager.GetActiveScene().buildIndex == 1);
+
+        var data = new DailyChallengeData(7, 1f, 0f, 0f, 1, 100, DailyChallengeDifficulty.Easy);
+        GameScene.Load("dailyChallenge", data, true);
+        GameScene.Ingame.ButtonPlayGame();
+        GameScene.PlayToTheEnd();
+        results = (ResultsGui1)GameScene.Gui.resultsPanel;
+        Assert.False(results.doubleCoinButton.gameObject.activeSelf);
+        AdvertManager.Instance.LoadRewardVideo();
+        GoogleMobileAds.Api.RewardBasedVideoAd.Instance.userWatchesToEnd = false;
+        Runner.Run(0.5f);
+        results.ButtonDoubleCoins();
+        Runner.Run(3f);
+        Assert.Equal(10, SaveManager.Instance.GetTotalCollectedCoins());
+        GoogleMobileAds.Api.RewardBasedVideoAd.Instance.userWatchesToEnd = true;
+        results.ButtonDoubleCoins();
+        Runner.Run(3f);
+        Assert.Equal(20, SaveManager.Instance.GetTotalCollectedCoins());
+        Assert.Equal("20", results.coinsText.text);
+        Assert.True(Runner.Exceptions.Count == 0, string.Join("\n", Runner.Exceptions));
+    }
 }

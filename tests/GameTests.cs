@@ -19,9 +19,12 @@ public static class GameScene
     public static DebugIngameGui DebugPanel;
     public static DebugSectionText SectionText;
     public static DebugOptionsGui DebugOptions;
+    /// <summary>The scene's results panel is a ResultsGui1 instead (until the next Load).</summary>
+    static bool results1;
 
-    public static GameController Load(string key, object value)
+    public static GameController Load(string key, object value, bool useResults1 = false)
     {
+        results1 = useResults1;
         SceneManager.RegisterScene(1, () => new GameObject("MainMenu"));
         SceneManager.RegisterScene(2, () => new GameObject("Loading"));
         SceneManager.RegisterScene(3, Build);
@@ -48,9 +51,9 @@ public static class GameScene
         return Game;
     }
 
-    public static GameController LoadStage(int pack, int level)
+    public static GameController LoadStage(int pack, int level, bool useResults1 = false)
     {
-        return Load("stageData", new StageData("Stage" + (pack * 9 + level + 1).ToString("00"), pack, level));
+        return Load("stageData", new StageData("Stage" + (pack * 9 + level + 1).ToString("00"), pack, level), useResults1);
     }
 
     public static void Until(Func<bool> condition, float seconds = 60f)
@@ -163,7 +166,7 @@ public static class GameScene
             musicSelect.musicList.Add(music);
             musicSelect.musicButtons.Add(Make<Button>("Music" + music, musicSelect.transform));
         }
-        ggc.resultsPanel = results;
+        ggc.resultsPanel = results1 ? Wire(Make<ResultsGui1>("Results1", canvas.transform, false)) : results;
         ggc.continuePopupGui = Wire(continuePopup);
         ggc.musicSelectGui = musicSelect;
         ggc.tutorialControllerPrefab = Prefab<TutorialController>();
