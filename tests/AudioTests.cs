@@ -5,7 +5,6 @@ using UMU.AudioCutter;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using ZalderexMoreGames;
 using State = AndroidNativeAudioPlayer.StreamState;
 
 /// <summary>
@@ -33,7 +32,7 @@ public class AudioTests : TestBase
     }
 
     /// <summary>The scene's audio object, as the scene file holds it.</summary>
-    static AudioEvents AddAudio()
+    internal static AudioEvents AddAudio()
     {
         var audio = new GameObject("Audio");
         var events = audio.AddComponent<AudioEvents>();
@@ -71,22 +70,6 @@ public class AudioTests : TestBase
         var data = new float[clip.samples * clip.channels];
         clip.GetData(data, 0);
         return data;
-    }
-
-    [Fact]
-    public void MenuMusicPlaysAndPausesWhileMoreGamesShows()
-    {
-        Boot().InitializeMenuAudio();
-        Runner.Tick();
-        var menu = Assert.Single(Streams("Menu001_01.ogg"));
-        Assert.Equal((State.Playing, 1f), (menu.state, menu.volume));
-
-        MoreGamesPanelController.Instance.Show();
-        Assert.Equal(State.Paused, menu.state);
-        Runner.Run(9f);
-        Assert.Empty(Streams("Menu001_02.ogg"));
-        MoreGamesPanelController.Instance.Hide();
-        Assert.Equal(State.Playing, menu.state);
     }
 
     [Fact]

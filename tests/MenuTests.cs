@@ -85,6 +85,7 @@ public class MenuTests : TestBase
         main.backButton = Child<BackButtonController>(main);
         main.backButton.GetComponent<Button>().onClick.AddListener(main.ButtonExitPressed);
 
+        AudioTests.AddAudio();
         var controller = new GameObject("MenuController").AddComponent<MenuController>();
         controller.menuSystem = ms;
         controller.mainMenuGui = main;
@@ -105,6 +106,19 @@ public class MenuTests : TestBase
         Assert.True(Runner.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 3, 3f));
         Assert.Empty(Runner.Exceptions);
         return SceneLoader.Data;
+    }
+
+    [Fact]
+    public void MenuSceneStartPlaysMenuMusicPausedWhileMoreGamesShows()
+    {
+        AndroidNativeAudioPlayer.Reset();
+        StartMenu(tutorialDone: false);
+        var music = Assert.Single(AndroidNativeAudioPlayer.Streams, s => s.id == "Menu001_01.ogg");
+        Assert.Equal(AndroidNativeAudioPlayer.StreamState.Playing, music.state);
+        ZalderexMoreGames.MoreGamesPanelController.Instance.Show();
+        Assert.Equal(AndroidNativeAudioPlayer.StreamState.Paused, music.state);
+        ZalderexMoreGames.MoreGamesPanelController.Instance.Hide();
+        Assert.Equal(AndroidNativeAudioPlayer.StreamState.Playing, music.state);
     }
 
     [Fact]

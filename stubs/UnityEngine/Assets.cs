@@ -8,10 +8,6 @@ namespace UnityEngine
     {
         private readonly byte[] data;
 
-        public TextAsset() : this(new byte[0])
-        {
-        }
-
         public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text ?? ""))
         {
         }

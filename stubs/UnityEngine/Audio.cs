@@ -1,11 +1,10 @@
-// Stand-in for the Unity engine: AudioClip (real sample buffer), AudioSource (playback follows Runner time), AudioSettings.
+// Stand-in for the Unity engine: AudioClip (real sample buffer), AudioSource (playback follows Runner time).
 using System;
 
 namespace UnityEngine
 {
     public enum AudioType
     {
-        UNKNOWN = 0,
         WAV = 20
     }
 
@@ -89,7 +88,6 @@ namespace UnityEngine
         [NonSerialized] private bool playing;
         [NonSerialized] private bool paused;
         [NonSerialized] private float position;
-        [NonSerialized] private double scheduledStart = -1;
         [NonSerialized] private float lastTime;
 
         public AudioClip clip
@@ -131,39 +129,12 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Playback position in seconds.</summary>
-        public float time
-        {
-            get
-            {
-                Advance();
-                return position;
-            }
-            set
-            {
-                Advance();
-                position = Mathf.Max(0f, value);
-            }
-        }
-
         public void Play()
         {
             Advance();
             playing = m_Clip != null;
             paused = false;
             position = 0f;
-            scheduledStart = -1;
-            lastTime = Time.unscaledTime;
-        }
-
-        /// <summary>Starts at the given AudioSettings.dspTime.</summary>
-        public void PlayScheduled(double dspTime)
-        {
-            Advance();
-            playing = m_Clip != null;
-            paused = false;
-            position = 0f;
-            scheduledStart = dspTime;
             lastTime = Time.unscaledTime;
         }
 
@@ -214,15 +185,6 @@ namespace UnityEngine
             {
                 return;
             }
-            if (scheduledStart >= 0)
-            {
-                if (now < scheduledStart)
-                {
-                    return;
-                }
-                elapsed = (float)Math.Min(elapsed, now - scheduledStart);
-                scheduledStart = -1;
-            }
             position += elapsed * m_Pitch;
             float length = m_Clip.length;
             if (position >= length)
@@ -238,15 +200,5 @@ namespace UnityEngine
                 }
             }
         }
-    }
-
-    public static class AudioSettings
-    {
-        /// <summary>The audio clock: unscaled seconds run by the Runner.</summary>
-        public static double dspTime
-        {
-            get { return Time.unscaledTime; }
-        }
-
     }
 }

@@ -230,12 +230,9 @@ namespace UnityEngine
             }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                if (go.GetComponent(rc.m_Type0) == null)
                 {
-                    if (req != null && go.GetComponent(req) == null)
-                    {
-                        AddComponent(go, req);
-                    }
+                    AddComponent(go, rc.m_Type0);
                 }
             }
             Component c = Create(go, type);
