@@ -10,8 +10,7 @@ public class AdvertManager : MonoBehaviour
     public enum VideoFinishedResult
     {
         Completed,
-        Dismissed,
-        Failed
+        Dismissed
     }
 
     /// <summary>

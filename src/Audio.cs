@@ -6,7 +6,6 @@ public static class Audio
     public enum Extension
     {
         wav,
-        ogg,
-        mp3
+        ogg
     }
 }

@@ -12,7 +12,6 @@ public class AudioDatabase : MonoBehaviour
 {
     public enum PlayingMode
     {
-        Unity,
         Native_Android
     }
 

@@ -4,12 +4,10 @@
 public class MusicCut
 {
     public string id;
-    public int index;
     public MusicCut nextMusicCuts;
 
     public MusicCut(string id, int index)
     {
         this.id = id;
-        this.index = index;
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         public string ClassName { get; private set; }
         public string Action { get; private set; }
-        public string Type { get; private set; }
         public readonly Dictionary<string, object> Extras = new Dictionary<string, object>();
 
         public AndroidJavaObject(string className, params object[] args)
@@ -44,7 +43,6 @@ namespace UnityEngine
                     Action = (string)args[0];
                     return this;
                 case "android.content.Intent.setType":
-                    Type = (string)args[0];
                     return this;
                 case "android.content.Intent.putExtra":
                     Extras[(string)args[0]] = args[1];

@@ -4,11 +4,8 @@ namespace UnityEngine.EventSystems
     /// <summary>Data of an event sent by an EventSystem.</summary>
     public class BaseEventData
     {
-        private readonly EventSystem m_EventSystem;
-
         public BaseEventData(EventSystem eventSystem)
         {
-            m_EventSystem = eventSystem;
         }
     }
 }

@@ -4,7 +4,6 @@ public class LeaderboardData
     public enum TimeScope
     {
         AllTime,
-        Week,
         Today
     }
 }

@@ -25,7 +25,6 @@ public static class AndroidNativeAudioPlayer
         public float pitch;
     }
 
-    private static readonly Dictionary<NativeAudioType, int> streamNumbers = new Dictionary<NativeAudioType, int>();
     private static readonly Dictionary<NativeAudioType, Dictionary<string, string>> loaded = new Dictionary<NativeAudioType, Dictionary<string, string>>();
     private static readonly List<Stream> streams = new List<Stream>();
 
@@ -38,27 +37,19 @@ public static class AndroidNativeAudioPlayer
     }
 
     /// <summary>
-    /// Forgets every stream, loaded id and stream number (a fresh device).
+    /// Forgets every stream and loaded id (a fresh device).
     /// </summary>
     public static void Reset()
     {
-        streamNumbers.Clear();
         loaded.Clear();
         streams.Clear();
     }
 
+    /// <summary>
+    /// Streams are opened as sounds are played, so the stream count needs no bookkeeping here.
+    /// </summary>
     public static void Initialize(int streamNumber, NativeAudioType type)
     {
-        streamNumbers[type] = streamNumber;
-    }
-
-    /// <summary>
-    /// Stream count set by Initialize for the type; 0 when it was never initialized.
-    /// </summary>
-    public static int GetStreamNumber(NativeAudioType type)
-    {
-        int number;
-        return streamNumbers.TryGetValue(type, out number) ? number : 0;
     }
 
     /// <summary>

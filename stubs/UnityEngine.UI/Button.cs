@@ -9,7 +9,7 @@ namespace UnityEngine.UI
     /// A pointer click or a submit invokes onClick, but only while the button is active, enabled and
     /// interactable. onClick can be replaced.
     /// </summary>
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -34,11 +34,6 @@ namespace UnityEngine.UI
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            Press();
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
         {
             Press();
         }

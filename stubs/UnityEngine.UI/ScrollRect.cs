@@ -1,31 +1,21 @@
-// Stand-in for Unity UI: ScrollRect, a scroll view (normalized position, velocity with inertia, onValueChanged).
-using System;
-using UnityEngine.Events;
+// Stand-in for Unity UI: ScrollRect, a scroll view (normalized position, velocity with inertia).
 
 namespace UnityEngine.UI
 {
     /// <summary>
     /// Holds the horizontal scroll position (0 = left end, 1 = right end) and the scroll velocity. Each
     /// frame, as in the engine, the velocity slows down with inertia (decay 0.135 per second, a component
-    /// under 1 becomes 0) or stops at once without it, and onValueChanged reports a position that changed
-    /// since the last frame. Content is not laid out, so only setting the position moves it; disabling
-    /// the scroll view stops it.
+    /// under 1 becomes 0) or stops at once without it. Content is not laid out, so only setting the
+    /// position moves it; disabling the scroll view stops it.
     /// </summary>
     public class ScrollRect : MonoBehaviour
     {
-        [Serializable]
-        public class ScrollRectEvent : UnityEvent<Vector2>
-        {
-        }
-
         private const float DecelerationRate = 0.135f;
 
         private bool m_Horizontal = true;
         private bool m_Inertia = true;
         private float m_HorizontalNormalizedPosition;
-        private float m_PrevHorizontalNormalizedPosition;
         private Vector2 m_Velocity;
-        private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
         public bool horizontal
         {
@@ -51,12 +41,6 @@ namespace UnityEngine.UI
             set { m_Velocity = value; }
         }
 
-        public ScrollRectEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
         protected virtual void LateUpdate()
         {
             float deltaTime = Time.unscaledDeltaTime;
@@ -67,12 +51,6 @@ namespace UnityEngine.UI
             else
             {
                 m_Velocity = Vector2.zero;
-            }
-
-            if (m_HorizontalNormalizedPosition != m_PrevHorizontalNormalizedPosition)
-            {
-                m_PrevHorizontalNormalizedPosition = m_HorizontalNormalizedPosition;
-                m_OnValueChanged.Invoke(new Vector2(m_HorizontalNormalizedPosition, 0f));
             }
         }
 

@@ -9,7 +9,7 @@ namespace UnityEngine.UI
     /// Setting isOn to a new value invokes onValueChanged with it (setting the same value does nothing).
     /// A click or submit flips isOn while the toggle is active, enabled and interactable.
     /// </summary>
-    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool>
@@ -44,11 +44,6 @@ namespace UnityEngine.UI
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            InternalToggle();
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
         {
             InternalToggle();
         }

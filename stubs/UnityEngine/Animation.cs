@@ -6,27 +6,20 @@ using System.Text;
 namespace UnityEngine
 {
     /// <summary>
-    /// No state machine runs here: the animator records what the game asks of it. currentState is the
-    /// last state given to Play/CrossFade; playedStates and triggerHistory list every call; a trigger
-    /// stays set (IsTriggerSet) until ResetTrigger, as there are no transitions to consume it.
+    /// No state machine runs here: the animator records what the game asks of it. playedStates and
+    /// triggerHistory list every call.
     /// </summary>
     public sealed class Animator : Behaviour
     {
         private static readonly Dictionary<int, string> names = new Dictionary<int, string>();
 
         [NonSerialized] private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        [NonSerialized] private readonly HashSet<string> triggers = new HashSet<string>();
-
-        /// <summary>The last state played or cross-faded to (null before any).</summary>
-        [NonSerialized] public string currentState;
 
         /// <summary>Every state given to Play/CrossFade, in order.</summary>
         [NonSerialized] public readonly List<string> playedStates = new List<string>();
 
         /// <summary>Every trigger set, in order.</summary>
         [NonSerialized] public readonly List<string> triggerHistory = new List<string>();
-
-        public float speed { get; set; } = 1f;
 
         /// <summary>The engine's hash of a name (CRC-32 of its UTF-8 bytes).</summary>
         public static int StringToHash(string name)
@@ -52,7 +45,6 @@ namespace UnityEngine
 
         public void Play(string stateName)
         {
-            currentState = stateName;
             playedStates.Add(stateName);
         }
 
@@ -61,18 +53,11 @@ namespace UnityEngine
 
         public void SetTrigger(string name)
         {
-            triggers.Add(name);
             triggerHistory.Add(name);
         }
 
-        public void ResetTrigger(string name) => triggers.Remove(name);
-
-        /// <summary>True while the trigger is set (since SetTrigger, until ResetTrigger).</summary>
-        public bool IsTriggerSet(string name) => triggers.Contains(name);
-
         public void SetBool(string name, bool value) => bools[name] = value;
         public void SetBool(int id, bool value) => SetBool(NameOf(id), value);
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
     }
 
     [Serializable]
@@ -133,17 +118,11 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Particles are not simulated; the system records whether it is playing.</summary>
+    /// <summary>Particles are not simulated.</summary>
     public sealed class ParticleSystem : Component
     {
-        [NonSerialized] private bool playing;
-
-        public bool isPlaying
+        public void Stop()
         {
-            get { return playing; }
         }
-
-        public void Play() => playing = true;
-        public void Stop() => playing = false;
     }
 }

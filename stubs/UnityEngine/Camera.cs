@@ -61,32 +61,17 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Screen size: env GAME_SCREEN "WIDTHxHEIGHT" (default 1920x1080), or SetResolution.</summary>
+    /// <summary>Screen size: env GAME_SCREEN "WIDTHxHEIGHT" (default 1920x1080).</summary>
     public static class Screen
     {
-        private static int? w;
-        private static int? h;
-
         public static int width
         {
-            get { return w ?? Parse(0, 1920); }
+            get { return Parse(0, 1920); }
         }
 
         public static int height
         {
-            get { return h ?? Parse(1, 1080); }
-        }
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            w = width;
-            h = height;
-        }
-
-        internal static void ResetState()
-        {
-            w = null;
-            h = null;
+            get { return Parse(1, 1080); }
         }
 
         private static int Parse(int part, int fallback)

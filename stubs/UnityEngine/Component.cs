@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Component, Behaviour and MonoBehaviour (messages, coroutines, Invoke).
+// Stand-in for the Unity engine: Component, Behaviour and MonoBehaviour (messages, coroutines).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,7 +12,6 @@ namespace UnityEngine
         [NonSerialized] internal bool awoken;
         [NonSerialized] internal bool started;
         [NonSerialized] internal bool onEnableCalled;
-        [NonSerialized] internal long order;
 
         public GameObject gameObject
         {
@@ -55,19 +54,9 @@ namespace UnityEngine
             return gameObjectValue.GetComponentInChildren<T>(false);
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return gameObjectValue.GetComponentInChildren<T>(includeInactive);
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return gameObjectValue.GetComponentsInChildren<T>(false);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            return gameObjectValue.GetComponentsInChildren<T>(includeInactive);
         }
 
         public T GetComponentInParent<T>()
@@ -79,12 +68,6 @@ namespace UnityEngine
         {
             gameObjectValue.SendMessage(methodName, value);
         }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            gameObjectValue.SendMessage(methodName, value, options);
-        }
-
     }
 
     /// <summary>A component that can be enabled and disabled.</summary>
@@ -112,7 +95,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Base of the game's scripts: messages (Awake, Start, Update...), coroutines and Invoke.</summary>
+    /// <summary>Base of the game's scripts: messages (Awake, Start, Update...) and coroutines.</summary>
     public class MonoBehaviour : Behaviour
     {
         [NonSerialized] internal readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -132,21 +115,9 @@ namespace UnityEngine
             Coroutines.Stop(this, routine);
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Coroutines.Stop(this, routine);
-        }
-
         public void StopAllCoroutines()
         {
             Coroutines.StopAll(this);
         }
-
-        /// <summary>Calls the named method after the delay (scaled time).</summary>
-        public void Invoke(string methodName, float time)
-        {
-            Runner.AddInvoke(this, methodName, time);
-        }
-
     }
 }

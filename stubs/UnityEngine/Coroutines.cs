@@ -14,7 +14,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool stopped;
         internal bool completed;
@@ -79,7 +78,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine { owner = mb, root = routine };
+            Coroutine co = new Coroutine { owner = mb };
             co.stack.Push(routine);
             mb.coroutines.Add(co);
             running.Add(co);
@@ -92,28 +91,6 @@ namespace UnityEngine
             if (co != null && ReferenceEquals(co.owner, mb))
             {
                 Finish(co, false);
-            }
-        }
-
-        internal static void Stop(MonoBehaviour mb, IEnumerator routine)
-        {
-            foreach (Coroutine co in mb.coroutines.ToArray())
-            {
-                if (ReferenceEquals(co.root, routine))
-                {
-                    Finish(co, false);
-                }
-            }
-        }
-
-        internal static void Stop(MonoBehaviour mb, string methodName)
-        {
-            foreach (Coroutine co in mb.coroutines.ToArray())
-            {
-                if (co.root.GetType().Name.StartsWith("<" + methodName + ">", StringComparison.Ordinal))
-                {
-                    Finish(co, false);
-                }
             }
         }
 

@@ -208,12 +208,6 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
         }
-
-        public static GameObject Find(string name)
-        {
-            return Runner.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-        }
-
     }
 
     public enum SendMessageOptions

@@ -58,10 +58,8 @@ namespace UnityEngine
             return touches[index];
         }
 
-        public static bool GetMouseButton(int button) => buttons[button];
         public static bool GetMouseButtonDown(int button) => buttonsDown[button];
         public static bool GetMouseButtonUp(int button) => buttonsUp[button];
-        public static bool GetKey(KeyCode key) => keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
         public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
 
@@ -111,12 +109,7 @@ namespace UnityEngine
             }
         }
 
-        public static void ClearTouches()
-        {
-            touches.Clear();
-        }
-
-        /// <summary>Presses a key: GetKey from now on, GetKeyDown for the next frame.</summary>
+        /// <summary>Presses a key (held until ReleaseKey): GetKeyDown for the next frame.</summary>
         public static void PressKey(KeyCode key)
         {
             if (keys.Add(key))
@@ -170,7 +163,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27,
         Space = 32
     }

@@ -65,18 +65,6 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>Calls a method by name (StartCoroutine(string)); exceptions are logged.</summary>
-        internal static object Invoke(Component c, string name, object value)
-        {
-            MethodInfo m = Find(c.GetType(), name, value == null ? 0 : 1) ?? Find(c.GetType(), name, 1);
-            if (m == null)
-            {
-                Debug.LogError("Coroutine '" + name + "' couldn't be started!");
-                return null;
-            }
-            return Run(c, m, m.GetParameters().Length == 1 ? new[] { value } : null);
-        }
-
         private static object Run(Component c, MethodInfo m, object[] args)
         {
             try

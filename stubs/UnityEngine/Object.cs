@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: the base Object (null rule, Instantiate, Destroy, Find).
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine

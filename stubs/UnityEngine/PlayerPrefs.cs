@@ -58,19 +58,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out string[] v) && v[0] == "string" ? v[1] : defaultValue;
         }
 
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key))
-            {
-                Save();
-            }
-        }
-
         public static void DeleteAll()
         {
             Values.Clear();

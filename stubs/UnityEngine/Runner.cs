@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// Drives frames as the engine's player loop does. Tick runs one frame: a pending scene load,
-    /// Start for new components, Update, coroutines, Invoke, LateUpdate, WaitForEndOfFrame coroutines,
+    /// Start for new components, Update, coroutines, LateUpdate, WaitForEndOfFrame coroutines,
     /// then due Destroys and the end of one-frame input. Exceptions thrown by game messages are logged
     /// (as the engine does) and kept in <see cref="Exceptions"/>.
     /// </summary>
@@ -18,20 +18,12 @@ namespace UnityEngine
         private static readonly List<Component> components = new List<Component>();
         private static readonly List<Component> pendingStart = new List<Component>();
         private static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
-        private static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
-        private static long nextOrder;
         internal static int currentSceneIndex;
         internal static bool inFrame;
         internal static bool inEndOfFrame;
 
         /// <summary>Exceptions thrown by game code inside engine calls (Awake, Update, coroutines...), oldest first.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
-
-        /// <summary>Number of frames run since the last Reset (same as Time.frameCount).</summary>
-        public static int Frame
-        {
-            get { return Time.frameCount; }
-        }
 
         /// <summary>Runs one frame of the given unscaled length.</summary>
         public static void Tick(float deltaTime = 1f / 60f)
@@ -50,7 +42,6 @@ namespace UnityEngine
                     }
                 }
                 Coroutines.RunFramePhase();
-                RunInvokes();
                 foreach (Component c in components.ToArray())
                 {
                     if (c.started && IsLive(c))
@@ -121,7 +112,6 @@ namespace UnityEngine
             components.Clear();
             pendingStart.Clear();
             pendingDestroy.Clear();
-            invokes.Clear();
             Coroutines.Clear();
             currentSceneIndex = 0;
             inFrame = false;
@@ -131,21 +121,8 @@ namespace UnityEngine
             Input.ResetState();
             Resources.ResetState();
             Application.ResetState();
-            Screen.ResetState();
             PlayerPrefs.Reload();
             Exceptions.Clear();
-        }
-
-        /// <summary>Sends OnApplicationPause(paused) to every live script.</summary>
-        public static void SendApplicationPause(bool paused)
-        {
-            Broadcast("OnApplicationPause", paused);
-        }
-
-        /// <summary>Sends OnApplicationFocus(focused) to every live script.</summary>
-        public static void SendApplicationFocus(bool focused)
-        {
-            Broadcast("OnApplicationFocus", focused);
         }
 
         /// <summary>Sends OnApplicationQuit to every live script (Application.Quit does this too).</summary>
@@ -181,11 +158,6 @@ namespace UnityEngine
         internal static void Register(GameObject go)
         {
             gameObjects.Add(go);
-        }
-
-        internal static IEnumerable<GameObject> AllGameObjects()
-        {
-            return gameObjects.Where(g => !g.destroyed).ToArray();
         }
 
         internal static IEnumerable<Object> FindObjects(Type type)
@@ -263,7 +235,6 @@ namespace UnityEngine
         internal static void Attach(GameObject go, Component c)
         {
             c.gameObjectValue = go;
-            c.order = nextOrder++;
             if (!go.components.Contains(c))
             {
                 go.components.Add(c);
@@ -376,42 +347,6 @@ namespace UnityEngine
             }
         }
 
-        // ---- Invoke ----
-
-        private sealed class InvokeEntry
-        {
-            public MonoBehaviour target;
-            public string method;
-            public float due;
-        }
-
-        internal static void AddInvoke(MonoBehaviour mb, string method, float delay)
-        {
-            invokes.Add(new InvokeEntry { target = mb, method = method, due = Time.time + delay });
-        }
-
-        private static void RunInvokes()
-        {
-            foreach (InvokeEntry e in invokes.OrderBy(i => i.due).ToArray())
-            {
-                if (!invokes.Contains(e) || e.due > Time.time)
-                {
-                    continue;
-                }
-                invokes.Remove(e);
-                if (e.target.destroyed)
-                {
-                    continue;
-                }
-                if (Messages.Find(e.target.GetType(), e.method, 0) == null)
-                {
-                    Debug.LogError("Trying to Invoke method: " + e.target.GetType().Name + "." + e.method + " couldn't be called.");
-                    continue;
-                }
-                Messages.Call(e.target, e.method);
-            }
-        }
-
         // ---- Destroy ----
 
         internal static void ScheduleDestroy(Object obj, float delay)
@@ -503,7 +438,6 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 Coroutines.StopAll(mb);
-                invokes.RemoveAll(e => ReferenceEquals(e.target, mb));
             }
             if (c.awoken)
             {

@@ -75,21 +75,6 @@ namespace UnityEngine
             return children[index];
         }
 
-        /// <summary>Finds a child by name; a path "a/b" goes down several levels.</summary>
-        public Transform Find(string n)
-        {
-            Transform current = this;
-            foreach (string part in n.Split('/'))
-            {
-                current = current.children.Find(c => c.name == part);
-                if (current == null)
-                {
-                    return null;
-                }
-            }
-            return current;
-        }
-
         public Vector3 localPosition
         {
             get { return m_LocalPosition; }

@@ -6,10 +6,10 @@ using System.Text;
 namespace UnityEngine
 {
     /// <summary>
-    /// Reads a local file at once (isDone is true after the constructor). Other URLs give an error,
-    /// as a download without a network would. Yield it in a coroutine to wait for it.
+    /// Reads a local file at once, in the constructor, so a coroutine yielding it does not wait.
+    /// Other URLs give no data, as a download without a network would.
     /// </summary>
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         private readonly byte[] data;
         private readonly string url;
@@ -18,32 +18,15 @@ namespace UnityEngine
         {
             this.url = url;
             string path = LocalPath(url);
-            if (path == null)
-            {
-                error = "Cannot connect to destination host";
-            }
-            else if (!File.Exists(path))
-            {
-                error = "Cannot open file: " + path;
-            }
-            else
+            if (path != null && File.Exists(path))
             {
                 data = File.ReadAllBytes(path);
             }
-            isDone = true;
-        }
-
-        public bool isDone { get; private set; }
-        public string error { get; private set; }
-
-        public string text
-        {
-            get { return data == null ? "" : Encoding.UTF8.GetString(data); }
         }
 
         public override bool keepWaiting
         {
-            get { return !isDone; }
+            get { return false; }
         }
 
         /// <summary>The downloaded WAV as a clip; an empty clip when the data is missing or not PCM WAV.</summary>
@@ -57,10 +40,6 @@ namespace UnityEngine
                 return AudioClip.Create(clipName, 0, 1, 44100, stream);
             }
             return clip;
-        }
-
-        public void Dispose()
-        {
         }
 
         private static string LocalPath(string url)

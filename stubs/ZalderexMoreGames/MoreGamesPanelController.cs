@@ -1,4 +1,4 @@
-// Stand-in for the more-games panel plug-in: a panel that shows and hides with the named animations and raises onShow/onHide.
+// Stand-in for the more-games panel plug-in: a panel that shows and hides and raises onShow/onHide.
 using System;
 using UnityEngine;
 
@@ -28,30 +28,20 @@ namespace ZalderexMoreGames
 
         public Action onShow;
         public Action onHide;
-        public string inAnimName = "Show";
-        public string outAnimName = "Hide";
-
-        public SystemLanguage Language { get; private set; }
-        public bool IsShown { get; private set; }
-        /// <summary>The animation played last (inAnimName or outAnimName).</summary>
-        public string PlayedAnimation { get; private set; }
+        public string inAnimName;
+        public string outAnimName;
 
         public void SetLanguage(SystemLanguage language)
         {
-            Language = language;
         }
 
         public void Show()
         {
-            IsShown = true;
-            PlayedAnimation = inAnimName;
             onShow?.Invoke();
         }
 
         public void Hide()
         {
-            IsShown = false;
-            PlayedAnimation = outAnimName;
             onHide?.Invoke();
         }
     }

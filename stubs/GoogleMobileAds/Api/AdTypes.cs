@@ -30,24 +30,17 @@ namespace GoogleMobileAds.Api
 
     public class Reward : EventArgs
     {
-        public string Type { get; set; }
-        public double Amount { get; set; }
     }
 
     public static class MobileAds
     {
-        public static string AppId { get; private set; }
-        public static bool PauseOnBackground { get; private set; }
-
         public static void Initialize(string appId)
         {
-            AppId = appId;
             Console.WriteLine("[Ads] initialized for " + appId);
         }
 
         public static void SetiOSAppPauseOnBackground(bool pause)
         {
-            PauseOnBackground = pause;
         }
     }
 }

@@ -149,7 +149,7 @@ namespace GoogleMobileAds.Api
                     if (userWatchesToEnd)
                     {
                         Console.WriteLine("[Ads] rewarded video watched to the end");
-                        OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+                        OnAdRewarded?.Invoke(this, new Reward());
                     }
                     Console.WriteLine("[Ads] rewarded video closed");
                     OnAdClosed?.Invoke(this, EventArgs.Empty);
