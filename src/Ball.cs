@@ -20,12 +20,4 @@ public class Ball : MonoBehaviour
     {
         this.position = position;
     }
-
-    /// <summary>
-    /// Animation Event of the blink animation.
-    /// </summary>
-    public void Blink()
-    {
-        onBallBlink();
-    }
 }

@@ -7,20 +7,13 @@ using UnityEngine;
 /// </summary>
 public class BeatController : MonoBehaviour
 {
-    /// <summary>
-    /// Seconds before a beat that EnteringBeat is sent, and after it that LeavingBeat is sent.
-    /// </summary>
-    public float window = 0.1f;
-
     public static BeatController Instance { get; private set; }
 
     public Timeline Timeline { get; private set; }
 
     private List<IBeatListener> listeners = new List<IBeatListener>();
     private bool playing;
-    private int nextEntering;
     private int nextBeat;
-    private int nextLeaving;
 
     void Awake()
     {
@@ -44,7 +37,7 @@ public class BeatController : MonoBehaviour
     public void Play()
     {
         Timeline.startTime = Time.time;
-        nextEntering = nextBeat = nextLeaving = 1;
+        nextBeat = 1;
         playing = true;
         foreach (var listener in listeners)
         {
@@ -68,15 +61,6 @@ public class BeatController : MonoBehaviour
     void Update()
     {
         float now = Time.time;
-        while (playing && Timeline.GetBeatTime(nextEntering) - window <= now)
-        {
-            float beatTime = Timeline.GetBeatTime(nextEntering);
-            foreach (var listener in listeners)
-            {
-                listener.EnteringBeat(nextEntering, beatTime);
-            }
-            nextEntering++;
-        }
         while (playing && Timeline.GetBeatTime(nextBeat) <= now)
         {
             float beatTime = Timeline.GetBeatTime(nextBeat);
@@ -85,15 +69,6 @@ public class BeatController : MonoBehaviour
             {
                 listener.Beat(nextBeat - 1, beatTime);
             }
-        }
-        while (playing && Timeline.GetBeatTime(nextLeaving) + window <= now)
-        {
-            float beatTime = Timeline.GetBeatTime(nextLeaving);
-            foreach (var listener in listeners)
-            {
-                listener.LeavingBeat(nextLeaving, beatTime);
-            }
-            nextLeaving++;
         }
     }
 }

@@ -31,11 +31,6 @@ public class DailyEventController : MonoBehaviour
         }
     }
 
-    void Awake()
-    {
-        instance = this;
-    }
-
     /// <summary>
     /// The seed is today's date as yyyyMMdd, so every player gets the same level on a day; the
     /// difficulty is the one saved for today (Unselected until chosen).

@@ -25,11 +25,6 @@ public class InternetChecker : MonoBehaviour
         }
     }
 
-    void Awake()
-    {
-        instance = this;
-    }
-
     public void IsConnected(Action<bool> callback)
     {
         callback(Application.internetReachability != NetworkReachability.NotReachable);

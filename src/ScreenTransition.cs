@@ -36,13 +36,6 @@ public class ScreenTransition : MonoBehaviour
 
     void Awake()
     {
-        // A second transition, e.g. from a reloaded scene, gives way to the one that survived.
-        if (instance != null && instance != this)
-        {
-            Destroy(gameObject);
-            return;
-        }
-
         instance = this;
         DontDestroyOnLoad(gameObject);
         cover.SetActive(false);

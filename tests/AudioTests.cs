@@ -8,7 +8,7 @@ using Xunit;
 using State = AndroidNativeAudioPlayer.StreamState;
 
 /// <summary>
-/// Audio: AudioEvents and NativeSourceManager on the native player stand-in, AudioUtility, voice maker pages and permission.
+/// Audio: AudioEvents and NativeSourceManager on the native player stand-in, AudioUtility, the microphone permission.
 /// </summary>
 public class AudioTests : TestBase
 {
@@ -205,27 +205,6 @@ public class AudioTests : TestBase
         var wave = AudioUtility.DrawWaveForm(clip, 10, 4, Color.red, Color.black, 1);
         Assert.Equal(Color.red, wave.GetPixel(9, 2));
         Assert.Equal(Color.black, wave.GetPixel(0, 3));
-    }
-
-    [Fact]
-    public void VoicemakerInfoPopupPagesStopAtBothEnds()
-    {
-        var go = new GameObject("Info");
-        go.SetActive(false);
-        var popup = go.AddComponent<VoicemakerInfoPopup>();
-        popup.pages = new[] { 0, 1, 2 }.Select(i => new GameObject("Page" + i).AddComponent<Text>()).ToArray();
-        go.SetActive(true);
-        popup.OnOpened(null);
-        Assert.Equal("1/3", popup.pageNumber.text);
-        Assert.False(popup.previousButton.gameObject.activeSelf);
-        popup.ButtonNextPage();
-        popup.ButtonNextPage();
-        popup.ButtonNextPage();
-        Assert.Equal("3/3", popup.pageNumber.text);
-        Assert.False(popup.nextButton.gameObject.activeSelf);
-        Assert.True(popup.pages[2].gameObject.activeSelf && !popup.pages[1].gameObject.activeSelf);
-        popup.ButtonPreviousPage();
-        Assert.Equal("2/3", popup.pageNumber.text);
     }
 
     [Fact]

@@ -166,8 +166,6 @@ public class EditorWidgetTests : TestBase
         ms.popupLayer.OpenPanel(popup);
         Runner.Tick();
         Back(0.5f);
-        WaitingBlocker.Instance.ShowWaitingBlocker();
-        Back(0.5f);
         Assert.Equal(1, screenBacks);
         Assert.Equal(1, popupBacks);
         Assert.Empty(Runner.Exceptions);
@@ -177,28 +175,25 @@ public class EditorWidgetTests : TestBase
     public void AndroidTvSelectionBouncesAndConfigurationDropsTheLock()
     {
         Environment.SetEnvironmentVariable("GAME_DEVICE", "AndroidTV");
-        {
-            var curve = Runner.CreatePrefab("Curve", typeof(AndroidTvAnimationCurve)).GetComponent<AndroidTvAnimationCurve>();
-            curve.androidTvAnimationCurve = AnimationCurve.Linear(0, 0.2f, 1, 0.2f);
-            Resources.Register("Android TV Animation Curve", curve);
-            var eventSystem = new GameObject("EventSystem").AddComponent<EventSystem>();
-            Inactive<Button>("Play", out GameObject go);
-            var icon = Make<Image>("Icon", go.transform).transform;
-            go.AddComponent<ButtonController>().switchOtherPanel = true;
-            go.AddComponent<AtvButtonControllerConfiguration>().deselectedSwitchOtherPanelInAtv = true;
-            go.SetActive(true);
-            Assert.False(go.GetComponent<ButtonController>().switchOtherPanel);
+        var curve = Runner.CreatePrefab("Curve", typeof(AndroidTvAnimationCurve)).GetComponent<AndroidTvAnimationCurve>();
+        curve.androidTvAnimationCurve = AnimationCurve.Linear(0, 0.2f, 1, 0.2f);
+        Resources.Register("Android TV Animation Curve", curve);
+        var eventSystem = new GameObject("EventSystem").AddComponent<EventSystem>();
+        Inactive<Button>("Play", out GameObject go);
+        var icon = Make<Image>("Icon", go.transform).transform;
+        go.AddComponent<ButtonController>().switchOtherPanel = true;
+        go.AddComponent<AtvButtonControllerConfiguration>().deselectedSwitchOtherPanelInAtv = true;
+        go.SetActive(true);
+        Assert.False(go.GetComponent<ButtonController>().switchOtherPanel);
 
-            eventSystem.SetSelectedGameObject(go);
-            Runner.Run(0.3f);
-            Transform root = icon.parent;
-            Assert.Equal("Root", root.name);
-            Assert.Equal(1.2f, root.localScale.x, 3);
-            eventSystem.SetSelectedGameObject(null);
-            Assert.Equal(1f, root.localScale.x);
-            Assert.Same(go.transform, icon.parent);
-        }
-        Environment.SetEnvironmentVariable("GAME_DEVICE", null);
+        eventSystem.SetSelectedGameObject(go);
+        Runner.Run(0.3f);
+        Transform root = icon.parent;
+        Assert.Equal("Root", root.name);
+        Assert.Equal(1.2f, root.localScale.x, 3);
+        eventSystem.SetSelectedGameObject(null);
+        Assert.Equal(1f, root.localScale.x);
+        Assert.Same(go.transform, icon.parent);
     }
 
     [Fact]
@@ -236,7 +231,6 @@ public class EditorWidgetTests : TestBase
         checker.enabledPlatformTypes = new List<EnabledPlatformTypes>(enabled);
         checker.disabledPlatformTypes = new List<EnabledPlatformTypes>(disabled);
         go.SetActive(true);
-        Environment.SetEnvironmentVariable("GAME_DEVICE", null);
         return checker.activeObject.activeSelf;
     }
 

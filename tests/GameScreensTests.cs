@@ -231,7 +231,6 @@ public class GameScreensTests : TestBase
         Assert.True(SaveManager.Instance.IsTutorialCompleted());
         GameScene.DebugOptions.ButtonResetProgress();
         Assert.Equal(0, SaveManager.Instance.GetTotalCollectedCoins());
-        Environment.SetEnvironmentVariable("GAME_DEBUG", null);
     }
 
     [Fact]

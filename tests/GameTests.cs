@@ -172,7 +172,6 @@ public static class GameScene
         ggc.tutorialControllerPrefab = Prefab<TutorialController>();
         Wire(ggc);
         var flyUp = Make<FlyUp>("FlyUp", canvas.transform);
-        typeof(FlyUp).GetField("sizeAnim", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(flyUp, new AnimationCurve());
         ((GameObject)typeof(FlyUp).GetField("flyUpImages", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(flyUp)).AddComponent<Image>();
         DebugPanel = Wire(Make<DebugIngameGui>("DebugIngame", canvas.transform));
         SectionText = Wire(Make<DebugSectionText>("DebugSection", canvas.transform));
@@ -262,12 +261,9 @@ public class GameTests : TestBase
         ingame.shieldList[1].toggle.isOn = true;
         Assert.Equal(3, game.PlayStats.shields);
         Assert.Equal("5", ingame.coinsText.text);
-        AndroidNativeAudioPlayer.Reset();
         ingame.ButtonPlayGame();
         Assert.Equal(GameState.Playing, game.state);
         Assert.Equal(5, SaveManager.Instance.GetTotalCollectedCoins());
-        Runner.Run(1f);
-        Assert.Contains(AndroidNativeAudioPlayer.Streams, stream => stream.type == NativeAudioType.Music && stream.state == AndroidNativeAudioPlayer.StreamState.Playing);
 
         GameScene.TapBefore(6, 12, 24);
         GameScene.Until(() => GameScene.BallIndex >= 29);

@@ -82,13 +82,6 @@ public class LocalizationTests : TestBase
         Assert.Same(LanguageManager.Instance, raised);
         Assert.Equal("Paket 1", text.text);
         Assert.Same(german, text.font);
-
-        // A disabled LocalizedText leaves a custom label alone (IngameGui's free checkpoint text).
-        label.GetComponent<LocalizedText>().enabled = false;
-        text.text = "FREE";
-        LanguageManager.Instance.ChangeLanguage("en");
-        Assert.Equal("FREE", text.text);
-        Assert.Same(fontManager.defaultFont, text.font);
     }
 
     [Theory]

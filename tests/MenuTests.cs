@@ -49,7 +49,6 @@ public class MenuTests : TestBase
         var flyFields = BindingFlags.NonPublic | BindingFlags.Instance;
         typeof(FlyUp).GetField("flyUpFromCanvas", flyFields).SetValue(fly, true);
         ((GameObject)typeof(FlyUp).GetField("flyUpImages", flyFields).GetValue(fly)).AddComponent<Image>();
-        typeof(FlyUp).GetField("sizeAnim", flyFields).SetValue(fly, new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1)));
         ms = new GameObject("MenuSystem").AddComponent<MenuSystem>();
         ms.guiLayer = Child<PanelManager>(ms);
         ms.popupLayer = Child<PanelManager>(ms);

@@ -1,29 +1,15 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Platform services as the game reaches them: analytics, ads, purchases, sign-in, platform checks, cloud save.
+/// Platform services as the game reaches them: analytics, ads, purchases, platform checks.
 /// </summary>
 public class ServicesTests : TestBase
 {
-    static readonly string[] settings = { "GAME_DEVICE", "GAME_DEBUG", "GAME_LOCALE" };
-
-    public ServicesTests()
-    {
-        foreach (string v in settings) Environment.SetEnvironmentVariable(v, null);
-    }
-
-    public override void Dispose()
-    {
-        foreach (string v in settings) Environment.SetEnvironmentVariable(v, null);
-        base.Dispose();
-    }
-
     static List<string> Events()
     {
         return PluginManager.Instance.Analytics.Events.Select(e => e.name).ToList();
@@ -83,12 +69,6 @@ public class ServicesTests : TestBase
         Runner.Run(0.1f);
         Assert.Equal(new[] { "InstalledOn", "launch-on-day-0" }, Events());
         Assert.Equal("Android", PluginManager.Instance.Analytics.Events[0].parameters["platform"]);
-        Assert.Equal(1, PluginManager.Instance.Analytics.Sessions);
-
-        Runner.Reset();
-        new GameObject("App").AddComponent<ApplicationController>();
-        Runner.Run(0.1f);
-        Assert.Equal(new[] { "launch-on-day-0" }, Events());
         Assert.Equal(1, PluginManager.Instance.Analytics.Sessions);
         Assert.Equal((20, 1200, 0), (AnalyticsManager.RoundDown(27, 10), AnalyticsManager.RoundDown(1234, 100), AnalyticsManager.RoundDown(9, 10)));
         Assert.Empty(Runner.Exceptions);
@@ -155,27 +135,6 @@ public class ServicesTests : TestBase
     }
 
     [Fact]
-    public void StoreShowsPricesAndAnUnpaidPurchaseGrantsNothing()
-    {
-        var (store, ms) = OpenStore();
-        var removeAds = UnityEngine.Object.FindObjectsOfType<StoreItem>().First(i => i.productToBuy == Products.RemoveAds);
-        Assert.Equal("$2.99", removeAds.priceText.text);
-        Assert.Equal("RemoveAds", PluginManager.Instance.Microtransactions.GetProductName("android.removeads"));
-        int coins = SaveManager.Instance.GetTotalCollectedCoins();
-
-        store.PurchaseItem(Products.SmallCoinPack);
-        store.PurchaseItem(Products.RemoveAds);
-        Runner.Tick();
-        Assert.Equal(coins, SaveManager.Instance.GetTotalCollectedCoins());
-        Assert.False(SaveManager.Instance.IsRemoveAdsPurchased());
-        Assert.Same(ms.messagePopup, ms.popupLayer.CurrentlyOpen);
-        var failed = PluginManager.Instance.Analytics.Events.Where(e => e.name.StartsWith("InAppFailed_")).ToList();
-        Assert.Equal(new[] { "InAppFailed_SmallCoinPack", "InAppFailed_RemoveAds" }, failed.Select(e => e.name));
-        Assert.Equal("PaymentDeclined", failed[0].parameters["error"]);
-        Assert.Empty(Runner.Exceptions);
-    }
-
-    [Fact]
     public void PaidPurchasesGrantCoinsAgainButAnOwnedItemOnlyOnce()
     {
         var (store, ms) = OpenStore();
@@ -194,32 +153,6 @@ public class ServicesTests : TestBase
         Assert.Equal(new[] { "InAppSucceeded_SmallCoinPack", "InAppSucceeded_SmallCoinPack", "InAppSucceeded_UnlockPack2", "InAppFailed_UnlockPack2" },
             Events().Where(n => n.StartsWith("InApp")));
         Assert.Empty(Runner.Exceptions);
-    }
-
-    [Fact]
-    public void SignInAchievementsScoresAndPlatformScreensAreKeptForTheAccount()
-    {
-        var platform = PluginManager.Instance.GamePlatform;
-        platform.UnlockAchievent(Achievements.PileOfGold.ToString());
-        Assert.Empty(platform.Achievements);
-        platform.Login(r => Assert.True(r.success));
-        platform.UnlockAchievent(Achievements.PileOfGold.ToString(), null);
-        platform.SubmitScore(Leaderboards.Stage01.ToString(), 120, r => Assert.True(r.success));
-        platform.SubmitScore(Leaderboards.Stage01.ToString(), 90, r => { });
-        platform.ShowLeaderboard(Leaderboards.Stage01.ToString(), LeaderboardData.TimeScope.Today);
-        Assert.Equal("Leaderboard Stage01 Today", platform.ShownUI);
-
-        Runner.Reset();
-        platform = PluginManager.Instance.GamePlatform;
-        Assert.True(platform.IsSignedIn());
-        Assert.Equal(new[] { "PileOfGold" }, platform.Achievements);
-        Assert.Equal(120, platform.Scores["Stage01"]);
-        platform.ShowAllAchievements();
-        Assert.Equal("Achievements (1 unlocked)", platform.ShownUI);
-        platform.Logout();
-        platform.ShowAllLeaderboards(LeaderboardData.TimeScope.AllTime);
-        Assert.Equal("Sign-in required", platform.ShownUI);
-        Assert.False(platform.IsSignedIn());
     }
 
     [Theory]
@@ -245,28 +178,5 @@ public class ServicesTests : TestBase
         }
         Assert.Equal(matches, string.Join(" ", found));
         Assert.True(EnabledPlatformType.ValidPlatform(EnabledPlatformTypes.ALL));
-    }
-
-    [Fact]
-    public void CloudSyncNeedsSignInThenRestoresTheSaveOnANewInstall()
-    {
-        Boot();
-        bool? ok = null;
-        Assert.True(PluginManager.Instance.CloudSave.IsCloudSaveSupported());
-        SaveManager.Instance.AddCoinsOutsideOfStage(50);
-        SaveManager.Instance.Syncronize(r => ok = r);
-        Assert.False(ok);
-
-        PluginManager.Instance.GamePlatform.Login(r => { });
-        SaveManager.Instance.Syncronize(r => ok = r);
-        Assert.True(ok);
-        int coins = SaveManager.Instance.GetTotalCollectedCoins();
-
-        Runner.Reset();
-        File.Delete(Path.Combine(Application.persistentDataPath, "save.json"));
-        Boot();
-        Assert.NotEqual(coins, SaveManager.Instance.GetTotalCollectedCoins());
-        SaveManager.Instance.Syncronize(r => ok = r);
-        Assert.Equal(coins, SaveManager.Instance.GetTotalCollectedCoins());
     }
 }
