@@ -85,6 +85,9 @@ public class EditorWidgetTests : TestBase
         Input.SetTouch(0, touch, TouchPhase.Ended);
         Runner.Tick();
         Assert.Equal(new[] { new Position(3, 2), new Position(5, 4), new Position(2, 3) }, selected);
+        Click(Cell(editor, -2, 3));
+        Assert.Equal(new Position(0, 3), editor.selectedTileData.position);
+        Assert.Equal("Ez a mező már nem a pálya része. (Mozgasd a kamerát)", TerrainEditorPanelController.Instance.statusBar.text);
         Assert.Empty(Runner.Exceptions);
     }
 
@@ -223,13 +226,16 @@ public class EditorWidgetTests : TestBase
         Assert.Equal(new[] { 0, 1, 2 }, ends);
     }
 
-    static bool Shown(string platform, string device, EnabledPlatformTypes[] enabled, EnabledPlatformTypes[] disabled)
+    static bool Shown(string platform, string device, EnabledPlatformTypes[] enabled, EnabledPlatformTypes[] disabled,
+        GuiObjectPlatformChecker.PreConditionLogic activate = 0, GuiObjectPlatformChecker.PreConditionLogic deactivate = 0)
     {
         Environment.SetEnvironmentVariable("GAME_PLATFORM", platform);
         Environment.SetEnvironmentVariable("GAME_DEVICE", device);
         var checker = Inactive<GuiObjectPlatformChecker>("Checked", out GameObject go);
         checker.enabledPlatformTypes = new List<EnabledPlatformTypes>(enabled);
         checker.disabledPlatformTypes = new List<EnabledPlatformTypes>(disabled);
+        checker.activatePreConditionLogic = activate;
+        checker.deactivatePreConditionLogic = deactivate;
         go.SetActive(true);
         return checker.activeObject.activeSelf;
     }
@@ -250,14 +256,34 @@ public class EditorWidgetTests : TestBase
         Assert.False(Shown("Android", "AndroidTV", android, tv));
     }
 
-    [Fact]
-    public void SuperSecretCodeMarksTutorialDoneAndReloadsMainMenu()
+    static SaveManager Save()
     {
         var databases = new GameObject("Databases");
         databases.AddComponent<ConfigDatabase>();
         databases.AddComponent<Database>();
         var save = new GameObject("SaveManager").AddComponent<SaveManager>();
         save.Init(new SaveDatabase(), ConfigDatabase.Instance);
+        return save;
+    }
+
+    [Fact]
+    public void GuiObjectPlatformCheckerPreconditionFollowsFreeCheckpointsBeforeTheLists()
+    {
+        var save = Save();
+        var free = GuiObjectPlatformChecker.PreConditionLogic.FreeCheckpointsGranted;
+        var none = new EnabledPlatformTypes[0];
+        var ios = new[] { EnabledPlatformTypes.IOS };
+        Assert.False(Shown("Android", null, ios, none, activate: free));
+        Assert.True(Shown("Android", null, none, ios, deactivate: free));
+        save.SetFreeCheckpoints(true);
+        Assert.True(Shown("Android", null, ios, none, activate: free));
+        Assert.False(Shown("Android", null, none, ios, deactivate: free));
+    }
+
+    [Fact]
+    public void SuperSecretCodeMarksTutorialDoneAndReloadsMainMenu()
+    {
+        var save = Save();
         bool mainLoaded = false;
         SceneManager.RegisterScene(1, () => mainLoaded = true);
         var secret = new GameObject("Secret");
@@ -280,5 +306,56 @@ public class EditorWidgetTests : TestBase
         Runner.Tick();
         Assert.True(save.IsTutorialCompleted() && mainLoaded);
         Assert.Equal(true, SceneLoader.Data["initialStart"]);
+    }
+
+    [Fact]
+    public void GridSnapLandsOnTheNearestCellWithinTheContentAndEnlargesIt()
+    {
+        var viewport = new GameObject("Viewport").AddComponent<ScrollRect>();
+        viewport.GetComponent<RectTransform>().sizeDelta = new Vector2(300, 100);
+        var content = Make<GridLayoutGroup>("Grid", viewport.transform);
+        content.spacing = new Vector2(20, 0);
+        for (int i = 0; i < 5; i++)
+        {
+            Make<Image>("Cell" + i, content.transform).transform.localPosition = new Vector3(120 * i - 240, 0, 0);
+        }
+        var snap = content.gameObject.AddComponent<gridsnap>();
+        Runner.Tick();
+        void Release(float x)
+        {
+            snap.touchDown();
+            content.transform.localPosition = new Vector3(x, 0, 0);
+            snap.touchUp();
+            Runner.Run(1f);
+        }
+        Release(-150);
+        Assert.Equal(-120f, content.transform.localPosition.x);
+        Assert.Equal(1.5f, content.transform.GetChild(3).localScale.x, 2);
+        Release(-400); // beyond the last cell: held at half the overflow, (7 * 100 + 4 * 20 - 300) / 2
+        Assert.Equal(-240f, content.transform.localPosition.x);
+    }
+
+    [Fact]
+    public void AspectRatioScaleDownShrinksOnlyAtFourToThree()
+    {
+        new GameObject("Camera").AddComponent<Camera>();
+        var wide = new GameObject("Wide").AddComponent<AspectRatioScaleDown>();
+        Runner.Tick();
+        Environment.SetEnvironmentVariable("GAME_SCREEN", "1024x768");
+        var tablet = new GameObject("Tablet").AddComponent<AspectRatioScaleDown>();
+        Runner.Tick();
+        Assert.Equal(Vector3.one, wide.transform.localScale);
+        Assert.Equal(new Vector3(0.65f, 0.65f, 0.65f), tablet.transform.localScale);
+    }
+
+    [Fact]
+    public void StartMachineFortyogAnimationEventRaisesOnFortyogas()
+    {
+        int raised = 0;
+        Action count = () => raised++;
+        StartMachineAnimationController.onFortyogas += count;
+        new GameObject("Machine").AddComponent<StartMachineAnimationController>().SendMessage("Fortyog", null);
+        StartMachineAnimationController.onFortyogas -= count;
+        Assert.Equal(1, raised);
     }
 }

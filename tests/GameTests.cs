@@ -254,6 +254,7 @@ public class GameTests : TestBase
         Assert.Equal("Stage 3", ingame.stageInfo.stageNumberText.text);
         Assert.Equal(1f / 3f, ingame.progressBar.starSliders[0].value, 3);
         Assert.Equal("25", ingame.coinsText.text);
+        Assert.Equal("Show", ingame.menuButton.animator.playedStates.Last());
         foreach (int level in new[] { 0, 1, 3, 4 })
         {
             SaveManager.Instance.GetLevelProgress(0, level).pointsCollected = 30;
@@ -263,6 +264,7 @@ public class GameTests : TestBase
         Assert.Equal("5", ingame.coinsText.text);
         ingame.ButtonPlayGame();
         Assert.Equal(GameState.Playing, game.state);
+        Assert.Equal("Hide", ingame.menuButton.animator.playedStates.Last());
         Assert.Equal(5, SaveManager.Instance.GetTotalCollectedCoins());
 
         GameScene.TapBefore(6, 12, 24);

@@ -229,6 +229,11 @@ public class MenuTests : TestBase
         Assert.True(main.subbuttons.IsOpened);
         main.ButtonLeaderboardPressed();
         Assert.False(main.subbuttons.IsOpened);
+        main.ButtonAchievementsPressed();
+        Assert.StartsWith("Achievements", PluginManager.Instance.GamePlatform.ShownUI);
+        main.ButtonLogoutPressed();
+        Assert.False(PluginManager.Instance.GamePlatform.IsSignedIn());
+        Assert.Equal(Color.red, main.cloudSaveIndicator.image.color);
 
         int coins = SaveManager.Instance.GetTotalCollectedCoins();
         GoogleMobileAds.Api.RewardBasedVideoAd.Instance.userWatchesToEnd = false;
@@ -239,6 +244,20 @@ public class MenuTests : TestBase
         main.ButtonOfferWall();
         Runner.Run(2f);
         Assert.Equal(coins + 20, SaveManager.Instance.GetTotalCollectedCoins());
+        Assert.Empty(Runner.Exceptions);
+    }
+
+    [Fact]
+    public void OnIosWithoutAnICloudAccountYesToAutoSyncWarnsToEnableICloud()
+    {
+        Environment.SetEnvironmentVariable("GAME_PLATFORM", "IPhonePlayer");
+        StartMenu();
+        PluginManager.Instance.CloudSave.iCloudAccountAvailable = false;
+        SimulatedPointer.Tap(ms.messagePopup.buttons[0].gameObject);
+        Runner.Run(1.5f);
+        Assert.Equal(CloudSaveAutoSync.On, SaveManager.Instance.AutoSync);
+        Assert.Equal(Color.red, main.cloudSaveIndicator.image.color);
+        Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("Popup.EnableiCloud.Message"), ms.messagePopup.message.text);
         Assert.Empty(Runner.Exceptions);
     }
 
