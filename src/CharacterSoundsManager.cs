@@ -7,8 +7,8 @@ using UnityEngine;
 
 /// <summary>
 /// The sounds each character makes for the ball's actions, read from
-/// Resources/Audio/CharacterSounds.json. An action may have several variants; the play mode picks
-/// one: Normal in order, Random at random, PingPong forth and back.
+/// Resources/Audio/CharacterSounds.json. An action may have several variants, played in order
+/// (every caller asks for SoundPlayMode.Normal).
 /// </summary>
 public class CharacterSoundsManager : MonoBehaviour
 {
@@ -59,25 +59,7 @@ public class CharacterSoundsManager : MonoBehaviour
         }
 
         pitch = character.pitch;
-        int count = sounds.sounds.Length;
-        int index;
-        switch (mode)
-        {
-            case SoundPlayMode.Random:
-                index = UnityEngine.Random.Range(0, count);
-                break;
-            case SoundPlayMode.PingPong:
-                int period = Mathf.Max(1, 2 * count - 2);
-                index = sounds.played % period;
-                if (index >= count)
-                {
-                    index = period - index;
-                }
-                break;
-            default:
-                index = sounds.played % count;
-                break;
-        }
+        int index = sounds.played % sounds.sounds.Length;
         sounds.played++;
 
         return sounds.sounds[index];

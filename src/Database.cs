@@ -27,14 +27,13 @@ public class Database : MonoBehaviour
         levelPacks = root.GetProperty("levelPacks").Deserialize<LevelPack[]>(options);
         characters = root.GetProperty("characters").Deserialize<CharacterEntry[]>(options);
 
-        // Colours are stored as "#RRGGBB" or "#RRGGBBAA".
+        // Colours are stored as "#RRGGBB".
         foreach (var entry in root.GetProperty("colors").Deserialize<Dictionary<ColorType, string>>(options))
         {
             var hex = entry.Value.TrimStart('#');
-            var a = hex.Length > 6 ? int.Parse(hex.Substring(6, 2), NumberStyles.HexNumber) : 255;
             colors[entry.Key] = new Color(int.Parse(hex.Substring(0, 2), NumberStyles.HexNumber) / 255f,
                 int.Parse(hex.Substring(2, 2), NumberStyles.HexNumber) / 255f,
-                int.Parse(hex.Substring(4, 2), NumberStyles.HexNumber) / 255f, a / 255f);
+                int.Parse(hex.Substring(4, 2), NumberStyles.HexNumber) / 255f, 1f);
         }
     }
 

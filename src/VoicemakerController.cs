@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Records the player's voices. onSavedVoice is raised with the type of a newly saved voice file.
+/// The voice maker's event: onSavedVoice is raised with the type of a newly saved voice file.
 /// </summary>
 public class VoicemakerController : MonoBehaviour
 {

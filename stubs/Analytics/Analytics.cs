@@ -9,7 +9,6 @@ public class Analytics
     {
         public string name;
         public Dictionary<string, string> parameters;
-        public bool timed;
         public int increment;
     }
 
@@ -29,7 +28,7 @@ public class Analytics
 
     public void LogEvent(string eventName, Dictionary<string, string> parameters, bool timed)
     {
-        Events.Add(new Event { name = eventName, parameters = parameters, timed = timed });
+        Events.Add(new Event { name = eventName, parameters = parameters });
         Console.WriteLine("[Analytics] " + eventName + (parameters == null ? "" : " {" + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value)) + "}"));
     }
 

@@ -5,15 +5,14 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     /// <summary>
-    /// A Java object of one of the few classes the game reaches: android.content.Intent (action,
-    /// type, extras, createChooser), the Unity activity (startActivity records the intent) and
+    /// A Java object of one of the few classes the game reaches: android.content.Intent (the action is
+    /// kept; type and extras are accepted; createChooser), the Unity activity (startActivity records the intent) and
     /// the support-library permission calls. AndroidSystem holds the device state.
     /// </summary>
     public class AndroidJavaObject : IDisposable
     {
         public string ClassName { get; private set; }
         public string Action { get; private set; }
-        public readonly Dictionary<string, object> Extras = new Dictionary<string, object>();
 
         public AndroidJavaObject(string className, params object[] args)
         {
@@ -43,9 +42,7 @@ namespace UnityEngine
                     Action = (string)args[0];
                     return this;
                 case "android.content.Intent.setType":
-                    return this;
                 case "android.content.Intent.putExtra":
-                    Extras[(string)args[0]] = args[1];
                     return this;
                 case "android.app.Activity.startActivity":
                     AndroidSystem.StartedActivities.Add((AndroidJavaObject)args[0]);
@@ -106,10 +103,7 @@ namespace UnityEngine
             switch (className + "." + methodName)
             {
                 case "android.content.Intent.createChooser":
-                    AndroidJavaObject chooser = new AndroidJavaObject("android.content.Intent").Call<AndroidJavaObject>("setAction", "android.intent.action.CHOOSER");
-                    chooser.Extras["android.intent.extra.INTENT"] = args[0];
-                    chooser.Extras["android.intent.extra.TITLE"] = args[1];
-                    return chooser;
+                    return new AndroidJavaObject("android.content.Intent").Call<AndroidJavaObject>("setAction", "android.intent.action.CHOOSER");
                 case "android.support.v4.content.ContextCompat.checkSelfPermission":
                     return GrantedPermissions.Contains((string)args[1]) ? 0 : -1;
                 case "android.support.v4.app.ActivityCompat.requestPermissions":

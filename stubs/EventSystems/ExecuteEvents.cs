@@ -7,7 +7,7 @@ namespace UnityEngine.EventSystems
     /// <summary>
     /// Sends an event to the components of one GameObject that implement the handler interface and are
     /// active and enabled, as the engine does; exceptions from handlers are logged and kept in
-    /// Runner.Exceptions. Tests and the host use it to deliver pointer down/up/click and submit, e.g.
+    /// Runner.Exceptions. Tests and the host use it to deliver pointer down/up/click, select and deselect, e.g.
     /// <c>ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler)</c>.
     /// </summary>
     public static class ExecuteEvents
@@ -27,11 +27,6 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IPointerClickHandler> pointerClickHandler
         {
             get { return (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d)); }
-        }
-
-        public static EventFunction<ISubmitHandler> submitHandler
-        {
-            get { return (h, d) => h.OnSubmit(d); }
         }
 
         public static EventFunction<ISelectHandler> selectHandler

@@ -1,4 +1,4 @@
-// Stand-in for Unity UI: Button, a control raising onClick when clicked or submitted.
+// Stand-in for Unity UI: Button, a control raising onClick when clicked.
 using System;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
@@ -6,7 +6,7 @@ using UnityEngine.Events;
 namespace UnityEngine.UI
 {
     /// <summary>
-    /// A pointer click or a submit invokes onClick, but only while the button is active, enabled and
+    /// A pointer click invokes onClick, but only while the button is active, enabled and
     /// interactable. onClick can be replaced.
     /// </summary>
     public class Button : Selectable, IPointerClickHandler

@@ -20,7 +20,6 @@ namespace UnityEngine.UI
         public bool horizontal
         {
             get { return m_Horizontal; }
-            set { m_Horizontal = value; }
         }
 
         public bool inertia

@@ -7,7 +7,7 @@ namespace UnityEngine.UI
 {
     /// <summary>
     /// Setting isOn to a new value invokes onValueChanged with it (setting the same value does nothing).
-    /// A click or submit flips isOn while the toggle is active, enabled and interactable.
+    /// A click flips isOn while the toggle is active, enabled and interactable.
     /// </summary>
     public class Toggle : Selectable, IPointerClickHandler
     {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Animator (records states and parameters), AnimationCurve, ParticleSystem.
+// Stand-in for the Unity engine: Animator (records the states played and triggers set; parameters are ignored), AnimationCurve, ParticleSystem.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -6,15 +6,11 @@ using System.Text;
 namespace UnityEngine
 {
     /// <summary>
-    /// No state machine runs here: the animator records what the game asks of it. playedStates and
-    /// triggerHistory list every call.
+    /// No state machine runs here: playedStates and triggerHistory list every state played and every
+    /// trigger set; bool parameters are accepted and dropped.
     /// </summary>
     public sealed class Animator : Behaviour
     {
-        private static readonly Dictionary<int, string> names = new Dictionary<int, string>();
-
-        [NonSerialized] private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-
         /// <summary>Every state given to Play/CrossFade, in order.</summary>
         [NonSerialized] public readonly List<string> playedStates = new List<string>();
 
@@ -33,14 +29,7 @@ namespace UnityEngine
                     crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
                 }
             }
-            int hash = (int)~crc;
-            names[hash] = name;
-            return hash;
-        }
-
-        private static string NameOf(int hash)
-        {
-            return names.TryGetValue(hash, out string n) ? n : hash.ToString();
+            return (int)~crc;
         }
 
         public void Play(string stateName)
@@ -56,8 +45,13 @@ namespace UnityEngine
             triggerHistory.Add(name);
         }
 
-        public void SetBool(string name, bool value) => bools[name] = value;
-        public void SetBool(int id, bool value) => SetBool(NameOf(id), value);
+        public void SetBool(string name, bool value)
+        {
+        }
+
+        public void SetBool(int id, bool value)
+        {
+        }
     }
 
     [Serializable]

@@ -11,7 +11,6 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         [SerializeField] private float m_OrthographicSize = 5f;
-        [NonSerialized] private float? aspectOverride;
 
         public static Camera main
         {
@@ -21,14 +20,12 @@ namespace UnityEngine
         public float orthographicSize
         {
             get { return m_OrthographicSize; }
-            set { m_OrthographicSize = value; }
         }
 
-        /// <summary>Width / height; the screen's unless set.</summary>
+        /// <summary>Width / height of the screen.</summary>
         public float aspect
         {
-            get { return aspectOverride ?? (float)pixelWidth / pixelHeight; }
-            set { aspectOverride = value; }
+            get { return (float)pixelWidth / pixelHeight; }
         }
 
         public int pixelWidth
@@ -84,8 +81,8 @@ namespace UnityEngine
 
     public sealed class Canvas : Behaviour
     {
-        public float scaleFactor { get; set; } = 1f;
-        public Camera worldCamera { get; set; }
+        public float scaleFactor { get; } = 1f;
+        public Camera worldCamera { get; }
     }
 
     public sealed class CanvasGroup : Behaviour

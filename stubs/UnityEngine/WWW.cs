@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: WWW for local files (file:// URLs or paths) and a 16-bit PCM WAV reader.
+// Stand-in for the Unity engine: WWW for local files (file:// URLs or paths) and a WAV reader (8/16-bit integer or 32-bit float PCM).
 using System;
 using System.IO;
 using System.Text;
