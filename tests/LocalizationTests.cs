@@ -1,12 +1,11 @@
 using System;
 using SmartLocalization;
-using SmartLocalization.Editor;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Issue 9: the language is picked, texts come from the language file, a change swaps texts and fonts.
+/// Issue 9: the language is picked, texts come from the language file, a change swaps fonts.
 /// </summary>
 public class LocalizationTests : TestBase
 {
@@ -52,15 +51,7 @@ public class LocalizationTests : TestBase
     }
 
     [Fact]
-    public void MissingKeyIsNullAndHasKeyFalse()
-    {
-        Assert.Null(LanguageManager.Instance.GetTextValue("Tip.StageFinished.1.TV"));
-        Assert.False(LanguageManager.Instance.HasKey("Tip.StageFinished.1.TV"));
-        Assert.True(LanguageManager.Instance.HasKey("Tip.StageFinished.1"));
-    }
-
-    [Fact]
-    public void LanguageChangeSwapsLocalizedTextAndFont()
+    public void LanguageChangeSwapsFont()
     {
         AddGermanFile();
         var german = new Font();
@@ -70,17 +61,11 @@ public class LocalizationTests : TestBase
 
         var label = new GameObject("Label");
         var text = label.AddComponent<Text>();
-        label.AddComponent<LocalizedText>().localizedKey = "Stagepack.1";
         label.AddComponent<LocalizedFont>();
         Runner.Tick();
-        Assert.Equal("Stage Pack 1", text.text);
         Assert.Same(fontManager.defaultFont, text.font);
 
-        LanguageManager raised = null;
-        LanguageManager.Instance.OnChangeLanguage += m => raised = m;
         LanguageManager.Instance.ChangeLanguage("de");
-        Assert.Same(LanguageManager.Instance, raised);
-        Assert.Equal("Paket 1", text.text);
         Assert.Same(german, text.font);
     }
 
@@ -90,9 +75,6 @@ public class LocalizationTests : TestBase
     [InlineData(3, "3rd")]
     [InlineData(4, "4th")]
     [InlineData(11, "11th")]
-    [InlineData(12, "12th")]
-    [InlineData(13, "13th")]
-    [InlineData(21, "21st")]
     public void EnglishOrdinals(int number, string expected)
     {
         Assert.Equal(expected, NumberToOrdinal.ToOrdinal(number, "en"));

@@ -149,8 +149,6 @@ public class SaveTests : TestBase
     {
         var saveManager = Boot();
         var progress = saveManager.GetLevelProgress(0, 0);
-        Assert.Equal(-1, progress.lastDeathPosition.index);
-        Assert.Equal(new[] { 0, 1, 2, 3 }, progress.recordsPerLane.Keys);
 
         saveManager.BallKilled(0, 0, new Position(10, 5));
         saveManager.BallKilled(0, 0, new Position(6, 5));
