@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -34,10 +35,10 @@ public class EditorWidgetTests : TestBase
         editor.databasePrefab = Runner.CreatePrefab("Database", typeof(Database)).GetComponent<Database>();
         editor.configDatabasePrefab = Runner.CreatePrefab("ConfigDatabase", typeof(ConfigDatabase)).GetComponent<ConfigDatabase>();
         editor.levelPrefab = Runner.CreatePrefab("Level", typeof(Level)).GetComponent<Level>();
+        editor.levelPrefab.tilePrefab = Runner.CreatePrefab("Tile", typeof(Tile)).GetComponent<Tile>();
         editor.selectObjectPrefab = Runner.CreatePrefab("Selection");
         editor.mainCamera = cameraGo.GetComponent<Camera>();
         editorGo.SetActive(true);
-        Runner.Run(0.2f);
         return editor;
     }
 
@@ -65,6 +66,7 @@ public class EditorWidgetTests : TestBase
     public void EditorSelectsByClickAndTouchAgainAfterPanAndIgnoresGui()
     {
         var editor = BuildEditor();
+        Runner.Run(0.2f);
         var selected = new List<Position>();
         editor.NewPositionSelectedEvent += selected.Add;
         Assert.Equal(new Position(0, 1), editor.selectedTileData.position);
@@ -116,6 +118,23 @@ public class EditorWidgetTests : TestBase
         new GameObject("EditorMenu").AddComponent<MainMenuPanelController>().ButtonBackToMainMenu();
         Runner.Tick();
         Assert.Equal(new[] { 3, 5, 1 }, loaded);
+    }
+
+    [Fact]
+    public void EditorMenuStartAndLoadOpensTheNamedLevelAndPlainStartAnEmptyOne()
+    {
+        SceneManager.RegisterScene(5, () => BuildEditor());
+        var menu = new GameObject("EditorMenu").AddComponent<MainMenuPanelController>();
+        menu.saveNameInputField.text = "Stage03";
+        menu.StartTerrainEditorAndLoad();
+        Runner.Run(0.2f);
+        var expected = LevelData.Load("Stage03").tiles.Cast<TileData>().Where(t => t != null).Select(t => (t.position, t.type));
+        Assert.NotEmpty(expected);
+        Assert.Equal(expected, TerrainEditorController.Instance.level.GetTiles().Select(t => (t.data.position, t.data.type)));
+        new GameObject("EditorMenu").AddComponent<MainMenuPanelController>().StartTerrainEditor();
+        Runner.Run(0.2f);
+        Assert.Empty(TerrainEditorController.Instance.level.GetTiles());
+        Assert.Empty(Runner.Exceptions);
     }
 
     [Fact]
