@@ -14,7 +14,10 @@ public class SaveData
     public DailyChallengeSave DailyChallenge = new DailyChallengeSave();
     public List<int> PurchasedPacks = new List<int>();
     public List<CharacterSave> OwnedCharacters = new List<CharacterSave>();
-    public List<MusicSave> OwnedMusicList = new List<MusicSave>();
+    /// <summary>
+    /// A new save owns the song it starts with (SelectedMusicSave's IngameBeat).
+    /// </summary>
+    public List<MusicSave> OwnedMusicList = new List<MusicSave> { new MusicSave(MusicType.IngameBeat) };
     public SelectedMusicSave selectedMusic = new SelectedMusicSave();
     public VoiceMakerSettings VoiceMakerSettingsSave = new VoiceMakerSettings();
     public QualitySettingsData qualitySettings = new QualitySettingsData();
