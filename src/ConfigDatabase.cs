@@ -19,6 +19,10 @@ public class ConfigDatabase : MonoBehaviour
     public TipsConfig tipsConfig;
     public TutorialConfig tutorialConfig;
     /// <summary>
+    /// Coins one roll of the slot machine costs.
+    /// </summary>
+    public int slotmachinePrice;
+    /// <summary>
     /// Coins a checkpoint costs, by checkpoint value; values past the end use the last entry.
     /// </summary>
     int[] checkpointCosts;
@@ -39,6 +43,7 @@ public class ConfigDatabase : MonoBehaviour
         tipsConfig = root.GetProperty("tipsConfig").Deserialize<TipsConfig>(options);
         tutorialConfig = root.GetProperty("tutorialConfig").Deserialize<TutorialConfig>(options);
         checkpointCosts = root.GetProperty("checkpointCosts").Deserialize<int[]>(options);
+        slotmachinePrice = root.GetProperty("slotmachinePrice").GetInt32();
     }
 
     /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using SmartLocalization;
 using Xunit;
 
 /// <summary>
@@ -125,11 +126,55 @@ public class GameScreensTests : TestBase
         Assert.Equal(1f, Time.timeScale);
     }
 
+    /// <summary>Rolls the slot machine from the results screen and waits for the roll to end.</summary>
+    static SlotmachineGui RollFromTheResults()
+    {
+        GameScene.Results.ButtonSlotMachine();
+        var slotmachine = (SlotmachineGui)GuiLayer.CurrentlyOpen;
+        slotmachine.ButtonRollPressed();
+        Runner.Run(2f);
+        return slotmachine;
+    }
+
+    [Fact]
+    public void SlotmachineRollTakesItsPriceAndGivesASongOfTheMusicSelect()
+    {
+        AndroidNativeAudioPlayer.Reset();
+        GameScene.Prepare(save => save.AddCoinsOutsideOfStage(60));
+        CompleteStage(0, 2, 34);
+        var slotmachine = RollFromTheResults();
+
+        Assert.Equal(10, SaveManager.Instance.GetTotalCollectedCoins());
+        var owned = SaveManager.Instance.GetOwnedMusicList();
+        Assert.Equal(2, owned.Count);
+        Assert.Contains(owned[1], new[] { MusicType.Ingame001, MusicType.Ingame011 });
+        Assert.Equal(LanguageManager.Instance.GetTextValue("Music.Name." + owned[1]), slotmachine.musicNameText.text);
+        Assert.Single(AndroidNativeAudioPlayer.Streams, s => s.id == "Game_VendingMachine_Rolling");
+        Assert.Single(AndroidNativeAudioPlayer.Streams, s => s.id == "Game_VendingMachine_Win");
+    }
+
+    [Fact]
+    public void SlotmachineRollWithTooFewCoinsShowsTheMissingCoins()
+    {
+        GameScene.Prepare(save => save.AddCoinsOutsideOfStage(30));
+        CompleteStage(0, 2, 34);
+        RollFromTheResults();
+
+        var popup = Assert.IsType<NotEnoughCoinsPopup>(PopupLayer.CurrentlyOpen);
+        Assert.Equal("You need 20 more coins.", popup.messageText.text);
+        Assert.Equal(30, SaveManager.Instance.GetTotalCollectedCoins());
+        Assert.Single(SaveManager.Instance.GetOwnedMusicList());
+    }
+
     [Fact]
     public void MusicSelectTakesOnlyOwnedMusicAndReopensTheGamePanel()
     {
-        GameScene.Prepare(save => save.AddOwnedMusic(MusicType.Ingame002));
-        var game = GameScene.LoadStage(0, 2);
+        GameScene.Prepare(save => save.AddCoinsOutsideOfStage(50));
+        CompleteStage(0, 2, 34);
+        RollFromTheResults().ButtonBackToPreviousScreen();
+        MusicType won = SaveManager.Instance.GetOwnedMusicList()[1];
+        GameScene.Results.ButtonRestartGame();
+        var game = GameScene.NextRun();
         var camera = game.cameraController;
         MusicType? selected = null;
         game.onMusicSelected += music => selected = music;
@@ -140,11 +185,12 @@ public class GameScreensTests : TestBase
         Runner.Run(2f);
         Assert.Equal(camera.musicSelectOffsetX, camera.gameCamera.transform.position.x, 1);
 
-        musicSelect.ButtonMusicPressed(0);
+        int index = musicSelect.musicList.IndexOf(won);
+        musicSelect.ButtonMusicPressed(3 - index);
         Assert.Null(selected);
-        musicSelect.ButtonMusicPressed(1);
-        Assert.Equal(MusicType.Ingame002, selected);
-        Assert.Equal(MusicType.Ingame002, SaveManager.Instance.GetSelectedMusic());
+        musicSelect.ButtonMusicPressed(index);
+        Assert.Equal(won, selected);
+        Assert.Equal(won, SaveManager.Instance.GetSelectedMusic());
         Assert.Same(GameScene.Ingame, GuiLayer.CurrentlyOpen);
         Assert.False(GameScene.Ingame.musicHandPointer.activeSelf);
         Runner.Run(2f);

@@ -152,7 +152,17 @@ public static class GameScene
             ingame.shieldList.Add(pack);
         }
         ggc.ingamePanel = Wire(ingame);
-        var results = Wire(Make<ResultsGui>("Results", canvas.transform, false));
+        var musicSelect = Make<MusicSelectGui>("MusicSelect", canvas.transform, false);
+        foreach (MusicType music in new[] { MusicType.IngameBeat, MusicType.Ingame001, MusicType.Ingame011 })
+        {
+            musicSelect.musicList.Add(music);
+            musicSelect.musicButtons.Add(Make<Button>("Music" + music, musicSelect.transform));
+        }
+        var slotmachine = Make<SlotmachineGui>("Slotmachine", canvas.transform, false);
+        slotmachine.musicSelectGui = musicSelect;
+        var results = Make<ResultsGui>("Results", canvas.transform, false);
+        results.slotmachineGui = Wire(slotmachine);
+        Wire(results);
         Make<Text>("Count", results.shield.transform);
         var checkpointButton = Wire(Make<CheckpointButtonReferences>("CheckpointButton", null));
         checkpointButton.gameObject.AddComponent<ConditionalObject>().enabledPlatformTypes.Add(EnabledPlatformTypes.ALL);
@@ -160,12 +170,6 @@ public static class GameScene
         continuePopup.resultsPanel = results;
         continuePopup.checkpointButtonReferences = new[] { checkpointButton };
         continuePopup.videoRewardButton.gameObject.AddComponent<ButtonController>();
-        var musicSelect = Make<MusicSelectGui>("MusicSelect", canvas.transform, false);
-        foreach (MusicType music in new[] { MusicType.Ingame001, MusicType.Ingame002 })
-        {
-            musicSelect.musicList.Add(music);
-            musicSelect.musicButtons.Add(Make<Button>("Music" + music, musicSelect.transform));
-        }
         ggc.resultsPanel = results1 ? Wire(Make<ResultsGui1>("Results1", canvas.transform, false)) : results;
         ggc.continuePopupGui = Wire(continuePopup);
         ggc.musicSelectGui = musicSelect;
