@@ -361,7 +361,7 @@ public class GameTests : TestBase
         GameScene.Ingame.ButtonPlayGame();
         GameScene.TapBefore(6, 12);
         GameScene.Until(() => GameScene.BallIndex >= 23);
-        Assert.Equal(0f, game.PlayStats.progress);
+        Assert.Equal(23f / 39f, game.PlayStats.progress, 4);
         var checkpoint = game.playStatsController.lastCheckpoint;
         Assert.Equal(new Position(20, 3), checkpoint.lastCheckpointPosition);
         Assert.Equal(1, checkpoint.lastCheckpointValue);
@@ -402,6 +402,17 @@ public class GameTests : TestBase
         Assert.True(progress.tries == 1 && !progress.finished && progress.pointsCollected == 0);
         Assert.Equal(new Position(7, 1), progress.recordsPerLane[0]);
         Assert.Same(GameScene.Results, GameScene.Gui.gameGuiPanelManager.CurrentlyOpen);
+    }
+
+    [Fact]
+    public void StageRunLostOnTheEasyLaneShowsItsProgress()
+    {
+        var game = GameScene.LoadStage(0, 2);
+        GameScene.Ingame.ButtonPlayGame();
+        GameScene.TapBefore(6);
+        GameScene.PlayToTheEnd();
+        Assert.Equal(new Position(27, 1), game.ballController.ball.GetPosition());
+        Assert.Equal("67%", GameScene.Results.percentProgress.percentageText.text);
     }
 
     [Fact]
