@@ -38,7 +38,7 @@ public class ShieldToggleGraphics : MonoBehaviour
         int coins = SaveManager.Instance.GetTotalCollectedCoins();
         if (isOn && coins < coinValue)
         {
-            toggle.isOn = false;
+            toggle.SetIsOnWithoutNotify(false);
             Hashtable data = new Hashtable();
             data.Add(NotEnoughCoinsPopup.DifferenceData, coinValue - coins);
             data.Add(NotEnoughCoinsPopup.NeedsBackground, true);

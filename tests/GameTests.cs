@@ -384,6 +384,7 @@ public class GameTests : TestBase
         game.onShieldUsed += () => shieldsUsed++;
         GameScene.Ingame.shieldList[2].toggle.isOn = true;
         Assert.False(GameScene.Ingame.shieldList[2].toggle.isOn);
+        Assert.Equal("10", GameScene.Ingame.coinsText.text);
         Assert.IsType<NotEnoughCoinsPopup>(GameScene.Gui.popupPanelManager.CurrentlyOpen);
         GameScene.Ingame.ButtonPlayGame();
         Assert.Equal(GameState.BallAppeared, game.state);

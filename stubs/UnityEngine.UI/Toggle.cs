@@ -6,7 +6,8 @@ using UnityEngine.Events;
 namespace UnityEngine.UI
 {
     /// <summary>
-    /// Setting isOn to a new value invokes onValueChanged with it (setting the same value does nothing).
+    /// Setting isOn to a new value invokes onValueChanged with it (setting the same value does nothing);
+    /// SetIsOnWithoutNotify sets it without.
     /// A click or submit flips isOn while the toggle is active, enabled and interactable.
     /// </summary>
     public class Toggle : Selectable, IPointerClickHandler
@@ -32,6 +33,11 @@ namespace UnityEngine.UI
                 m_IsOn = value;
                 onValueChanged.Invoke(m_IsOn);
             }
+        }
+
+        public void SetIsOnWithoutNotify(bool value)
+        {
+            m_IsOn = value;
         }
 
         private void InternalToggle()
