@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -109,9 +110,22 @@ public class BallController : MonoBehaviour, IInputListener, IBeatListener
 
     public void Beat(int beatIndex, float beatTime)
     {
+        StartCoroutine(MoveOnBeat(beatTime));
+    }
+
+    /// <summary>
+    /// Without a jump pending the move waits up to Epsilon after the beat, so a tap that late,
+    /// still nearest to this beat, makes this move the jump.
+    /// </summary>
+    private IEnumerator MoveOnBeat(float beatTime)
+    {
+        while (!jumpPending && Time.time < beatTime + Epsilon)
+        {
+            yield return null;
+        }
         if (GameController.Instance.state != GameState.Playing)
         {
-            return;
+            yield break;
         }
         Position from = ball.GetPosition();
         int targetHeight = from.height + (jumpPending ? 1 : 0);
@@ -144,7 +158,7 @@ public class BallController : MonoBehaviour, IInputListener, IBeatListener
             {
                 GameController.Instance.BallDied();
             }
-            return;
+            yield break;
         }
 
         if (landingHeight > from.height)
@@ -163,7 +177,7 @@ public class BallController : MonoBehaviour, IInputListener, IBeatListener
         if (landing.data.type == TileType.Spike && !AbsorbDeath())
         {
             GameController.Instance.BallDied();
-            return;
+            yield break;
         }
 
         levelController.onJumpedOnTile(landing);

@@ -334,6 +334,20 @@ public class GameTests : TestBase
     }
 
     [Fact]
+    public void ATapJustAfterABeatThatShowsOnTimeJumpsOnThatBeat()
+    {
+        Resources.Register("Levels/LateTap", new TextAsset("{\"rows\": [\"..##E\", \"S#^..\"]}"));
+        var game = GameScene.Load("stageData", new StageData("LateTap"));
+        GameScene.Ingame.ButtonPlayGame();
+        GameScene.Until(() => Time.time >= BeatController.Instance.Timeline.GetBeatTime(2) + 0.04f);
+        GameScene.Tap();
+        Assert.Equal(new Position(2, 1), game.ballController.ball.GetPosition());
+        Assert.True(Mathf.Abs(game.ballController.BeatTime - game.ballController.JumpTime) < game.ballController.Epsilon);
+        GameScene.PlayToTheEnd();
+        Assert.Equal(GameState.FinishedSuccess, game.state);
+    }
+
+    [Fact]
     public void CameraFollowsTheBallEasesToTheLaneAndActivatesOnlyNearTiles()
     {
         var game = GameScene.LoadStage(0, 2);
