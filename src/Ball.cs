@@ -20,4 +20,12 @@ public class Ball : MonoBehaviour
     {
         this.position = position;
     }
+
+    /// <summary>
+    /// Animation event of the ball's blink animation.
+    /// </summary>
+    public void Blink()
+    {
+        onBallBlink();
+    }
 }
