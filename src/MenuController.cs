@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -31,8 +32,12 @@ public class MenuController : MonoBehaviour
         SaveManager.Instance.RegisterGameLaunch(DateTime.Now.ToBinary());
     }
 
-    void Start()
+    /// <summary>
+    /// Waits one frame, so every object of the scene has run its Start first.
+    /// </summary>
+    IEnumerator Start()
     {
+        yield return null;
         AudioEvents audioEvents = FindObjectOfType<AudioEvents>();
         if (audioEvents != null)
         {

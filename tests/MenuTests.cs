@@ -84,10 +84,11 @@ public class MenuTests : TestBase
         main.backButton = Child<BackButtonController>(main);
         main.backButton.GetComponent<Button>().onClick.AddListener(main.ButtonExitPressed);
 
-        AudioTests.AddAudio();
+        // The controller before the audio object: its Start runs first.
         var controller = new GameObject("MenuController").AddComponent<MenuController>();
         controller.menuSystem = ms;
         controller.mainMenuGui = main;
+        AudioTests.AddAudio();
     }
 
     void StartMenu(bool tutorialDone = true)
