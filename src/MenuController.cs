@@ -28,8 +28,12 @@ public class MenuController : MonoBehaviour
         SaveManager.Instance.Init(new SaveDatabase(), ConfigDatabase.Instance);
 
         // A launch on a new day clears the previous day's challenge before the launch is recorded.
-        DailyEventController.Instance.ClearOldDailyChallengeProgress();
-        SaveManager.Instance.RegisterGameLaunch(DateTime.Now.ToBinary());
+        // With auto sync on, the main menu's sync does both once a newer cloud copy came down.
+        if (SaveManager.Instance.AutoSync != CloudSaveAutoSync.On)
+        {
+            DailyEventController.Instance.ClearOldDailyChallengeProgress();
+            SaveManager.Instance.RegisterGameLaunch(DateTime.Now.ToBinary());
+        }
     }
 
     /// <summary>

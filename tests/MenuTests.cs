@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -246,6 +247,23 @@ public class MenuTests : TestBase
         Runner.Run(2f);
         Assert.Equal(coins + 20, SaveManager.Instance.GetTotalCollectedCoins());
         Assert.Empty(Runner.Exceptions);
+    }
+
+    [Fact]
+    public void ALaunchWithAutoSyncTakesTheCloudCopyAnotherDeviceWroteSince()
+    {
+        PluginManager.Instance.GamePlatform.Login(result => { });
+        StartMenu();
+        SaveManager.Instance.AutoSync = CloudSaveAutoSync.On;
+        SaveManager.Instance.Syncronize(null);
+        var local = Path.Combine(Application.persistentDataPath, "save.json");
+        var cloud = Path.Combine(CloudSave.CloudFolder, "save.json");
+        File.WriteAllText(cloud, File.ReadAllText(local).Replace("\"coins\": " + SaveManager.Instance.GetTotalCollectedCoins() + ",", "\"coins\": 999,"));
+        File.SetLastWriteTimeUtc(local, DateTime.UtcNow.AddMinutes(-2));
+        File.SetLastWriteTimeUtc(cloud, DateTime.UtcNow.AddMinutes(-1));
+        SceneLoader.LoadLevel(Scene.Main);
+        Runner.Run(0.5f);
+        Assert.Equal(999, SaveManager.Instance.GetTotalCollectedCoins());
     }
 
     [Fact]
