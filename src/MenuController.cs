@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -27,12 +28,20 @@ public class MenuController : MonoBehaviour
         SaveManager.Instance.Init(new SaveDatabase(), ConfigDatabase.Instance);
 
         // A launch on a new day clears the previous day's challenge before the launch is recorded.
-        DailyEventController.Instance.ClearOldDailyChallengeProgress();
-        SaveManager.Instance.RegisterGameLaunch(DateTime.Now.ToBinary());
+        // With auto sync on, the main menu's sync does both once a newer cloud copy came down.
+        if (SaveManager.Instance.AutoSync != CloudSaveAutoSync.On)
+        {
+            DailyEventController.Instance.ClearOldDailyChallengeProgress();
+            SaveManager.Instance.RegisterGameLaunch(DateTime.Now.ToBinary());
+        }
     }
 
-    void Start()
+    /// <summary>
+    /// Waits one frame, so every object of the scene has run its Start first.
+    /// </summary>
+    IEnumerator Start()
     {
+        yield return null;
         AudioEvents audioEvents = FindObjectOfType<AudioEvents>();
         if (audioEvents != null)
         {
