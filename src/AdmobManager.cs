@@ -193,12 +193,14 @@ public class AdmobManager : MonoBehaviour, IAdManager
     {
         available = true;
         loadRewardVideoResult(true);
+        loadRewardVideoResult = (a) => { };
     }
 
     public void HandleRewardBasedVideoFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
         available = false;
         loadRewardVideoResult( false );
+        loadRewardVideoResult = (a) => { };
     }
 
     public void HandleRewardBasedVideoOpened(object sender, System.EventArgs args)
@@ -358,8 +360,9 @@ public class AdmobManager : MonoBehaviour, IAdManager
 
     public bool LaunchInterstitial()
     {
+        bool loaded = interstitial.IsLoaded();
         ShowInterstitial();
-        return true;
+        return loaded;
     }
 
     public void LoadOfferWall(Action<bool> result = null)

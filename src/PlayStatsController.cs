@@ -280,9 +280,9 @@ public class PlayStatsController : MonoBehaviour {
 				onLevelPackUnlocked(i);
 			}
 		}
-		// If this run scored fewer points than the saved result, the current sum is smaller, and
-		// the absolute value still reports the gap as a positive count.
-		PluginManager.Instance.Analytics.IncrementEvent(GooglePlayEvents.StarsEarned.ToString(), Mathf.Abs(currentStars - previousStars));
+		// If this run scored fewer points than the saved result, the current sum is smaller and no
+		// stars were earned.
+		PluginManager.Instance.Analytics.IncrementEvent(GooglePlayEvents.StarsEarned.ToString(), Mathf.Max(0, currentStars - previousStars));
 	}
 
 	/// <summary>
@@ -353,7 +353,9 @@ public class PlayStatsController : MonoBehaviour {
 			playEvent = GooglePlayEvents.Tutorial4Succeeded;
 			break;
 		}
-		PluginManager.Instance.Analytics.LogEvent(playEvent.ToString(), null, false);
+		if(success) {
+			PluginManager.Instance.Analytics.LogEvent(playEvent.ToString(), null, false);
+		}
 	}
 
 	private void SendDailyAnalytics(bool success) {
