@@ -29,6 +29,11 @@ public class BackButtonController : MonoBehaviour, IInputListener
         panel = GetComponentInParent<MenuPanel>();
     }
 
+    private void OnDestroy()
+    {
+        InputController.Instance.RemoveInputListener(this);
+    }
+
     public void InputOccured(InputEventType inputType)
     {
         //Check for waiting Blocker.

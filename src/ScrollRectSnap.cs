@@ -254,7 +254,7 @@ public class ScrollRectSnap : MonoBehaviour
         {
             if (Mathf.Abs(array[i] - f) < distance)
             {
-                if(Negative(f - array[i]) == Negative(horizontalDirection) || isDragEnd || Mathf.Abs(array[i] - f) < Mathf.Abs(array[1] - array[0])/4f)
+                if(Negative(f - array[i]) == Negative(horizontalDirection) || isDragEnd || Mathf.Abs(array[i] - f) < stepSize/4f)
                 {
                     distance = Mathf.Abs(array[i] - f);
                     output = i;

@@ -171,7 +171,8 @@ public class EditorWidgetTests : TestBase
         var popup = Make<MenuPanel>("Popup", ms.popupLayer.transform, false);
         back = Make<Button>("Back", popup.transform);
         back.onClick.AddListener(() => popupBacks++);
-        back.gameObject.AddComponent<BackButtonController>().priority = BackPriority.Popup;
+        var popupBack = back.gameObject.AddComponent<BackButtonController>();
+        popupBack.priority = BackPriority.Popup;
         ms.guiLayer.OpenPanel(screen);
         // The 0.4 s guard is static over unscaled time, which each test restarts at 0.
         typeof(BackButtonController).GetField("lastClickTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, -1f);
@@ -190,6 +191,11 @@ public class EditorWidgetTests : TestBase
         Back(0.5f);
         Assert.Equal(1, screenBacks);
         Assert.Equal(1, popupBacks);
+        // A destroyed panel's back button leaves the input controller at once.
+        var listeners = (List<IInputListener>)typeof(InputController).GetField("listeners", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(InputController.Instance);
+        UnityEngine.Object.Destroy(popup.gameObject);
+        Runner.Tick();
+        Assert.DoesNotContain(popupBack, listeners);
         Assert.Empty(Runner.Exceptions);
     }
 
@@ -242,7 +248,18 @@ public class EditorWidgetTests : TestBase
         Assert.Equal(0.25f, scroll.horizontalNormalizedPosition, 3);
         Release(0.27f, -300); // a flick that stayed on page 1 moves on to page 2
         Assert.Equal(0.5f, scroll.horizontalNormalizedPosition, 3);
-        Assert.Equal(new[] { 0, 1, 2 }, ends);
+        // One page: a fast release just past it, slowing in OnScrolling, snaps back to it.
+        snap.screens = 1;
+        snap.InitPoints();
+        snap.DragBegin();
+        scroll.horizontalNormalizedPosition = 0.005f;
+        scroll.velocity = new Vector2(-600, 0);
+        snap.DragEnd();
+        scroll.velocity = new Vector2(-300, 0);
+        snap.OnScrolling();
+        Runner.Run(0.3f);
+        Assert.Equal(0f, scroll.horizontalNormalizedPosition, 2);
+        Assert.Equal(new[] { 0, 1, 2, 0 }, ends);
     }
 
     static bool Shown(string platform, string device, EnabledPlatformTypes[] enabled, EnabledPlatformTypes[] disabled,
