@@ -67,7 +67,7 @@ public class ResultsGui : MenuPanel
         GameGuiController.Instance.SetBackground(false, 0);
 
         // The panel is reused between runs, so every optional element is reset here before the
-        // mode-specific branch turns on the ones it needs.
+        // mode-specific branch sets the ones it needs.
         hintText.text = string.Empty;
 
         coinsText.text = SaveManager.Instance.GetTotalCollectedCoins().ToString();
@@ -78,6 +78,9 @@ public class ResultsGui : MenuPanel
         percentProgress.gameObject.SetActive(false);
         warningToCoinsImage.gameObject.SetActive(false);
         leaderboardButton.gameObject.SetActive(false);
+        restartButton.gameObject.SetActive(true);
+        rateButton.gameObject.SetActive(true);
+        coinProgress.SetActive(true);
         if(shield != null)
         {
             shield.SetActive(false);
@@ -106,7 +109,7 @@ public class ResultsGui : MenuPanel
             SetupLeaderboardButton();
 
             // Remove shield presents
-            if(GameController.Instance.PlayStats.shields > 0)
+            if(GameController.Instance.PlayStats.shields > 0 && shield != null)
             {
                 StartCoroutine(RemoveUnusedShields(1.0f, shield));
             }
@@ -217,6 +220,8 @@ public class ResultsGui : MenuPanel
         // This stops the star roll-up, the shield countdown, the coin animation and any pending
         // transition delay, so none of them runs after the panel starts closing.
         this.StopAllCoroutines();
+        // OnOpened adds the handler again, so it is added once per showing.
+        onVideoFinishedResultEvent -= OnVideoFinishedResultEvent;
     }
 
     void SetupNextButton()
@@ -932,6 +937,10 @@ public class ResultsGui : MenuPanel
             // Adding to an enum value relies on the stage leaderboards being declared in
             // consecutive order starting at Stage01.
             window = window + stageNumber;
+            if(!System.Enum.IsDefined(typeof(Leaderboards), window))
+            {
+                throw new System.ArgumentOutOfRangeException("stageNumber");
+            }
 
             PluginManager.Instance.GamePlatform.ShowLeaderboard(window.ToString(), LeaderboardData.TimeScope.Today);
         }

@@ -67,8 +67,8 @@ public class ResultsGui1 : MenuPanel
     }
 
     /// <summary>
-    /// Every section is first hidden, then only the parts that belong to the current mode (normal
-    /// stage, daily challenge or tutorial) are turned back on. Any new widget has to be reset here
+    /// Every section is first reset, then the parts that belong to the current mode (normal
+    /// stage, daily challenge or tutorial) are set for it. Any new widget has to be reset here
     /// as well, or it will keep its state from the previous results screen.
     /// </summary>
     public override void OnOpened(System.Collections.Hashtable data)
@@ -95,9 +95,12 @@ public class ResultsGui1 : MenuPanel
         percentProgress.gameObject.SetActive(false);
         warningToCoinsImage.gameObject.SetActive(false);
         leaderboardButton.gameObject.SetActive(false);
+        restartButton.gameObject.SetActive(true);
+        moreGamesButton.gameObject.SetActive(true);
+        rateButton.gameObject.SetActive(true);
+        coinProgress.SetActive(true);
 
-        // The shield object is optional on this panel, so every use of it is guarded or reached
-        // only through the shields > 0 branch.
+        // The shield object is optional on this panel, so every use of it is guarded.
         if (shield != null) shield.SetActive(false);
 
         if (GameController.Instance.IsNormalStage)
@@ -118,7 +121,7 @@ public class ResultsGui1 : MenuPanel
 
             SetupLeaderboardButton();
 
-            if (GameController.Instance.PlayStats.shields > 0)
+            if (GameController.Instance.PlayStats.shields > 0 && shield != null)
             {
                 StartCoroutine(RemoveUnusedShields(1, shield));
             }
@@ -232,6 +235,8 @@ public class ResultsGui1 : MenuPanel
         // This stops the delayed scene changes, the progress roll-up, the shield countdown and the
         // coin animation, so none of them fire after the panel has closed.
         StopAllCoroutines();
+        // OnOpened adds the handler again, so it is added once per showing.
+        this.onVideoFinishedResultEvent -= this.OnVideoFinishedResultEvent;
     }
 
     void SetupNextButton()
@@ -861,6 +866,10 @@ public class ResultsGui1 : MenuPanel
         try
         {
             leaderboard += stageNumber;
+            if (!Enum.IsDefined(typeof(Leaderboards), leaderboard))
+            {
+                throw new ArgumentOutOfRangeException("stageNumber");
+            }
             PluginManager.Instance.GamePlatform.ShowLeaderboard(leaderboard.ToString(), LeaderboardData.TimeScope.Today);
         }
         catch (Exception)

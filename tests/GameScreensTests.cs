@@ -317,9 +317,12 @@ public class GameScreensTests : TestBase
         AdvertManager.Instance.LoadRewardVideo();
         GoogleMobileAds.Api.RewardBasedVideoAd.Instance.userWatchesToEnd = false;
         Runner.Run(0.5f);
+        results.ButtonSlotMachine();
+        results.slotmachineGui.ButtonBackToPreviousScreen();
         results.ButtonDoubleCoins();
         Runner.Run(3f);
         Assert.Equal(10, SaveManager.Instance.GetTotalCollectedCoins());
+        Assert.Single(PluginManager.Instance.Analytics.Events, e => e.name == "DoubleCoinFailed");
         GoogleMobileAds.Api.RewardBasedVideoAd.Instance.userWatchesToEnd = true;
         results.ButtonDoubleCoins();
         Runner.Run(3f);
