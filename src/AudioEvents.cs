@@ -28,6 +28,8 @@ public class AudioEvents : MonoBehaviour
 
     private MusicType ingameEasyMusic = MusicType.Ingame001;
 
+    private float masterVolumeBeforeInterstitial = 1f;
+
     // Use this for initialization
     void Start()
     {
@@ -176,15 +178,16 @@ public class AudioEvents : MonoBehaviour
     {
         if (opened)
         {
-            // Interstitials mute through the saved master volume. Closing always restores 1, not
-            // the earlier value.
+            // Interstitials mute through the saved master volume. Closing restores the earlier
+            // value.
+            masterVolumeBeforeInterstitial = SaveManager.Instance.MasterVolume;
             SaveManager.Instance.MasterVolume = 0f;
 
             Debug.Log("MUSIC OFF");
         }
         else
         {
-            SaveManager.Instance.MasterVolume = 1f;
+            SaveManager.Instance.MasterVolume = masterVolumeBeforeInterstitial;
             Debug.Log("MUSIC ON");
         }
     }

@@ -597,8 +597,9 @@ public class NativeSourceManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Always creates and registers a new music source; existing ones are not reused. It returns
-    /// null only when the database has no entry for the type.
+    /// Always creates and registers a new music source; existing ones are not reused, and stopped
+    /// ones are released and dropped first. It returns null only when the database has no entry
+    /// for the type.
     /// </summary>
     private NativeMusicSource GetFreeGIUAudioSource(MusicType type)
     {
@@ -607,6 +608,15 @@ public class NativeSourceManager : MonoBehaviour
         {
             return null;
         }
+
+        foreach (var item in musicSourceList)
+        {
+            if (!item.IsPlaying() && !item.IsPaused())
+            {
+                item.Release();
+            }
+        }
+        musicSourceList.RemoveWhere(item => !item.IsPlaying() && !item.IsPaused());
 
         NativeMusicSource source = new NativeMusicSource(data.audioSource, this, gameObject.transform, type, data.playingMode == AudioDatabase.PlayingMode.Native_Android);
         musicSourceList.Add(source);
@@ -741,6 +751,7 @@ public class NativeSourceManager : MonoBehaviour
             this.nativeSound = nativeSound;
             this.pitch = pitch;
             this.parent = parent;
+            is3D = parent != null;
         }
     }
 
@@ -866,15 +877,15 @@ public class NativeSourceManager : MonoBehaviour
     #region Voice
 
     /// <summary>
-    /// Which store is checked follows the native flag of the voice's equivalent sound entry,
-    /// matching the branch used in Load.
+    /// Which store is checked follows the platform and the native flag of the voice's equivalent
+    /// sound entry, matching the branch used in Load.
     /// </summary>
     public bool IsLoaded(VoiceType type)
     {
         AudioDatabase.VoiceEntry audioData = AudioDatabase.Instance.GetAudioData(type);
         AudioDatabase.SoundEntry soundAudioData = AudioDatabase.Instance.GetAudioData(audioData.eqvivalentSoundType);
 
-        if (soundAudioData.nativeSound)
+        if (soundAudioData.nativeSound && (PlatformChecker.PlatformType == PlatformTypes.Android || PlatformChecker.PlatformType == PlatformTypes.Unknown))
         {
             return NativeVoiceSource.IsLoaded(type.ToString());
         }
@@ -1070,8 +1081,8 @@ public class NativeSourceManager : MonoBehaviour
 
         AudioSource audioSource;
         audioSource = soundAudioData.audioSource;
-        audioSource.volume = data.volume;
         nativeSoundSource = new NativeVoiceSource(audioSource, this, gameObject.transform, type);
+        nativeSoundSource.audioSource.volume = data.volume;
         voiceSourceList.Add(nativeSoundSource);
 
         return nativeSoundSource;

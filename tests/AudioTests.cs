@@ -163,11 +163,13 @@ public class AudioTests : TestBase
         VoicemakerController.onSavedVoice(VoiceType.BallBorn);
         Assert.EndsWith("/Voice/BallBorn.wav", AndroidNativeAudioPlayer.GetPath("BallBorn", NativeAudioType.Voice));
 
+        AudioDatabase.Instance.GetAudioData(VoiceType.BallBorn).volume = 0.5f;
         CharacterSelectGui.onCreatedCharacter(CharacterId.Cat);
         Runner.Run(0.2f);
         var played = Assert.Single(Streams("BallBorn"));
         Assert.InRange(played.pitch, 0.9f, 1.1f);
         Assert.Empty(Streams("Game_Blob_Reveal_01"));
+        Assert.Equal(1f, AudioDatabase.Instance.GetAudioData(SoundType.Game_Blob_Reveal_01).audioSource.volume);
     }
 
     [Fact]
@@ -201,6 +203,7 @@ public class AudioTests : TestBase
         Assert.Equal(Data(clip).Take(50).Concat(Data(clip).Skip(100)), Data(removed));
         var kept = AudioUtility.RemoveDataExceptRange(clip, 0.25f, 0.5f);
         Assert.Equal(Data(clip).Skip(50).Take(50), Data(kept));
+        Assert.Equal(Data(Ramp(100)).Skip(10).Take(20), Data(AudioUtility.RemoveDataExceptRange(Ramp(100), 0.1f, 0.3f)));
         Assert.Equal(0.1f, AudioUtility.GetClipData(clip, 50)[0]);
         var wave = AudioUtility.DrawWaveForm(clip, 10, 4, Color.red, Color.black, 1);
         Assert.Equal(Color.red, wave.GetPixel(9, 2));
@@ -238,6 +241,12 @@ public class AudioTests : TestBase
         player.Play(SoundType.Game_Coins);
         Runner.Tick();
         Assert.Equal(2, Streams("Game_Coins").Count);
+
+        var parent = new GameObject("Parent").transform;
+        parent.position = new Vector3(3f, 4f, 0f);
+        player.Play(SoundType.GUI_Tap, parent);
+        Runner.Tick();
+        Assert.Equal(parent.position, Assert.Single(parent.GetComponentsInChildren<AudioSource>()).transform.position);
     }
 
     [Fact]

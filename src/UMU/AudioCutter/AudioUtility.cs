@@ -169,7 +169,7 @@ namespace UMU.AudioCutter
 			// The tail is removed first because removing the head first would shift the tail's
 			// indices.
 			int start = (int) (toRatio * samples) * newClip.channels;
-			int length = (int) ((1d - toRatio) * samples) * newClip.channels;
+			int length = samplesList.Count - start;
 			samplesList.RemoveRange(start, length);
 			start = 0;
 			length = (int) (fromRatio * samples) * newClip.channels;
