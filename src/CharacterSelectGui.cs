@@ -375,7 +375,11 @@ public class CharacterSelectGui : MenuPanel
         // Hidden only after the loop, because each clone copies the prefab's active state.
         sampleCharacterPrefab.gameObject.SetActive(false);
 
-        RefreshGUI();
+        // Before the first open there is no machine clone yet; OnOpened refreshes the screen then.
+        if (startMashine != null)
+        {
+            RefreshGUI();
+        }
     }
 
     private void AddCharacter(string spriteName, CharacterId id)
@@ -717,6 +721,8 @@ public class CharacterSelectGui : MenuPanel
         }
         else if (animationType == AnimationState.End)
         {
+            // Stops the running exit sequence, so it does not go on and start EndAnimation again.
+            StopAllCoroutines();
             StartCoroutine(EndAnimation(panel));
             characterList[selectedCharacter].StartEndAnimation(true);
         }

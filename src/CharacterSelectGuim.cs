@@ -265,7 +265,9 @@ public class CharacterSelectGuim : MenuPanel {
 
 		scrollRectSnapComponent.enabled = true;
 		sampleCharacterPrefab.gameObject.SetActive(false);
-		RefreshGUI();
+		// Before the first open there is no machine clone yet; OnOpened refreshes the screen then.
+		if (startMashine != null)
+			RefreshGUI();
 	}
 
 	private void AddCharacter(CharacterConfig config, CharacterId id)
@@ -555,6 +557,8 @@ public class CharacterSelectGuim : MenuPanel {
 		}
 		else if (animationType == AnimationState.End)
         {
+			// Stops the running exit sequence, so it does not go on and start EndAnimation again.
+			StopAllCoroutines();
 			StartCoroutine (EndAnimation(panel));
 			characterList[selectedCharacter].StartEndAnimation(true);
 		}

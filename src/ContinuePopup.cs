@@ -128,6 +128,8 @@ public class ContinuePopup : MenuPanel
 
     private void InitiatePurchase(Products product)
     {
+        // Cleared first so that a later price callback does not buy again.
+        pendingPurchase = null;
         WaitingBlocker.Instance.ShowWaitingBlocker();
         PluginManager.Instance.Microtransactions.BuyProduct(product.ToString(), false, buyResult =>
         {
@@ -179,8 +181,8 @@ public class ContinuePopup : MenuPanel
     public void ButtonCheckpointRewardVideo()
     {
         WaitingBlocker.Instance.ShowWaitingBlocker();
-        // The blocker is hidden only on the connected path; the offline path shows the
-        // no-connection dialog instead.
+        // The blocker is hidden here on the connected path; on the offline path
+        // ShowNoConnectionDialog hides it.
         InternetChecker.Instance.IsConnected(connected =>
         {
             if (connected)

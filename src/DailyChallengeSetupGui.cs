@@ -45,6 +45,11 @@ public class DailyChallengeSetupGui : MonoBehaviour
 		easyValue = easySlider.value / sum;
 		mediumValue = mediumSlider.value / sum;
 		hardValue = hardSlider.value / sum;
+		// All three at zero weigh the same instead of dividing by zero.
+		if (sum == 0)
+		{
+			easyValue = mediumValue = hardValue = 1f / 3;
+		}
 
 		easyText.text = easyValue.ToString("F");
 		mediumText.text = mediumValue.ToString("F");

@@ -109,6 +109,8 @@ public class FlyUp : MonoBehaviour
 		{
 			freeGameObjects[0].SetActive(true);
 			Image img = freeGameObjects[0].GetComponent<Image>();
+			// OnDisable switches the image off when it takes it back in flight.
+			img.enabled = true;
 			img.sprite = sprite;
 
 			GameObject go = freeGameObjects[0];

@@ -45,8 +45,11 @@ public class MessagePopup : MenuPanel
         }
 
         // buttonsPositions needs one vertical offset per button count; for example 2 buttons uses
-        // buttonsPositions[1].
-        buttonsContainer.localPosition = new Vector3(buttonsContainer.localPosition.x, buttonsPositions[messageData.maxButtons - 1]);
+        // buttonsPositions[1]. With no buttons there is nothing to place.
+        if (messageData.maxButtons > 0)
+        {
+            buttonsContainer.localPosition = new Vector3(buttonsContainer.localPosition.x, buttonsPositions[messageData.maxButtons - 1]);
+        }
         message.text = messageData.message;
     }
 

@@ -18,8 +18,8 @@ public class CharacterSelectTests : TestBase
 
     SampleCharacter[] Carousel => scroll.GetComponentsInChildren<SampleCharacter>();
 
-    /// <summary>The menu scene's layers with the character select panel, opened as its button does.</summary>
-    void Open<T>() where T : MenuPanel
+    /// <summary>The menu scene's layers with the character select panel (active from the load if asked), opened as its button does.</summary>
+    void Open<T>(bool activeAtLoad = false) where T : MenuPanel
     {
         new GameObject("Databases").AddComponent<ConfigDatabase>().gameObject.AddComponent<Database>();
         new GameObject("SaveManager").AddComponent<SaveManager>().Init(new SaveDatabase(), ConfigDatabase.Instance);
@@ -51,6 +51,7 @@ public class CharacterSelectTests : TestBase
         select.buyButton = Make<Button>("Buy", select.transform);
         select.buyButton.gameObject.AddComponent<ButtonController>();
         AdvertManager.Instance.LoadRewardVideo(null); // as MainMenuGui.Start does
+        select.gameObject.SetActive(activeAtLoad);
         Runner.Tick();
 
         menuSystem.guiLayer.OpenPanel((MenuPanel)select);
@@ -148,7 +149,7 @@ public class CharacterSelectTests : TestBase
     [Fact]
     public void LeavingOnlyWithOwnedCharacterAndSkipCutsItShort()
     {
-        Open();
+        Open<CharacterSelectGui>(activeAtLoad: true);
         Browse(CharacterId.Beat);
         select.ButtonCheckedCharacterOpenScreenAndWaitAnimation(mainMenu);
         Runner.Run(3f);
@@ -163,17 +164,20 @@ public class CharacterSelectTests : TestBase
 
         menuSystem.guiLayer.OpenPanel((MenuPanel)select);
         Runner.Run(1.5f);
+        var machine = ((MenuPanel)select).GetComponentInChildren<CharacterSelectMachine>().animator;
         select.ButtonCheckedCharacterOpenScreenAndWaitAnimation(mainMenu);
+        Runner.Run(0.8f); // the character's end animation is playing
         select.SkipAnimation(mainMenu);
         Runner.Run(0.5f);
         Assert.Same(mainMenu, menuSystem.guiLayer.CurrentlyOpen);
+        Assert.Equal("kimenetel", machine.playedStates.Last()); // the cut exit sequence does not go on
         Assert.Empty(Runner.Exceptions);
     }
 
     [Fact]
     public void OtherScreenVariantBuildsSelectsBuysAndLeaves()
     {
-        Open<CharacterSelectGuim>();
+        Open<CharacterSelectGuim>(activeAtLoad: true);
         Assert.Equal(Database.Instance.GetAllCharacters().Length, Carousel.Length);
         PluginManager.Instance.Microtransactions.paymentAccepted = true;
         UnityEngine.EventSystems.SimulatedPointer.Tap(Carousel[2].gameObject); // a touch selects Beat

@@ -386,6 +386,8 @@ public class MenuTests : TestBase
         Assert.Equal("first", ms.messagePopup.message.text);
         ms.popupLayer.CloseCurrent();
         Assert.Null(ms.popupLayer.CurrentlyOpen);
+        ms.ShowPopupMessage(MessagePopup.IconType.Info, "notice", 0, new Color[0], new string[0], null);
+        Assert.Equal("notice", ms.messagePopup.message.text);
         Assert.Null(Application.lastOpenedURL);
         Assert.Empty(Runner.Exceptions);
     }
