@@ -193,10 +193,10 @@ public class NativeSourceManager : MonoBehaviour
         NativeAudioSource.DirectMute(mute);
         Debug.Log("MUTE 2");
 
-        var enumerator = musicSourceList.GetEnumerator();
-        while (enumerator.MoveNext())
+        var musicEnumerator = musicSourceList.GetEnumerator();
+        while (musicEnumerator.MoveNext())
         {
-            var source = enumerator.Current;
+            var source = musicEnumerator.Current;
             if (source.IsPlaying())
             {
                 source.SetVolume(mute ? 0f : NativeAudioSource.GetGameMusicVolume());
@@ -204,10 +204,10 @@ public class NativeSourceManager : MonoBehaviour
         }
         Debug.Log("MUTE 3");
 
-        var enumerator2 = soundSourceList.GetEnumerator();
-        while (enumerator2.MoveNext())
+        var soundEnumerator = soundSourceList.GetEnumerator();
+        while (soundEnumerator.MoveNext())
         {
-            var source = enumerator2.Current;
+            var source = soundEnumerator.Current;
             if (source.IsPlaying())
             {
                 source.SetVolume(mute ? 0f : NativeAudioSource.GetGameSoundVolume());
@@ -215,10 +215,10 @@ public class NativeSourceManager : MonoBehaviour
         }
 
         Debug.Log("MUTE 4");
-        var enumerator3 = voiceSourceList.GetEnumerator();
-        while (enumerator3.MoveNext())
+        var voiceEnumerator = voiceSourceList.GetEnumerator();
+        while (voiceEnumerator.MoveNext())
         {
-            var source = enumerator3.Current;
+            var source = voiceEnumerator.Current;
             if (source.IsPlaying())
             {
                 source.SetVolume(mute ? 0f : NativeAudioSource.GetGameSoundVolume());
