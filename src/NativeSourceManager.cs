@@ -763,8 +763,7 @@ public class NativeSourceManager : MonoBehaviour
     {
         try
         {
-            NativeSoundSource soundSource;
-            soundSource = GetFreeGIUAudioSource(sound.type.Value);
+            NativeSoundSource soundSource = GetFreeGIUAudioSource(sound.type.Value);
             soundSource.nativeSound = sound.nativeSound;
 
             if (soundSource != null)
@@ -1051,14 +1050,14 @@ public class NativeSourceManager : MonoBehaviour
         AudioDatabase.VoiceEntry data = AudioDatabase.Instance.GetAudioData(type);
         AudioDatabase.SoundEntry soundAudioData = AudioDatabase.Instance.GetAudioData(data.eqvivalentSoundType);
 
-        LinkedList<NativeVoiceSource> remainingList = new LinkedList<NativeVoiceSource>();
+        LinkedList<NativeVoiceSource> removableList = new LinkedList<NativeVoiceSource>();
         foreach (var item in voiceSourceList)
         {
             try
             {
                 if (!item.IsPlaying())
                 {
-                    remainingList.AddLast(item);
+                    removableList.AddLast(item);
                 }
             }
             catch (Exception e)
@@ -1067,9 +1066,9 @@ public class NativeSourceManager : MonoBehaviour
             }
         }
 
-        if (remainingList != null && remainingList.Count > 0 && remainingList.First != null)
+        if (removableList != null && removableList.Count > 0 && removableList.First != null)
         {
-            for (LinkedListNode<NativeVoiceSource> node = remainingList.First; node != null; node = node.Next)
+            for (LinkedListNode<NativeVoiceSource> node = removableList.First; node != null; node = node.Next)
             {
                 voiceSourceList.Remove(node.Value);
                 if (node.Value != null && node.Value.audioSource != null && node.Value.audioSource.gameObject != null)
@@ -1079,9 +1078,7 @@ public class NativeSourceManager : MonoBehaviour
             }
         }
 
-        AudioSource audioSource;
-        audioSource = soundAudioData.audioSource;
-        nativeSoundSource = new NativeVoiceSource(audioSource, this, gameObject.transform, type);
+        nativeSoundSource = new NativeVoiceSource(soundAudioData.audioSource, this, gameObject.transform, type);
         nativeSoundSource.audioSource.volume = data.volume;
         voiceSourceList.Add(nativeSoundSource);
 
