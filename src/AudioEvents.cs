@@ -45,7 +45,7 @@ public class AudioEvents : MonoBehaviour
     {
         if (audioDatabasePrefab != null)
         {
-            audioDatabase = (AudioDatabase)Instantiate(audioDatabasePrefab);
+            audioDatabase = Instantiate(audioDatabasePrefab);
             audioDatabase.transform.parent = transform;
         }
 
@@ -576,10 +576,7 @@ public class AudioEvents : MonoBehaviour
         else
         {
             float pitch = 1;
-            SoundType? type;
-
-            type = null;
-            type = characterSoundsManager.GetSoundType(usedCharacter, action, out pitch, SoundPlayMode.Normal);
+            SoundType? type = characterSoundsManager.GetSoundType(usedCharacter, action, out pitch, SoundPlayMode.Normal);
           
             if (type.HasValue)
             {
