@@ -193,10 +193,10 @@ public class NativeSourceManager : MonoBehaviour
         NativeAudioSource.DirectMute(mute);
         Debug.Log("MUTE 2");
 
-        var enumerator = musicSourceList.GetEnumerator();
-        while (enumerator.MoveNext())
+        var musicEnumerator = musicSourceList.GetEnumerator();
+        while (musicEnumerator.MoveNext())
         {
-            var source = enumerator.Current;
+            var source = musicEnumerator.Current;
             if (source.IsPlaying())
             {
                 source.SetVolume(mute ? 0f : NativeAudioSource.GetGameMusicVolume());
@@ -204,10 +204,10 @@ public class NativeSourceManager : MonoBehaviour
         }
         Debug.Log("MUTE 3");
 
-        var enumerator2 = soundSourceList.GetEnumerator();
-        while (enumerator2.MoveNext())
+        var soundEnumerator = soundSourceList.GetEnumerator();
+        while (soundEnumerator.MoveNext())
         {
-            var source = enumerator2.Current;
+            var source = soundEnumerator.Current;
             if (source.IsPlaying())
             {
                 source.SetVolume(mute ? 0f : NativeAudioSource.GetGameSoundVolume());
@@ -215,10 +215,10 @@ public class NativeSourceManager : MonoBehaviour
         }
 
         Debug.Log("MUTE 4");
-        var enumerator3 = voiceSourceList.GetEnumerator();
-        while (enumerator3.MoveNext())
+        var voiceEnumerator = voiceSourceList.GetEnumerator();
+        while (voiceEnumerator.MoveNext())
         {
-            var source = enumerator3.Current;
+            var source = voiceEnumerator.Current;
             if (source.IsPlaying())
             {
                 source.SetVolume(mute ? 0f : NativeAudioSource.GetGameSoundVolume());
@@ -763,8 +763,7 @@ public class NativeSourceManager : MonoBehaviour
     {
         try
         {
-            NativeSoundSource soundSource;
-            soundSource = GetFreeGIUAudioSource(sound.type.Value);
+            NativeSoundSource soundSource = GetFreeGIUAudioSource(sound.type.Value);
             soundSource.nativeSound = sound.nativeSound;
 
             if (soundSource != null)
@@ -1051,14 +1050,14 @@ public class NativeSourceManager : MonoBehaviour
         AudioDatabase.VoiceEntry data = AudioDatabase.Instance.GetAudioData(type);
         AudioDatabase.SoundEntry soundAudioData = AudioDatabase.Instance.GetAudioData(data.eqvivalentSoundType);
 
-        LinkedList<NativeVoiceSource> remainingList = new LinkedList<NativeVoiceSource>();
+        LinkedList<NativeVoiceSource> removableList = new LinkedList<NativeVoiceSource>();
         foreach (var item in voiceSourceList)
         {
             try
             {
                 if (!item.IsPlaying())
                 {
-                    remainingList.AddLast(item);
+                    removableList.AddLast(item);
                 }
             }
             catch (Exception e)
@@ -1067,9 +1066,9 @@ public class NativeSourceManager : MonoBehaviour
             }
         }
 
-        if (remainingList != null && remainingList.Count > 0 && remainingList.First != null)
+        if (removableList != null && removableList.Count > 0 && removableList.First != null)
         {
-            for (LinkedListNode<NativeVoiceSource> node = remainingList.First; node != null; node = node.Next)
+            for (LinkedListNode<NativeVoiceSource> node = removableList.First; node != null; node = node.Next)
             {
                 voiceSourceList.Remove(node.Value);
                 if (node.Value != null && node.Value.audioSource != null && node.Value.audioSource.gameObject != null)
@@ -1079,9 +1078,7 @@ public class NativeSourceManager : MonoBehaviour
             }
         }
 
-        AudioSource audioSource;
-        audioSource = soundAudioData.audioSource;
-        nativeSoundSource = new NativeVoiceSource(audioSource, this, gameObject.transform, type);
+        nativeSoundSource = new NativeVoiceSource(soundAudioData.audioSource, this, gameObject.transform, type);
         nativeSoundSource.audioSource.volume = data.volume;
         voiceSourceList.Add(nativeSoundSource);
 
