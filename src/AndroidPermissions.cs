@@ -39,11 +39,11 @@ public class AndroidPermissions {
             {
                 using (AndroidJavaObject joCurrentActivity = jcUnityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
                 {
-                    using (AndroidJavaClass jcContextCompat = new AndroidJavaClass("android.support.v4.app.ActivityCompat"))
+                    using (AndroidJavaClass jcActivityCompat = new AndroidJavaClass("android.support.v4.app.ActivityCompat"))
                     {
                          // Request code 0 is fixed, so results cannot be told apart by code; the
                          // call returns before the user answers.
-                         jcContextCompat.CallStatic("requestPermissions", joCurrentActivity, new string[] { permission }, 0);
+                         jcActivityCompat.CallStatic("requestPermissions", joCurrentActivity, new string[] { permission }, 0);
                     }
                 }
             }
