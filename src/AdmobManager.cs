@@ -33,8 +33,8 @@ public class AdmobManager : MonoBehaviour, IAdManager
 				instance = FindObjectOfType<AdmobManager>();
 			}
 			if (!instance) {
-				AdmobManager itemFab = Resources.Load<AdmobManager>("Advert Manager");
-				instance = Instantiate(itemFab);
+				AdmobManager prefab = Resources.Load<AdmobManager>("Advert Manager");
+				instance = Instantiate(prefab);
 			}
 			return instance;
 		}
