@@ -82,8 +82,8 @@ public class DailyChallengeSetupGui : MonoBehaviour
 			= new DailyChallengeData(seed, easyValue, mediumValue, hardValue, tile, coins, DailyChallengeDifficulty.Medium);
 
 		data["dailyChallenge"] = dailyChallengeData;
-        // Scene 3 receives the challenge through the "dailyChallenge" key.
-        SceneLoader.LoadLevel(3, true, data);
+        // The game scene receives the challenge through the "dailyChallenge" key.
+        SceneLoader.LoadLevel(Scene.Game, true, data);
 	}
 
 }
