@@ -19,7 +19,7 @@ public class SuperSecret : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 	/// <summary>
 	/// Keeps every tap for the life of the object; only the newest skip.Count entries are compared.
 	/// </summary>
-	private List<bool> list = new List<bool>();
+	private List<bool> taps = new List<bool>();
 	private List<bool> skip = new List<bool>{false, false, false, true, false, true, false, false, false, true, true, false};
 
 	public void OnPointerDown(PointerEventData eventData)
@@ -31,13 +31,13 @@ public class SuperSecret : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     public void OnPointerUp(PointerEventData eventData)
     {
     	Debug.Log("Up " + (Time.time - downStartedTime));
-    	list.Add(Time.time - downStartedTime > longTreshold);
+    	taps.Add(Time.time - downStartedTime > longTreshold);
     	this.Check();
     }
 
     private void Check()
     {
-    	if (IsTailing(list, skip))
+    	if (IsTailing(taps, skip))
 	    {
 	    	SaveManager.Instance.RegisterTutorialCompleted();
 	        Hashtable data = new Hashtable();
@@ -48,20 +48,20 @@ public class SuperSecret : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     }
 
     /// <summary>
-    /// True when list ends with skip. E.g. a list of 15 taps whose last 12 equal skip matches.
+    /// True when taps ends with skip. E.g. 15 taps whose last 12 equal skip match.
     /// </summary>
-    private bool IsTailing(List<bool> list, List<bool> skip)
+    private bool IsTailing(List<bool> taps, List<bool> skip)
 	{
-		int listCount = list.Count;
+		int tapCount = taps.Count;
 		int skipCount = skip.Count;
-		if (listCount < skipCount)
+		if (tapCount < skipCount)
 		{
 	    	return false;
 	 	}
 
 		for (int i = 1; i <= skip.Count; i++)
 		{
-			if (skip[skipCount-i] != list[listCount-i])
+			if (skip[skipCount-i] != taps[tapCount-i])
 			{
 				return false;
 			}
