@@ -108,8 +108,8 @@ public class ScrollRectSnap : MonoBehaviour
         // fight over the position.
         if(!scrolling && LerpH)
         {
-            float i = Mathf.InverseLerp(startTime, endTime, Time.time);
-            scroll.horizontalNormalizedPosition =  Mathf.Lerp(startNormalizedPosition, targetH, i);
+            float progress = Mathf.InverseLerp(startTime, endTime, Time.time);
+            scroll.horizontalNormalizedPosition =  Mathf.Lerp(startNormalizedPosition, targetH, progress);
             if(Mathf.Abs(scroll.horizontalNormalizedPosition - targetH) < roundValue)
             {
                 // A small non-zero velocity is written back rather than zero, which keeps the
@@ -244,42 +244,42 @@ public class ScrollRectSnap : MonoBehaviour
     /// Picks the nearest point that lies in the direction of motion, unless isDragEnd is set or the
     /// point is within a quarter step.
     /// </summary>
-    int FindNearest(float f, float[] array, int horizontalDirection, bool isDragEnd = false)
+    int FindNearest(float position, float[] points, int horizontalDirection, bool isDragEnd = false)
     {
 
         float distance = Mathf.Infinity;
-        int output = 0;
+        int nearest = 0;
 
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < points.Length; i++)
         {
-            if (Mathf.Abs(array[i] - f) < distance)
+            if (Mathf.Abs(points[i] - position) < distance)
             {
-                if(Negative(f - array[i]) == Negative(horizontalDirection) || isDragEnd || Mathf.Abs(array[i] - f) < stepSize/4f)
+                if(Negative(position - points[i]) == Negative(horizontalDirection) || isDragEnd || Mathf.Abs(points[i] - position) < stepSize/4f)
                 {
-                    distance = Mathf.Abs(array[i] - f);
-                    output = i;
+                    distance = Mathf.Abs(points[i] - position);
+                    nearest = i;
                 }
             }
         }
-        return output;
+        return nearest;
     }
     /// <summary>
     /// Plain nearest point, with no regard for direction.
     /// </summary>
-    int FindActualIndex(float f, float[] array, int horizontalDirection)
+    int FindActualIndex(float position, float[] points, int horizontalDirection)
     {
         float distance = Mathf.Infinity;
-        int output = 0;
+        int nearest = 0;
 
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < points.Length; i++)
         {
-            if (Mathf.Abs(array[i] - f) < distance)
+            if (Mathf.Abs(points[i] - position) < distance)
             {
-                distance = (Mathf.Abs(array[i] - f));
-                output = i;
+                distance = (Mathf.Abs(points[i] - position));
+                nearest = i;
             }
         }
-        return output;
+        return nearest;
     }
     bool Negative(float n)
     {
