@@ -41,12 +41,12 @@ public class BackButtonController : MonoBehaviour, IInputListener
             return;
         }
 
-        bool exists = ExistsPopup();
+        bool popupOpen = ExistsPopup();
         if(inputType == InputEventType.Back && button != null && gameObject.activeInHierarchy)
         {
             // While a popup is open, only buttons with Popup priority or higher react to back.
             // Without a popup, every button does.
-            if(exists && priority >= BackPriority.Popup || !exists)
+            if(popupOpen && priority >= BackPriority.Popup || !popupOpen)
             {
                 if(Time.unscaledTime < lastClickTime + delay)
                     return;
