@@ -9,7 +9,7 @@ using Xunit;
 using static GameScene;
 
 /// <summary>
-/// Issue 11: the level editor and the shared menu widgets.
+/// The level editor and the shared menu widgets.
 /// </summary>
 public class EditorWidgetTests : TestBase
 {

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Issue 9: the language is picked, texts come from the language file, a change swaps fonts.
+/// The language is picked, texts come from the language file, a change swaps fonts.
 /// </summary>
 public class LocalizationTests : TestBase
 {
