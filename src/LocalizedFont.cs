@@ -15,7 +15,7 @@ public class LocalizedFont : MonoBehaviour
 
 		LanguageManager languageManager = LanguageManager.Instance;
 		languageManager.OnChangeLanguage += OnChangeLanguage;
-		// Applied once at once, because the event fires only on later changes.
+		// Applied once now, because the event fires only on later changes.
 		OnChangeLanguage(languageManager);
 	}
 
