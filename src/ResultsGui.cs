@@ -299,7 +299,7 @@ public class ResultsGui : MenuPanel
 
     public void ButtonRestartGame()
     {
-        ScreenTransition.Instance.Cover(0);
+        ScreenTransition.Instance.Cover(ScreenTransition.TransitionDirection.LeftToRight);
         StartCoroutine(RestartGameAfter(ScreenTransition.Instance.transitionTime, false));
     }
 
@@ -521,7 +521,7 @@ public class ResultsGui : MenuPanel
                 // stars required against the stars collected.
                 if(SaveManager.Instance.IsLevelPackUnlocked(nextLevelPack))
                 {
-                    ScreenTransition.Instance.Cover(0);
+                    ScreenTransition.Instance.Cover(ScreenTransition.TransitionDirection.LeftToRight);
                     StartCoroutine(NextLevelAfter(ScreenTransition.Instance.transitionTime));
                 }
                 else
@@ -536,7 +536,7 @@ public class ResultsGui : MenuPanel
         }
         else
         {
-            ScreenTransition.Instance.Cover(0);
+            ScreenTransition.Instance.Cover(ScreenTransition.TransitionDirection.LeftToRight);
             StartCoroutine(NextLevelAfter(ScreenTransition.Instance.transitionTime));
         }
     }
@@ -549,7 +549,7 @@ public class ResultsGui : MenuPanel
 
     public void ButtonReturnToMainMenu()
     {
-        ScreenTransition.Instance.Cover(0);
+        ScreenTransition.Instance.Cover(ScreenTransition.TransitionDirection.LeftToRight);
         StartCoroutine(ButtonReturnToMainMenuAfter(ScreenTransition.Instance.transitionTime));
     }
 

@@ -308,7 +308,7 @@ public class ResultsGui1 : MenuPanel
     {
         // The screen is covered first, and the restart waits for transitionTime so the scene
         // change happens behind the cover. The same pattern is used for Next and Main Menu.
-        ScreenTransition.Instance.Cover(0);
+        ScreenTransition.Instance.Cover(ScreenTransition.TransitionDirection.LeftToRight);
         StartCoroutine(RestartGameAfter(ScreenTransition.Instance.transitionTime, false));
     }
 
@@ -479,7 +479,7 @@ public class ResultsGui1 : MenuPanel
                 // player has collected against how many are needed.
                 if (SaveManager.Instance.IsLevelPackUnlocked(nextLevelPack))
                 {
-                    ScreenTransition.Instance.Cover(0);
+                    ScreenTransition.Instance.Cover(ScreenTransition.TransitionDirection.LeftToRight);
                     StartCoroutine(NextLevelAfter(ScreenTransition.Instance.transitionTime));
                 }
                 else
@@ -494,7 +494,7 @@ public class ResultsGui1 : MenuPanel
         }
         else
         {
-            ScreenTransition.Instance.Cover(0);
+            ScreenTransition.Instance.Cover(ScreenTransition.TransitionDirection.LeftToRight);
             StartCoroutine(NextLevelAfter(ScreenTransition.Instance.transitionTime));
         }
     }
@@ -507,7 +507,7 @@ public class ResultsGui1 : MenuPanel
 
     public void ButtonReturnToMainMenu()
     {
-        ScreenTransition.Instance.Cover(0);
+        ScreenTransition.Instance.Cover(ScreenTransition.TransitionDirection.LeftToRight);
         StartCoroutine(ButtonReturnToMainMenuAfter(ScreenTransition.Instance.transitionTime));
     }
 
