@@ -199,7 +199,7 @@ public class ResultsGui : MenuPanel
         }
     }
 
-    IEnumerator RemoveUnusedShields(float duration, GameObject obj)
+    IEnumerator RemoveUnusedShields(float duration, GameObject shieldObject)
     {
         shield.GetComponentInChildren<Text>(true).text = GameController.Instance.PlayStats.shields.ToString();
         shield.SetActive(true);
@@ -210,7 +210,7 @@ public class ResultsGui : MenuPanel
         GameController.Instance.onShieldUsed.Invoke();
         shield.GetComponentInChildren<Text>().text = "0";
         yield return new WaitForSeconds(duration);
-        obj.SetActive(false);
+        shieldObject.SetActive(false);
     }
 
     public override void OnWillClose()

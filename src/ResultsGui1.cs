@@ -216,7 +216,7 @@ public class ResultsGui1 : MenuPanel
 	/// The unused shield count stays visible for 1.5 s. Then onShieldUsed is called once and the
 	/// count drops to 0. After a further `duration` seconds the object is hidden.
 	/// </summary>
-	private IEnumerator RemoveUnusedShields(float duration, GameObject obj)
+	private IEnumerator RemoveUnusedShields(float duration, GameObject shieldObject)
 	{
         this.shield.GetComponentInChildren<Text>(true).text = GameController.Instance.PlayStats.shields.ToString();
         shield.SetActive(true);
@@ -225,7 +225,7 @@ public class ResultsGui1 : MenuPanel
 		GameController.Instance.onShieldUsed();
 		this.shield.GetComponentInChildren<Text>().text = "0";
 		yield return new WaitForSeconds(duration);
-		obj.SetActive(false);
+		shieldObject.SetActive(false);
 	}
 
     public override void OnWillClose()
