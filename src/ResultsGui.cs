@@ -99,11 +99,11 @@ public class ResultsGui : MenuPanel
 
             SetupProgressBar(pointsCollected);
 
-            Position p = GameController.Instance.ballController.ball.GetPosition();
+            Position position = GameController.Instance.ballController.ball.GetPosition();
 
-            int height = p.height;
-            LaneType diff = LaneCalculator.GetDifficultyForHeight(height, ConfigDatabase.Instance.levelConfig);
-            ShowTip(GameController.Instance.state == GameState.FinishedSuccess, diff, pointsCollected);
+            int height = position.height;
+            LaneType difficulty = LaneCalculator.GetDifficultyForHeight(height, ConfigDatabase.Instance.levelConfig);
+            ShowTip(GameController.Instance.state == GameState.FinishedSuccess, difficulty, pointsCollected);
             SetupNormalProgress();
 
             SetupLeaderboardButton();
