@@ -856,12 +856,12 @@ public class ResultsGui : MenuPanel
         AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
 
         AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
-        AndroidJavaObject intentObj = new AndroidJavaObject("android.content.Intent");
+        AndroidJavaObject chooserIntent = new AndroidJavaObject("android.content.Intent");
         // The intent is wrapped in a system chooser with no title, so the user picks the target
         // app.
-        intentObj = intentClass.CallStatic<AndroidJavaObject>("createChooser", intentObject, null);
+        chooserIntent = intentClass.CallStatic<AndroidJavaObject>("createChooser", intentObject, null);
 
-        currentActivity.Call("startActivity", intentObj);
+        currentActivity.Call("startActivity", chooserIntent);
     }
 
     static void SendAnalytics(string tries, string stageNumber, int percentage)

@@ -783,22 +783,22 @@ public class ResultsGui1 : MenuPanel
 
     public static void AndroidNativeShare(string subject, string text, string imageUrl = null)
     {
-        var intentClass = new AndroidJavaObject("android.content.Intent");
-        var intentObject = intentClass.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<String>("ACTION_SEND"));
+        var sendIntent = new AndroidJavaObject("android.content.Intent");
+        var intentObject = sendIntent.Call<AndroidJavaObject>("setAction", sendIntent.GetStatic<String>("ACTION_SEND"));
         intentObject = intentObject.Call<AndroidJavaObject>("setType", "text/plain");
         intentObject = intentObject.Call<AndroidJavaObject>("putExtra", intentObject.GetStatic<String>("EXTRA_SUBJECT"), subject);
         intentObject = intentObject.Call<AndroidJavaObject>("putExtra", intentObject.GetStatic<String>("EXTRA_TEXT"), text);
         var unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         var currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
 
-        AndroidJavaClass intent = new AndroidJavaClass("android.content.Intent");
-        AndroidJavaObject jsendIntent = new AndroidJavaObject("android.content.Intent");
+        AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
+        AndroidJavaObject chooserIntent = new AndroidJavaObject("android.content.Intent");
 
         // createChooser is given a null title, so the system chooser shows its default heading.
-        jsendIntent = intent.CallStatic<AndroidJavaObject>("createChooser", intentObject, null);
+        chooserIntent = intentClass.CallStatic<AndroidJavaObject>("createChooser", intentObject, null);
         
 
-        currentActivity.Call("startActivity", jsendIntent);
+        currentActivity.Call("startActivity", chooserIntent);
     }
 
     private static void SendAnalytics(string tries, string stageNumber, int percentage)
