@@ -612,12 +612,12 @@ public class ResultsGui1 : MenuPanel
                 case VideoRewardType.None:
                     return;
                 case VideoRewardType.DoubleCoin:
-                    int coinsAdCount = GameController.Instance.PlayStats.NumberOfCoinsCollected;
-                    int coinCount = SaveManager.Instance.GetTotalCollectedCoins();
+                    int collectedCoins = GameController.Instance.PlayStats.NumberOfCoinsCollected;
+                    int totalCoinsBefore = SaveManager.Instance.GetTotalCollectedCoins();
                     // The starting total is read before the coins are added, so the animation runs
                     // from the old total to the new one.
-                    StartCoroutine(AnimateCoins(1f, coinCount, coinCount + coinsAdCount));
-                    SaveManager.Instance.AddCoinsOutsideOfStage(coinsAdCount);
+                    StartCoroutine(AnimateCoins(1f, totalCoinsBefore, totalCoinsBefore + collectedCoins));
+                    SaveManager.Instance.AddCoinsOutsideOfStage(collectedCoins);
 
                     doubleCoinButton.interactable = false;
                     doubleCoinsButtonIcon.enabled = false;
@@ -633,7 +633,7 @@ public class ResultsGui1 : MenuPanel
                     eventParameters.Add("coins", GameController.Instance.PlayStats.NumberOfCoinsCollected.ToString());
                     eventParameters.Add("totalCoins", AnalyticsManager.RoundDown(SaveManager.Instance.GetTotalCollectedCoins(), 10).ToString());
                     AnalyticsManager.LogEvent("DoubleCoinSuccess", eventParameters);
-                    PluginManager.Instance.Analytics.IncrementEvent(GooglePlayEvents.DoubleCoinSucceeded.ToString(), coinsAdCount);
+                    PluginManager.Instance.Analytics.IncrementEvent(GooglePlayEvents.DoubleCoinSucceeded.ToString(), collectedCoins);
                     CloudSaveSyncronize();
 
                     break;
@@ -653,10 +653,10 @@ public class ResultsGui1 : MenuPanel
                 case VideoRewardType.None:
                     break;
                 case VideoRewardType.DoubleCoin:
-                    Dictionary<string, string> eventParameters2 = new Dictionary<string, string>();
-                    eventParameters2.Add("coins", GameController.Instance.PlayStats.NumberOfCoinsCollected.ToString());
-                    eventParameters2.Add("totalCoins", AnalyticsManager.RoundDown(SaveManager.Instance.GetTotalCollectedCoins(), 10).ToString());
-                    AnalyticsManager.LogEvent("DoubleCoinFailed", eventParameters2);
+                    Dictionary<string, string> eventParameters = new Dictionary<string, string>();
+                    eventParameters.Add("coins", GameController.Instance.PlayStats.NumberOfCoinsCollected.ToString());
+                    eventParameters.Add("totalCoins", AnalyticsManager.RoundDown(SaveManager.Instance.GetTotalCollectedCoins(), 10).ToString());
+                    AnalyticsManager.LogEvent("DoubleCoinFailed", eventParameters);
                     break;
                 default:
                     break;
