@@ -524,28 +524,28 @@ public class ResultsGui1 : MenuPanel
         GameGuiController.Instance.SetBackground(true, 0.3f);
 
         Dictionary<string, string> eventParameters = new Dictionary<string, string>();
-        string levelNumber = string.Empty;
+        string stageNumber = string.Empty;
         string tries = string.Empty;
         if (GameController.Instance.IsNormalStage)
         {
             int levelPackNumber = GameController.Instance.stageData.levelPackNumber;
             // This is the 1-based overall stage number. With 10 stages per pack, pack 2 level 3
             // gives 2*10+3+1 = 24.
-            levelNumber = (levelPackNumber * ConfigDatabase.Instance.stagesInPack + GameController.Instance.stageData.levelNumber + 1).ToString();
+            stageNumber = (levelPackNumber * ConfigDatabase.Instance.stagesInPack + GameController.Instance.stageData.levelNumber + 1).ToString();
             tries = AnalyticsManager.RoundDown(SaveManager.Instance.GetLevelProgress(levelPackNumber, GameController.Instance.stageData.levelNumber).tries, 10).ToString();
         }
         else if (GameController.Instance.IsDailyChallenge)
         {
-            levelNumber = "dailyChallenge";
+            stageNumber = "dailyChallenge";
             tries = AnalyticsManager.RoundDown(SaveManager.Instance.GetDailyChallengeProgress().tries, 10).ToString();
         }
         else if (GameController.Instance.IsTutorial)
         {
-            levelNumber = GameController.Instance.tutorialData.sectionNumber.ToString();
+            stageNumber = GameController.Instance.tutorialData.sectionNumber.ToString();
             tries = "tutorial";
         }
 
-        eventParameters.Add("stage", levelNumber);
+        eventParameters.Add("stage", stageNumber);
         eventParameters.Add("tries", tries);
 
         // progress runs from 0 to 1, so 0.456 becomes 46, which is then bucketed by tens for the
