@@ -468,10 +468,10 @@ public class ResultsGui1 : MenuPanel
             // popup opens. levelpackRequirements must still have an entry at that index.
             if (nextLevelPack >= Database.Instance.levelPacks.Length)
             {
-                Hashtable ht = new Hashtable();
-                ht.Add("stars", ConfigDatabase.Instance.progressConfig.levelpackRequirements[nextLevelPack]);
-                ht.Add("collectedStars", SaveManager.Instance.GetTotalCollectedStars());
-                menuSystem.popupLayer.OpenPanel(comingSoonPopup, ht);
+                Hashtable data = new Hashtable();
+                data.Add("stars", ConfigDatabase.Instance.progressConfig.levelpackRequirements[nextLevelPack]);
+                data.Add("collectedStars", SaveManager.Instance.GetTotalCollectedStars());
+                menuSystem.popupLayer.OpenPanel(comingSoonPopup, data);
             }
             else
             {
@@ -484,11 +484,11 @@ public class ResultsGui1 : MenuPanel
                 }
                 else
                 {
-                    Hashtable ht = new Hashtable();
-                    ht.Add("stars", ConfigDatabase.Instance.progressConfig.levelpackRequirements[nextLevelPack]);
-                    ht.Add("collectedStars", SaveManager.Instance.GetTotalCollectedStars());
-                    ht.Add("levelPackNumber", nextLevelPack);
-                    menuSystem.popupLayer.OpenPanel(packLockedPopup, ht);
+                    Hashtable data = new Hashtable();
+                    data.Add("stars", ConfigDatabase.Instance.progressConfig.levelpackRequirements[nextLevelPack]);
+                    data.Add("collectedStars", SaveManager.Instance.GetTotalCollectedStars());
+                    data.Add("levelPackNumber", nextLevelPack);
+                    menuSystem.popupLayer.OpenPanel(packLockedPopup, data);
                 }
             }
         }
@@ -519,8 +519,8 @@ public class ResultsGui1 : MenuPanel
 
     public void ButtonSlotMachine()
     {
-        Hashtable ht = new Hashtable(1);
-        MenuSystem.guiLayer.OpenPanel(slotmachineGui, ht);
+        Hashtable data = new Hashtable(1);
+        MenuSystem.guiLayer.OpenPanel(slotmachineGui, data);
         GameGuiController.Instance.SetBackground(true, 0.3f);
 
         Dictionary<string, string> eventParameters = new Dictionary<string, string>();
