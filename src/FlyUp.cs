@@ -124,7 +124,7 @@ public class FlyUp : MonoBehaviour
 
 			// The world position is captured after the anchor is set, so the lerp starts at the
 			// placed point.
-			Vector3 startpos = go.transform.position;
+			Vector3 startWorldPosition = go.transform.position;
 
 
 			while (i < 1)
@@ -135,7 +135,7 @@ public class FlyUp : MonoBehaviour
 				rt.localScale = new Vector3(animValue, animValue, 1);
 				
 				// The target is read every frame, so a moving counter is still reached.
-				rt.position = Vector2.Lerp(startpos, TargetPosition(targetType), Mathf.Min(1f, i));
+				rt.position = Vector2.Lerp(startWorldPosition, TargetPosition(targetType), Mathf.Min(1f, i));
 				yield return null;
 			}
 
