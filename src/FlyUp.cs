@@ -116,7 +116,7 @@ public class FlyUp : MonoBehaviour
 			GameObject go = freeGameObjects[0];
 			usedGameObjects.Add(go);
 			freeGameObjects.Remove(go);
-			float i = 0;
+			float progress = 0;
 
 			RectTransform rt = go.GetComponent<RectTransform>();
 			rt.anchoredPosition = startPos;
@@ -127,15 +127,15 @@ public class FlyUp : MonoBehaviour
 			Vector3 startWorldPosition = go.transform.position;
 
 
-			while (i < 1)
+			while (progress < 1)
 			{
-				i += Time.deltaTime / flyUpTime;
+				progress += Time.deltaTime / flyUpTime;
 
-				var animValue = sizeAnim.Evaluate(i);
+				var animValue = sizeAnim.Evaluate(progress);
 				rt.localScale = new Vector3(animValue, animValue, 1);
 				
 				// The target is read every frame, so a moving counter is still reached.
-				rt.position = Vector2.Lerp(startWorldPosition, TargetPosition(targetType), Mathf.Min(1f, i));
+				rt.position = Vector2.Lerp(startWorldPosition, TargetPosition(targetType), Mathf.Min(1f, progress));
 				yield return null;
 			}
 
