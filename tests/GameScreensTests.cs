@@ -6,7 +6,7 @@ using SmartLocalization;
 using Xunit;
 
 /// <summary>
-/// Issue 6: results, continue, pause, music select, daily run, tutorial and the debug panel.
+/// Results, continue, pause, music select, daily run, tutorial and the debug panel.
 /// </summary>
 public class GameScreensTests : TestBase
 {
