@@ -99,11 +99,11 @@ public class ResultsGui : MenuPanel
 
             SetupProgressBar(pointsCollected);
 
-            Position p = GameController.Instance.ballController.ball.GetPosition();
+            Position position = GameController.Instance.ballController.ball.GetPosition();
 
-            int height = p.height;
-            LaneType diff = LaneCalculator.GetDifficultyForHeight(height, ConfigDatabase.Instance.levelConfig);
-            ShowTip(GameController.Instance.state == GameState.FinishedSuccess, diff, pointsCollected);
+            int height = position.height;
+            LaneType difficulty = LaneCalculator.GetDifficultyForHeight(height, ConfigDatabase.Instance.levelConfig);
+            ShowTip(GameController.Instance.state == GameState.FinishedSuccess, difficulty, pointsCollected);
             SetupNormalProgress();
 
             SetupLeaderboardButton();
@@ -199,7 +199,7 @@ public class ResultsGui : MenuPanel
         }
     }
 
-    IEnumerator RemoveUnusedShields(float duration, GameObject obj)
+    IEnumerator RemoveUnusedShields(float duration, GameObject shieldObject)
     {
         shield.GetComponentInChildren<Text>(true).text = GameController.Instance.PlayStats.shields.ToString();
         shield.SetActive(true);
@@ -210,7 +210,7 @@ public class ResultsGui : MenuPanel
         GameController.Instance.onShieldUsed.Invoke();
         shield.GetComponentInChildren<Text>().text = "0";
         yield return new WaitForSeconds(duration);
-        obj.SetActive(false);
+        shieldObject.SetActive(false);
     }
 
     public override void OnWillClose()
@@ -299,7 +299,7 @@ public class ResultsGui : MenuPanel
 
     public void ButtonRestartGame()
     {
-        ScreenTransition.Instance.Cover(0);
+        ScreenTransition.Instance.Cover(ScreenTransition.TransitionDirection.LeftToRight);
         StartCoroutine(RestartGameAfter(ScreenTransition.Instance.transitionTime, false));
     }
 
@@ -521,7 +521,7 @@ public class ResultsGui : MenuPanel
                 // stars required against the stars collected.
                 if(SaveManager.Instance.IsLevelPackUnlocked(nextLevelPack))
                 {
-                    ScreenTransition.Instance.Cover(0);
+                    ScreenTransition.Instance.Cover(ScreenTransition.TransitionDirection.LeftToRight);
                     StartCoroutine(NextLevelAfter(ScreenTransition.Instance.transitionTime));
                 }
                 else
@@ -536,7 +536,7 @@ public class ResultsGui : MenuPanel
         }
         else
         {
-            ScreenTransition.Instance.Cover(0);
+            ScreenTransition.Instance.Cover(ScreenTransition.TransitionDirection.LeftToRight);
             StartCoroutine(NextLevelAfter(ScreenTransition.Instance.transitionTime));
         }
     }
@@ -549,7 +549,7 @@ public class ResultsGui : MenuPanel
 
     public void ButtonReturnToMainMenu()
     {
-        ScreenTransition.Instance.Cover(0);
+        ScreenTransition.Instance.Cover(ScreenTransition.TransitionDirection.LeftToRight);
         StartCoroutine(ButtonReturnToMainMenuAfter(ScreenTransition.Instance.transitionTime));
     }
 
@@ -856,12 +856,12 @@ public class ResultsGui : MenuPanel
         AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
 
         AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
-        AndroidJavaObject intentObj = new AndroidJavaObject("android.content.Intent");
+        AndroidJavaObject chooserIntent = new AndroidJavaObject("android.content.Intent");
         // The intent is wrapped in a system chooser with no title, so the user picks the target
         // app.
-        intentObj = intentClass.CallStatic<AndroidJavaObject>("createChooser", intentObject, null);
+        chooserIntent = intentClass.CallStatic<AndroidJavaObject>("createChooser", intentObject, null);
 
-        currentActivity.Call("startActivity", intentObj);
+        currentActivity.Call("startActivity", chooserIntent);
     }
 
     static void SendAnalytics(string tries, string stageNumber, int percentage)

@@ -216,7 +216,7 @@ public class ResultsGui1 : MenuPanel
 	/// The unused shield count stays visible for 1.5 s. Then onShieldUsed is called once and the
 	/// count drops to 0. After a further `duration` seconds the object is hidden.
 	/// </summary>
-	private IEnumerator RemoveUnusedShields(float duration, GameObject obj)
+	private IEnumerator RemoveUnusedShields(float duration, GameObject shieldObject)
 	{
         this.shield.GetComponentInChildren<Text>(true).text = GameController.Instance.PlayStats.shields.ToString();
         shield.SetActive(true);
@@ -225,7 +225,7 @@ public class ResultsGui1 : MenuPanel
 		GameController.Instance.onShieldUsed();
 		this.shield.GetComponentInChildren<Text>().text = "0";
 		yield return new WaitForSeconds(duration);
-		obj.SetActive(false);
+		shieldObject.SetActive(false);
 	}
 
     public override void OnWillClose()
@@ -308,7 +308,7 @@ public class ResultsGui1 : MenuPanel
     {
         // The screen is covered first, and the restart waits for transitionTime so the scene
         // change happens behind the cover. The same pattern is used for Next and Main Menu.
-        ScreenTransition.Instance.Cover(0);
+        ScreenTransition.Instance.Cover(ScreenTransition.TransitionDirection.LeftToRight);
         StartCoroutine(RestartGameAfter(ScreenTransition.Instance.transitionTime, false));
     }
 
@@ -468,10 +468,10 @@ public class ResultsGui1 : MenuPanel
             // popup opens. levelpackRequirements must still have an entry at that index.
             if (nextLevelPack >= Database.Instance.levelPacks.Length)
             {
-                Hashtable ht = new Hashtable();
-                ht.Add("stars", ConfigDatabase.Instance.progressConfig.levelpackRequirements[nextLevelPack]);
-                ht.Add("collectedStars", SaveManager.Instance.GetTotalCollectedStars());
-                menuSystem.popupLayer.OpenPanel(comingSoonPopup, ht);
+                Hashtable data = new Hashtable();
+                data.Add("stars", ConfigDatabase.Instance.progressConfig.levelpackRequirements[nextLevelPack]);
+                data.Add("collectedStars", SaveManager.Instance.GetTotalCollectedStars());
+                menuSystem.popupLayer.OpenPanel(comingSoonPopup, data);
             }
             else
             {
@@ -479,22 +479,22 @@ public class ResultsGui1 : MenuPanel
                 // player has collected against how many are needed.
                 if (SaveManager.Instance.IsLevelPackUnlocked(nextLevelPack))
                 {
-                    ScreenTransition.Instance.Cover(0);
+                    ScreenTransition.Instance.Cover(ScreenTransition.TransitionDirection.LeftToRight);
                     StartCoroutine(NextLevelAfter(ScreenTransition.Instance.transitionTime));
                 }
                 else
                 {
-                    Hashtable ht = new Hashtable();
-                    ht.Add("stars", ConfigDatabase.Instance.progressConfig.levelpackRequirements[nextLevelPack]);
-                    ht.Add("collectedStars", SaveManager.Instance.GetTotalCollectedStars());
-                    ht.Add("levelPackNumber", nextLevelPack);
-                    menuSystem.popupLayer.OpenPanel(packLockedPopup, ht);
+                    Hashtable data = new Hashtable();
+                    data.Add("stars", ConfigDatabase.Instance.progressConfig.levelpackRequirements[nextLevelPack]);
+                    data.Add("collectedStars", SaveManager.Instance.GetTotalCollectedStars());
+                    data.Add("levelPackNumber", nextLevelPack);
+                    menuSystem.popupLayer.OpenPanel(packLockedPopup, data);
                 }
             }
         }
         else
         {
-            ScreenTransition.Instance.Cover(0);
+            ScreenTransition.Instance.Cover(ScreenTransition.TransitionDirection.LeftToRight);
             StartCoroutine(NextLevelAfter(ScreenTransition.Instance.transitionTime));
         }
     }
@@ -507,7 +507,7 @@ public class ResultsGui1 : MenuPanel
 
     public void ButtonReturnToMainMenu()
     {
-        ScreenTransition.Instance.Cover(0);
+        ScreenTransition.Instance.Cover(ScreenTransition.TransitionDirection.LeftToRight);
         StartCoroutine(ButtonReturnToMainMenuAfter(ScreenTransition.Instance.transitionTime));
     }
 
@@ -519,33 +519,33 @@ public class ResultsGui1 : MenuPanel
 
     public void ButtonSlotMachine()
     {
-        Hashtable ht = new Hashtable(1);
-        MenuSystem.guiLayer.OpenPanel(slotmachineGui, ht);
+        Hashtable data = new Hashtable(1);
+        MenuSystem.guiLayer.OpenPanel(slotmachineGui, data);
         GameGuiController.Instance.SetBackground(true, 0.3f);
 
         Dictionary<string, string> eventParameters = new Dictionary<string, string>();
-        string levelNumber = string.Empty;
+        string stageNumber = string.Empty;
         string tries = string.Empty;
         if (GameController.Instance.IsNormalStage)
         {
             int levelPackNumber = GameController.Instance.stageData.levelPackNumber;
             // This is the 1-based overall stage number. With 10 stages per pack, pack 2 level 3
             // gives 2*10+3+1 = 24.
-            levelNumber = (levelPackNumber * ConfigDatabase.Instance.stagesInPack + GameController.Instance.stageData.levelNumber + 1).ToString();
+            stageNumber = (levelPackNumber * ConfigDatabase.Instance.stagesInPack + GameController.Instance.stageData.levelNumber + 1).ToString();
             tries = AnalyticsManager.RoundDown(SaveManager.Instance.GetLevelProgress(levelPackNumber, GameController.Instance.stageData.levelNumber).tries, 10).ToString();
         }
         else if (GameController.Instance.IsDailyChallenge)
         {
-            levelNumber = "dailyChallenge";
+            stageNumber = "dailyChallenge";
             tries = AnalyticsManager.RoundDown(SaveManager.Instance.GetDailyChallengeProgress().tries, 10).ToString();
         }
         else if (GameController.Instance.IsTutorial)
         {
-            levelNumber = GameController.Instance.tutorialData.sectionNumber.ToString();
+            stageNumber = GameController.Instance.tutorialData.sectionNumber.ToString();
             tries = "tutorial";
         }
 
-        eventParameters.Add("stage", levelNumber);
+        eventParameters.Add("stage", stageNumber);
         eventParameters.Add("tries", tries);
 
         // progress runs from 0 to 1, so 0.456 becomes 46, which is then bucketed by tens for the
@@ -612,12 +612,12 @@ public class ResultsGui1 : MenuPanel
                 case VideoRewardType.None:
                     return;
                 case VideoRewardType.DoubleCoin:
-                    int coinsAdCount = GameController.Instance.PlayStats.NumberOfCoinsCollected;
-                    int coinCount = SaveManager.Instance.GetTotalCollectedCoins();
+                    int collectedCoins = GameController.Instance.PlayStats.NumberOfCoinsCollected;
+                    int totalCoinsBefore = SaveManager.Instance.GetTotalCollectedCoins();
                     // The starting total is read before the coins are added, so the animation runs
                     // from the old total to the new one.
-                    StartCoroutine(AnimateCoins(1f, coinCount, coinCount + coinsAdCount));
-                    SaveManager.Instance.AddCoinsOutsideOfStage(coinsAdCount);
+                    StartCoroutine(AnimateCoins(1f, totalCoinsBefore, totalCoinsBefore + collectedCoins));
+                    SaveManager.Instance.AddCoinsOutsideOfStage(collectedCoins);
 
                     doubleCoinButton.interactable = false;
                     doubleCoinsButtonIcon.enabled = false;
@@ -633,7 +633,7 @@ public class ResultsGui1 : MenuPanel
                     eventParameters.Add("coins", GameController.Instance.PlayStats.NumberOfCoinsCollected.ToString());
                     eventParameters.Add("totalCoins", AnalyticsManager.RoundDown(SaveManager.Instance.GetTotalCollectedCoins(), 10).ToString());
                     AnalyticsManager.LogEvent("DoubleCoinSuccess", eventParameters);
-                    PluginManager.Instance.Analytics.IncrementEvent(GooglePlayEvents.DoubleCoinSucceeded.ToString(), coinsAdCount);
+                    PluginManager.Instance.Analytics.IncrementEvent(GooglePlayEvents.DoubleCoinSucceeded.ToString(), collectedCoins);
                     CloudSaveSyncronize();
 
                     break;
@@ -653,10 +653,10 @@ public class ResultsGui1 : MenuPanel
                 case VideoRewardType.None:
                     break;
                 case VideoRewardType.DoubleCoin:
-                    Dictionary<string, string> eventParameters2 = new Dictionary<string, string>();
-                    eventParameters2.Add("coins", GameController.Instance.PlayStats.NumberOfCoinsCollected.ToString());
-                    eventParameters2.Add("totalCoins", AnalyticsManager.RoundDown(SaveManager.Instance.GetTotalCollectedCoins(), 10).ToString());
-                    AnalyticsManager.LogEvent("DoubleCoinFailed", eventParameters2);
+                    Dictionary<string, string> eventParameters = new Dictionary<string, string>();
+                    eventParameters.Add("coins", GameController.Instance.PlayStats.NumberOfCoinsCollected.ToString());
+                    eventParameters.Add("totalCoins", AnalyticsManager.RoundDown(SaveManager.Instance.GetTotalCollectedCoins(), 10).ToString());
+                    AnalyticsManager.LogEvent("DoubleCoinFailed", eventParameters);
                     break;
                 default:
                     break;
@@ -783,22 +783,22 @@ public class ResultsGui1 : MenuPanel
 
     public static void AndroidNativeShare(string subject, string text, string imageUrl = null)
     {
-        var intentClass = new AndroidJavaObject("android.content.Intent");
-        var intentObject = intentClass.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<String>("ACTION_SEND"));
+        var sendIntent = new AndroidJavaObject("android.content.Intent");
+        var intentObject = sendIntent.Call<AndroidJavaObject>("setAction", sendIntent.GetStatic<String>("ACTION_SEND"));
         intentObject = intentObject.Call<AndroidJavaObject>("setType", "text/plain");
         intentObject = intentObject.Call<AndroidJavaObject>("putExtra", intentObject.GetStatic<String>("EXTRA_SUBJECT"), subject);
         intentObject = intentObject.Call<AndroidJavaObject>("putExtra", intentObject.GetStatic<String>("EXTRA_TEXT"), text);
         var unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         var currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
 
-        AndroidJavaClass intent = new AndroidJavaClass("android.content.Intent");
-        AndroidJavaObject jsendIntent = new AndroidJavaObject("android.content.Intent");
+        AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
+        AndroidJavaObject chooserIntent = new AndroidJavaObject("android.content.Intent");
 
         // createChooser is given a null title, so the system chooser shows its default heading.
-        jsendIntent = intent.CallStatic<AndroidJavaObject>("createChooser", intentObject, null);
+        chooserIntent = intentClass.CallStatic<AndroidJavaObject>("createChooser", intentObject, null);
         
 
-        currentActivity.Call("startActivity", jsendIntent);
+        currentActivity.Call("startActivity", chooserIntent);
     }
 
     private static void SendAnalytics(string tries, string stageNumber, int percentage)
