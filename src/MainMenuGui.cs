@@ -225,10 +225,10 @@ public class MainMenuGui : MenuPanel
             return;
         }
 
-        var numberMessage = LanguageManager.Instance.GetTextValue("Popup.ExitGame.Message");
+        var message = LanguageManager.Instance.GetTextValue("Popup.ExitGame.Message");
         var yes = LanguageManager.Instance.GetTextValue("Popup.Generic.Yes");
         var no = LanguageManager.Instance.GetTextValue("Popup.Generic.No");
-        this.MenuSystem.ShowPopupMessage(MessagePopup.IconType.Question, numberMessage, 2, new Color[] { Color.green, Color.red }, new string[] { yes, no }, delegate (int button)
+        this.MenuSystem.ShowPopupMessage(MessagePopup.IconType.Question, message, 2, new Color[] { Color.green, Color.red }, new string[] { yes, no }, delegate (int button)
         {
             if (button == 0)
             {
