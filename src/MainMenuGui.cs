@@ -113,42 +113,42 @@ public class MainMenuGui : MenuPanel
 
         // Maps the loaded SmartLocalization culture code to an index 0..7, e.g. "de" gives 3; a
         // null or unlisted code gives -1.
-        int lang = SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode != null ? (SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode != "zh-CHT" ? (SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode != "zh-CHS" ? (SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode != "en" ? (SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode != "de" ? (SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode != "hu" ? (SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode != "ja" ? (SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode != "pt-BR" ? (SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode != "ru" ? -1 : 7) : 6) : 5) : 4) : 3) : 2) : 1) : 0) : -1;
-        SystemLanguage lan;
+        int languageIndex = SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode != null ? (SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode != "zh-CHT" ? (SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode != "zh-CHS" ? (SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode != "en" ? (SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode != "de" ? (SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode != "hu" ? (SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode != "ja" ? (SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode != "pt-BR" ? (SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode != "ru" ? -1 : 7) : 6) : 5) : 4) : 3) : 2) : 1) : 0) : -1;
+        SystemLanguage language;
         // Turns the index into a SystemLanguage for the more-games panel; -1 falls back to the
         // device language, so "pt-BR" becomes Portuguese but "fr" uses Application.systemLanguage.
-        switch (lang)
+        switch (languageIndex)
         {
             case 0:
-                lan = SystemLanguage.ChineseTraditional;
+                language = SystemLanguage.ChineseTraditional;
                 break;
             case 1:
-                lan = SystemLanguage.ChineseSimplified;
+                language = SystemLanguage.ChineseSimplified;
                 break;
             case 2:
-                lan = SystemLanguage.English;
+                language = SystemLanguage.English;
                 break;
             case 3:
-                lan = SystemLanguage.German;
+                language = SystemLanguage.German;
                 break;
             case 4:
-                lan = SystemLanguage.Hungarian;
+                language = SystemLanguage.Hungarian;
                 break;
             case 5:
-                lan = SystemLanguage.Japanese;
+                language = SystemLanguage.Japanese;
                 break;
             case 6:
-                lan = SystemLanguage.Portuguese;
+                language = SystemLanguage.Portuguese;
                 break;
             case 7:
-                lan = SystemLanguage.Russian;
+                language = SystemLanguage.Russian;
                 break;
             default:
-                lan = Application.systemLanguage;
+                language = Application.systemLanguage;
                 break;
         }
 
-        ZalderexMoreGames.MoreGamesPanelController.Instance.SetLanguage(lan);
+        ZalderexMoreGames.MoreGamesPanelController.Instance.SetLanguage(language);
 
         // Animation state names used by the more-games panel when it shows and hides.
         ZalderexMoreGames.MoreGamesPanelController.Instance.inAnimName = "Show0";
