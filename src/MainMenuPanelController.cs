@@ -28,7 +28,7 @@ public class MainMenuPanelController : MonoBehaviour
 		// empty.
 		config.Add("name", saveNameInputField.text);
 		config.Add("loadTerrain", false);
-        SceneLoader.LoadLevel(5, config);
+        SceneLoader.LoadLevel((int)Scenes.TerrainEditor, config);
     }
 
 	public void StartTerrainEditorAndLoad()
@@ -37,7 +37,7 @@ public class MainMenuPanelController : MonoBehaviour
 		Hashtable config = new Hashtable();
 		config.Add("name", saveNameInputField.text);
 		config.Add("loadTerrain", true);
-        SceneLoader.LoadLevel(5, config);
+        SceneLoader.LoadLevel((int)Scenes.TerrainEditor, config);
     }
 
     /// <summary>
@@ -72,11 +72,11 @@ public class MainMenuPanelController : MonoBehaviour
 		data.Add("stageData", stageData);
 		
 
-		SceneLoader.LoadLevel( 3, data );
+		SceneLoader.LoadLevel( Scene.Game, data );
 	}
 
 	public void ButtonBackToMainMenu()
 	{
-		SceneLoader.LoadLevel(1);
+		SceneLoader.LoadLevel(Scene.Main);
 	}
 }
