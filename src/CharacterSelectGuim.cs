@@ -110,8 +110,8 @@ public class CharacterSelectGuim : MenuPanel {
 		EndScrolling(scrollRectSnapComponent.Target);
 		foreach (var controlButton in controlButtons)
         {
-			UnityEngine.UI.Navigation temp = new UnityEngine.UI.Navigation {mode = UnityEngine.UI.Navigation.Mode.Explicit, selectOnRight = controlButton.navigation.selectOnRight, selectOnLeft = controlButton.navigation.selectOnLeft, selectOnUp = characterList[index].gameObject.GetComponent<Selectable>()};
-			controlButton.navigation = temp;
+			UnityEngine.UI.Navigation navigation = new UnityEngine.UI.Navigation {mode = UnityEngine.UI.Navigation.Mode.Explicit, selectOnRight = controlButton.navigation.selectOnRight, selectOnLeft = controlButton.navigation.selectOnLeft, selectOnUp = characterList[index].gameObject.GetComponent<Selectable>()};
+			controlButton.navigation = navigation;
 		}
 	}
 
