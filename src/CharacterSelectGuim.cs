@@ -273,7 +273,7 @@ public class CharacterSelectGuim : MenuPanel {
 	private void AddCharacter(CharacterConfig config, CharacterId id)
     {
 		int watchedCharacterVideoNum = SaveManager.Instance.WatchedCharacterVideoNum();
-		SampleCharacter newCharacter = Instantiate(sampleCharacterPrefab) as SampleCharacter;
+		SampleCharacter newCharacter = Instantiate(sampleCharacterPrefab);
 
 		newCharacter.transform.SetParent(sampleCharacterPrefab.transform.parent);
 		newCharacter.gameObject.name = id.ToString();
