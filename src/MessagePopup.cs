@@ -61,11 +61,11 @@ public class MessagePopup : MenuPanel
     void SetupIcon(IconType iconType)
     {
         // If no entry matches, the previous sprite stays; if several match, the last one wins.
-        foreach(var icon in iconTypes)
+        foreach(var entry in iconTypes)
         {
-            if (icon.icon == iconType)
+            if (entry.icon == iconType)
             {
-                this.icon.sprite = icon.sprite;
+                this.icon.sprite = entry.sprite;
             }
         }
     }
