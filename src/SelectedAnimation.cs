@@ -44,10 +44,10 @@ public class SelectedAnimation : MonoBehaviour {
 		}
 
 		//Get the proper animation curve from the Resources.
-		var otherCurve = Resources.Load<AndroidTvAnimationCurve>("Android TV Animation Curve");
+		var curveAsset = Resources.Load<AndroidTvAnimationCurve>("Android TV Animation Curve");
 		// Without the resource, curve stays null and Update throws once the button is selected.
-		if(otherCurve != null) {
-			curve = otherCurve.androidTvAnimationCurve;
+		if(curveAsset != null) {
+			curve = curveAsset.androidTvAnimationCurve;
 		}
 	}
 
