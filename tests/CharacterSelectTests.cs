@@ -7,7 +7,7 @@ using Xunit;
 using static GameScene;
 
 /// <summary>
-/// Issue 10: the character select screen in the menu scene, from opening to leaving.
+/// The character select screen in the menu scene, from opening to leaving.
 /// </summary>
 public class CharacterSelectTests : TestBase
 {
