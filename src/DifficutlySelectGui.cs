@@ -74,10 +74,10 @@ public class DifficutlySelectGui : MenuPanel
 	{
 		yield return new WaitForSeconds(seconds);
 		Hashtable data = new Hashtable();
-		data["dailyChallenge"] = dailyChallengeData;
+		data[SceneLoader.DailyChallengeData] = dailyChallengeData;
 		
 		// Scene 3 receives the challenge through the "dailyChallenge" key.
-		SceneLoader.LoadLevel(3, true, data);
+		SceneLoader.LoadLevel(SceneLoader.DAILYEVENT_INDEX, true, data);
 	}
 	
 }

@@ -97,7 +97,7 @@ public class GameController : MonoBehaviour
         if (sceneData != null)
         {
             stageData = sceneData["stageData"] as StageData;
-            dailyChallengeData = sceneData["dailyChallenge"] as DailyChallengeData;
+            dailyChallengeData = sceneData[SceneLoader.DailyChallengeData] as DailyChallengeData;
             tutorialData = sceneData["tutorialData"] as TutorialData;
         }
 
