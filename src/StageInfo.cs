@@ -22,19 +22,19 @@ public class StageInfo : MonoBehaviour {
 	
 	public void ShowForStage(int packNumber, int stageNumber, int triesNumber) {
 		// The ordinal suffix follows the loaded language, so "2" can become "2nd" in English.
-		var levelString = LanguageManager.Instance.CurrentlyLoadedCulture.languageCode;
+		var languageCode = LanguageManager.Instance.CurrentlyLoadedCulture.languageCode;
 		// Pack keys are 1-based, like OnLevelPackUnlocked.
 		packNameText.text = LanguageManager.Instance.GetTextValue("Stagepack." + (packNumber + 1));
 		stageNumberText.text = string.Format(LanguageManager.Instance.GetTextValue("StageInfo.Stage"), stageNumber);
-		triesText.text = string.Format(LanguageManager.Instance.GetTextValue("StageInfo.Tries"), NumberToOrdinal.ToOrdinal(triesNumber, levelString));
+		triesText.text = string.Format(LanguageManager.Instance.GetTextValue("StageInfo.Tries"), NumberToOrdinal.ToOrdinal(triesNumber, languageCode));
 	}
 	
 	public void ShowForDaily(int triesNumber) {
-		var levelString = LanguageManager.Instance.CurrentlyLoadedCulture.languageCode;
+		var languageCode = LanguageManager.Instance.CurrentlyLoadedCulture.languageCode;
 
 		packNameText.text = string.Empty;
 		stageNumberText.text = LanguageManager.Instance.GetTextValue("StageInfo.DailyChallenge");
-		triesText.text = string.Format(LanguageManager.Instance.GetTextValue("StageInfo.Tries"), NumberToOrdinal.ToOrdinal(triesNumber, levelString));
+		triesText.text = string.Format(LanguageManager.Instance.GetTextValue("StageInfo.Tries"), NumberToOrdinal.ToOrdinal(triesNumber, languageCode));
 	}
 
 	public void Hide() {
