@@ -70,7 +70,7 @@ public class GameGuiController : MonoBehaviour {
 		gameGuiPanelManager.OpenPanel(musicSelectGui);
 	}
 
-	private void OnMusicSelected(MusicType obj) {
+	private void OnMusicSelected(MusicType music) {
 		gameGuiPanelManager.OpenPanel(ingamePanel);
 	}
 	#endregion
