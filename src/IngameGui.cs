@@ -76,8 +76,8 @@ public class IngameGui : MenuPanel, IInputListener {
 
 	}
 
-	IEnumerator EnablePlayAfter(float v) {
-		yield return new WaitForSeconds(v);
+	IEnumerator EnablePlayAfter(float seconds) {
+		yield return new WaitForSeconds(seconds);
 		pressToPlayButtonObject.SetActive(true);
 	}
 	void OnEnable() {
@@ -212,9 +212,9 @@ public class IngameGui : MenuPanel, IInputListener {
 		}
 	}
 
-	private IEnumerator WaitAndDeactivate(float duration, GameObject obj) {
+	private IEnumerator WaitAndDeactivate(float duration, GameObject target) {
 		yield return new WaitForSeconds(duration);
-		obj.SetActive(false);
+		target.SetActive(false);
 	}
 
 	private void OnBallAppeared(CharacterId id) {
@@ -465,12 +465,12 @@ public class IngameGui : MenuPanel, IInputListener {
 		AnalyticsManager.LogEvent("VideoShieldPressed");
 	}
 
-	private void OnVideoFinishedResultEvent(AdvertManager.VideoFinishedResult res) {
+	private void OnVideoFinishedResultEvent(AdvertManager.VideoFinishedResult result) {
 
 		// The next video is requested straight away, whatever this result was.
 		AdvertManager.Instance.LoadRewardVideo();
 
-		if (res == AdvertManager.VideoFinishedResult.Completed) {
+		if (result == AdvertManager.VideoFinishedResult.Completed) {
 			// SHOW REWARD
 			Logger.Log("Reward video completed");
 
