@@ -12,7 +12,7 @@ public class DailyProgressPercent : MonoBehaviour
 	public void SetProgress(int tileIndex, int levelLenght)
     {
 		// Rounded, for example tile 33 of 200 gives 17%.
-		int percent = Mathf.RoundToInt(((float)tileIndex / (float)levelLenght) * 100f);
+		int percent = Mathf.RoundToInt(((float)tileIndex / levelLenght) * 100f);
 		percentageText.text = percent.ToString() + "%";
     }
 
