@@ -172,9 +172,6 @@ public class CameraController : MonoBehaviour
             switching = true;
         }
 
-        // Read once per frame so inspector changes take effect on the next switch.
-        float laneSwitchDuration = this.laneSwitchDuration;
-
         if (laneSwitchStartTime + laneSwitchDuration < Time.time)
         {
             switching = false;
