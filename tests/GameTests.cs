@@ -244,7 +244,7 @@ public static class GameScene
 }
 
 /// <summary>
-/// Issue 5: a stage run in the game scene, from the ball's drop to the end of the run.
+/// A stage run in the game scene, from the ball's drop to the end of the run.
 /// </summary>
 public class GameTests : TestBase
 {
