@@ -28,7 +28,7 @@ public static class GameScene
         SceneManager.RegisterScene(1, () => new GameObject("MainMenu"));
         SceneManager.RegisterScene(2, () => new GameObject("Loading"));
         SceneManager.RegisterScene(3, Build);
-        SceneLoader.LoadLevel(3, new Hashtable { { key, value } });
+        SceneLoader.LoadLevel(Scene.Game, new Hashtable { { key, value } });
         return NextRun();
     }
 
