@@ -34,20 +34,17 @@ public class DifficutlySelectGui : MenuPanel
 
 	public void ButtonEasySelected()
 	{
-		DailyChallengeDifficulty difficulty = DailyChallengeDifficulty.Easy;
-		BeginDailyChallenge(difficulty);
+		BeginDailyChallenge(DailyChallengeDifficulty.Easy);
 	}
 
 	public void ButtonMediumSelected()
 	{
-		DailyChallengeDifficulty difficulty = DailyChallengeDifficulty.Medium;
-		BeginDailyChallenge(difficulty);
+		BeginDailyChallenge(DailyChallengeDifficulty.Medium);
 	}
 
 	public void ButtonHardSelected()
 	{
-		DailyChallengeDifficulty difficulty = DailyChallengeDifficulty.Hard;
-		BeginDailyChallenge(difficulty);
+		BeginDailyChallenge(DailyChallengeDifficulty.Hard);
 	}
 
 	/// <summary>
@@ -74,10 +71,10 @@ public class DifficutlySelectGui : MenuPanel
 	{
 		yield return new WaitForSeconds(seconds);
 		Hashtable data = new Hashtable();
-		data["dailyChallenge"] = dailyChallengeData;
+		data[SceneLoader.DailyChallengeData] = dailyChallengeData;
 		
 		// Scene 3 receives the challenge through the "dailyChallenge" key.
-		SceneLoader.LoadLevel(3, true, data);
+		SceneLoader.LoadLevel(SceneLoader.DAILYEVENT_INDEX, true, data);
 	}
 	
 }

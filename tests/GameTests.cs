@@ -28,7 +28,7 @@ public static class GameScene
         SceneManager.RegisterScene(1, () => new GameObject("MainMenu"));
         SceneManager.RegisterScene(2, () => new GameObject("Loading"));
         SceneManager.RegisterScene(3, Build);
-        SceneLoader.LoadLevel(3, new Hashtable { { key, value } });
+        SceneLoader.LoadLevel(Scene.Game, new Hashtable { { key, value } });
         return NextRun();
     }
 
@@ -244,7 +244,7 @@ public static class GameScene
 }
 
 /// <summary>
-/// Issue 5: a stage run in the game scene, from the ball's drop to the end of the run.
+/// A stage run in the game scene, from the ball's drop to the end of the run.
 /// </summary>
 public class GameTests : TestBase
 {
