@@ -19,7 +19,7 @@ public class InitScreen : MonoBehaviour
         // Subscribed before the load starts so the Lobby load is never missed.
         SceneManager.sceneLoaded += OnLevelFinishedLoading;
 
-        StartCoroutine(LoadLevelAfter(1f));
+        StartCoroutine(LoadLevelAfter(waitBeforeMainMenu));
 
         // Survives the scene change so the out animation can play over the Lobby.
         DontDestroyOnLoad(gameObject);
