@@ -11,7 +11,7 @@ using UnityEngine.SceneManagement;
 public static class SceneLoader
 {
     public const string DailyChallengeData = "dailyChallenge";
-    public const int DAILYEVENT_INDEX = 3;
+    public const int DAILYEVENT_INDEX = (int)Scene.Game;
 
     private static int targetIndex;
 
