@@ -512,14 +512,14 @@ public class SaveManager : MonoBehaviour
 
             var currentLane = (int)LaneCalculator.GetDifficultyForHeight(position.height, ConfigDatabase.Instance.levelConfig);
 
-            var dict = GetDailyChallengeProgress().recordsPerLane;
+            var recordsPerLane = GetDailyChallengeProgress().recordsPerLane;
             // Lanes missing from the dictionary are not added; only existing entries are raised to
             // a further index.
-            if (dict != null && dict.ContainsKey(currentLane))
+            if (recordsPerLane != null && recordsPerLane.ContainsKey(currentLane))
             {
-                if (dict[currentLane].index < position.index)
+                if (recordsPerLane[currentLane].index < position.index)
                 {
-                    dict[currentLane] = position;
+                    recordsPerLane[currentLane] = position;
                 }
             }
 
@@ -540,12 +540,12 @@ public class SaveManager : MonoBehaviour
 
         var currentLane = (int)LaneCalculator.GetDifficultyForHeight(position.height, ConfigDatabase.Instance.levelConfig);
 
-        var dict = GetLevelProgress(levelPackNumber, levelNumber).recordsPerLane;
-        if (dict != null && dict.ContainsKey(currentLane))
+        var recordsPerLane = GetLevelProgress(levelPackNumber, levelNumber).recordsPerLane;
+        if (recordsPerLane != null && recordsPerLane.ContainsKey(currentLane))
         {
-            if (dict[currentLane].index < position.index)
+            if (recordsPerLane[currentLane].index < position.index)
             {
-                dict[currentLane] = position;
+                recordsPerLane[currentLane] = position;
             }
         }
 
