@@ -173,9 +173,9 @@ public class SaveManager : MonoBehaviour
         int totalStars = 0;
         for (int levelPack = 0; levelPack < Database.Instance.levelPacks.Length; levelPack++)
         {
-            for (int itemResource = 0; itemResource < Database.Instance.levelPacks[levelPack].levelResources.Length; itemResource++)
+            for (int levelNumber = 0; levelNumber < Database.Instance.levelPacks[levelPack].levelResources.Length; levelNumber++)
             {
-                totalStars += GetCollectedStarsForLevel(levelPack, itemResource);
+                totalStars += GetCollectedStarsForLevel(levelPack, levelNumber);
             }
         }
 
