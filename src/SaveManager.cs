@@ -20,7 +20,7 @@ public class SaveManager : MonoBehaviour
     public static System.Action onReduceCoinsEvent = () =>
     {
     };
-    public System.Action<NativeAudioType> onChangeVolumeEvent = (a) =>
+    public System.Action<NativeAudioType> onChangeVolumeEvent = (audioType) =>
     {
     };
 
