@@ -20,7 +20,7 @@ public class StartTests : TestBase
         Animator animator = initScreen.animator;
 
         Assert.True(Runner.RunUntil(() => initScreen == null, 5f));
-        Assert.Equal(1, loaded);
+        Assert.Equal((int)Casino.Enums.Scenes.Lobby, loaded);
         Assert.Contains("out", animator.triggerHistory);
         Assert.NotEqual("", PlayerPrefs.GetString("InstallDate", ""));
         var names = PluginManager.Instance.Analytics.Events.Select(e => e.name).ToList();
