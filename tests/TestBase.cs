@@ -15,9 +15,9 @@ public abstract class TestBase : IDisposable
         DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(DataPath);
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
-        foreach (string v in new[] { "GAME_PLATFORM", "GAME_LANGUAGE", "GAME_OFFLINE", "GAME_SCREEN", "GAME_DEVICE", "GAME_DEBUG", "GAME_LOCALE" })
+        foreach (string variable in new[] { "GAME_PLATFORM", "GAME_LANGUAGE", "GAME_OFFLINE", "GAME_SCREEN", "GAME_DEVICE", "GAME_DEBUG", "GAME_LOCALE" })
         {
-            Environment.SetEnvironmentVariable(v, null);
+            Environment.SetEnvironmentVariable(variable, null);
         }
         Runner.Reset();
     }
