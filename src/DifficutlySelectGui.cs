@@ -57,7 +57,7 @@ public class DifficutlySelectGui : MenuPanel
 
 		// Covers the screen first and loads only once the transition time has passed, so the scene
 		// switch is hidden.
-		ScreenTransition.Instance.Cover(0);
+		ScreenTransition.Instance.Cover(ScreenTransition.TransitionDirection.LeftToRight);
 		StartCoroutine(LoadLevelAfter(dailyChallengeData, ScreenTransition.Instance.transitionTime));
 		AnalyticsManager.LogEvent("DailyDifficulty_" + difficulty.ToString());
     }
@@ -73,7 +73,7 @@ public class DifficutlySelectGui : MenuPanel
 		Hashtable data = new Hashtable();
 		data[SceneLoader.DailyChallengeData] = dailyChallengeData;
 		
-		// Scene 3 receives the challenge through the "dailyChallenge" key.
+		// The game scene receives the challenge through the "dailyChallenge" key.
 		SceneLoader.LoadLevel(SceneLoader.DAILYEVENT_INDEX, true, data);
 	}
 	

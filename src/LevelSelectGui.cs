@@ -57,7 +57,7 @@ public class LevelSelectGui : MenuPanel
         if (SaveManager.Instance.IsLevelUnlcokked(levelPack, levelNumber))
         {
             string levelResource = Database.Instance.levelPacks[levelPack].levelResources[levelNumber];
-            ScreenTransition.Instance.Cover(0);
+            ScreenTransition.Instance.Cover(ScreenTransition.TransitionDirection.LeftToRight);
             StartCoroutine(LoadLevelAfter(new StageData(levelResource, levelPack, levelNumber), ScreenTransition.Instance.transitionTime));
         }
         else if (levelNumber == 0)

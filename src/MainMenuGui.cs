@@ -268,7 +268,7 @@ public class MainMenuGui : MenuPanel
     {
         // Covers the screen and waits the transition time so the scene change happens behind the
         // cover.
-        ScreenTransition.Instance.Cover(0);
+        ScreenTransition.Instance.Cover(ScreenTransition.TransitionDirection.LeftToRight);
         StartCoroutine(LoadLevelAfter(dailyChallengeData, ScreenTransition.Instance.transitionTime));
     }
 
@@ -277,7 +277,7 @@ public class MainMenuGui : MenuPanel
         yield return new WaitForSeconds(seconds);
 
         Hashtable data = new Hashtable();
-        data["dailyChallenge"] = dailyChallengeData;
+        data[SceneLoader.DailyChallengeData] = dailyChallengeData;
 
         SceneLoader.LoadLevel(Scene.Game, true, data);
     }
@@ -320,7 +320,7 @@ public class MainMenuGui : MenuPanel
         }
         else
         {
-            ScreenTransition.Instance.Cover(0);
+            ScreenTransition.Instance.Cover(ScreenTransition.TransitionDirection.LeftToRight);
             StartCoroutine(LoadTutorialAfter(ScreenTransition.Instance.transitionTime));
         }
 
