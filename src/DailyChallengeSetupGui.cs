@@ -81,7 +81,7 @@ public class DailyChallengeSetupGui : MonoBehaviour
 		DailyChallengeData dailyChallengeData 
 			= new DailyChallengeData(seed, easyValue, mediumValue, hardValue, tile, coins, DailyChallengeDifficulty.Medium);
 
-		data["dailyChallenge"] = dailyChallengeData;
+		data[SceneLoader.DailyChallengeData] = dailyChallengeData;
         // The game scene receives the challenge through the "dailyChallenge" key.
         SceneLoader.LoadLevel(Scene.Game, true, data);
 	}

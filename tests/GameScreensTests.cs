@@ -201,7 +201,7 @@ public class GameScreensTests : TestBase
     public void DailyRunIsBuiltFromTheDataSavesItsRecordAndDoublesCoinsByVideo()
     {
         var data = new DailyChallengeData(7, 1f, 0f, 0f, 1, 100, DailyChallengeDifficulty.Easy);
-        var game = GameScene.Load("dailyChallenge", data);
+        var game = GameScene.Load(SceneLoader.DailyChallengeData, data);
         var sections = DailyChallengeBuilder.Instance.generatedSections;
         Assert.Equal(10, sections.Count);
         Assert.Equal(10, game.levelController.level.data.ListPickups(0, 5, PickupType.Coin).Count);
@@ -309,7 +309,7 @@ public class GameScreensTests : TestBase
         GameScene.Until(() => SceneManager.GetActiveScene().buildIndex == 1);
 
         var data = new DailyChallengeData(7, 1f, 0f, 0f, 1, 100, DailyChallengeDifficulty.Easy);
-        GameScene.Load("dailyChallenge", data, true);
+        GameScene.Load(SceneLoader.DailyChallengeData, data, true);
         GameScene.Ingame.ButtonPlayGame();
         GameScene.PlayToTheEnd();
         results = (ResultsGui1)GameScene.Gui.resultsPanel;

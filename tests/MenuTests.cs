@@ -168,7 +168,7 @@ public class MenuTests : TestBase
         Runner.Run(0.6f);
         Assert.False(ScreenTransition.Instance.cover.activeSelf);
         main.ButtonDailyChallengePressed();
-        Assert.Equal(DailyChallengeDifficulty.Hard, ((DailyChallengeData)LoadedGame()["dailyChallenge"]).difficulty);
+        Assert.Equal(DailyChallengeDifficulty.Hard, ((DailyChallengeData)LoadedGame()[SceneLoader.DailyChallengeData]).difficulty);
         SaveManager.Instance.RegisterGameLaunch(DateTime.Now.AddDays(-1).ToBinary());
         SceneLoader.LoadLevel(Scene.Main);
         Runner.Run(0.5f);
@@ -185,7 +185,7 @@ public class MenuTests : TestBase
         Runner.Tick();
         setup.seedInputField.text = "42";
         setup.ButtonGo();
-        var daily = (DailyChallengeData)LoadedGame()["dailyChallenge"];
+        var daily = (DailyChallengeData)LoadedGame()[SceneLoader.DailyChallengeData];
         Assert.Equal((42, 1, 100, DailyChallengeDifficulty.Medium), (daily.seed, daily.tiles, daily.coins, daily.difficulty));
         Assert.Equal(1f / 3, daily.hard, 3);
     }
